@@ -1,0 +1,7 @@
+namespace zenlezo
+{
+    public interface TextFormIf
+    {
+        string GetSampleStr();
+    }
+}
