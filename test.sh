@@ -1,0 +1,6 @@
+#!/usr/bin/env bash
+# Builds the program and runs its tests under Mono (see README).
+set -euo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet test tests/zenlezo.Tests
