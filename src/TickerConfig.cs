@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
-using Microsoft.Web.WebView2.WinForms;
-using Microsoft.Web.WebView2.Core;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System;
