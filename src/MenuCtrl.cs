@@ -9,6 +9,7 @@ using System.Windows.Forms;
 
 using OpenQA.Selenium;
 using OpenQA.Selenium.Edge;
+using Keys = System.Windows.Forms.Keys;
 
 namespace zenlezo
 {

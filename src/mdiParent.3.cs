@@ -6,17 +6,14 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Xml.Serialization;
-using Pelmeno.Works.Tools.ExceptionHandling;
 using Microsoft.Web.WebView2.Core;
 
 //管理機能連携 2025/02/18
 using System.Windows.Markup;
 using System.Windows.Controls;
-using zenlezo.KozaraLib.Views;
 using System.Media;
 using System.Net.Sockets;
 using OpenQA.Selenium;
-using zenlezo.Table;
 using System.Linq.Expressions;
 using System.Numerics;
 

@@ -795,5 +795,76 @@ namespace zenlezo
         }
 
         #endregion
+
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.ContextMenuStrip cmsWorkSpace;
+        public System.Windows.Forms.ToolStrip tspMainToolbar32;
+        private System.Windows.Forms.ToolStripButton tlsPrint32;
+        private System.Windows.Forms.ToolStripButton tlsPrintPreview32;
+        private System.Windows.Forms.ToolStripSeparator tlsSeparator01;
+        private System.Windows.Forms.ToolStripButton tlsRegistPrint32;
+        private System.Windows.Forms.ToolStripSeparator tlsSeparator02;
+        private System.Windows.Forms.ToolStripButton tlsCopy32;
+        private System.Windows.Forms.ToolStripSeparator tlsSeparator03;
+        private System.Windows.Forms.ToolStripButton tlsFontSetting32;
+        private System.Windows.Forms.ToolStripButton tlsFontBig32;
+        private System.Windows.Forms.ToolStripButton tlsFontSmall32;
+        private System.Windows.Forms.ToolStripSeparator tlsSeparator04;
+        private System.Windows.Forms.ToolStripButton tlsCalendar32;
+        private System.Windows.Forms.ToolStripButton tlsPrevDay32;
+        private System.Windows.Forms.ToolStripButton tlsNextDay32;
+        private System.Windows.Forms.ToolStripButton tlsNewest32;
+        private System.Windows.Forms.ToolStripSeparator tlsSeparator05;
+        private System.Windows.Forms.ToolStripButton tlsArrowUp32;
+        private System.Windows.Forms.ToolStripButton tlsArrowDown32;
+        private System.Windows.Forms.ToolStripButton tlsArrowLeft32;
+        private System.Windows.Forms.ToolStripButton tlsArrowRight32;
+        private System.Windows.Forms.ToolStripSeparator tlsSeparator06;
+        private System.Windows.Forms.ToolStripButton tlsFourPrice32;
+        private System.Windows.Forms.ToolStripButton tlsSaya32;
+        private System.Windows.Forms.ToolStripButton tlsVolume32;
+        private System.Windows.Forms.ToolStripButton tlsOpenInterest32;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator8;
+        private System.Windows.Forms.ToolStripButton tlsChart32;
+        private System.Windows.Forms.ToolStripButton tlsNonTimeSeriese32;
+        private System.Windows.Forms.ToolStripButton tlsSayaChart32;
+        private System.Windows.Forms.ToolStripSeparator tlsSeparator07;
+        private System.Windows.Forms.ToolStripButton tlsSetting32;
+        public System.Windows.Forms.ToolStrip tspMainToolbar16;
+        private System.Windows.Forms.ToolStripButton tlsPrint16;
+        private System.Windows.Forms.ToolStripButton tlsPrintPreview16;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
+        private System.Windows.Forms.ToolStripButton tlsRegistPrint16;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
+        private System.Windows.Forms.ToolStripButton tlsCopy16;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
+        private System.Windows.Forms.ToolStripButton tlsFontSetting16;
+        private System.Windows.Forms.ToolStripButton tlsFontBig16;
+        private System.Windows.Forms.ToolStripButton tlsFontSmall16;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
+        private System.Windows.Forms.ToolStripButton tlsCalendar16;
+        private System.Windows.Forms.ToolStripButton tlsPrevDay16;
+        private System.Windows.Forms.ToolStripButton tlsNextDay16;
+        private System.Windows.Forms.ToolStripButton tlsNewest16;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator5;
+        private System.Windows.Forms.ToolStripButton tlsArrowUp16;
+        private System.Windows.Forms.ToolStripButton tlsArrowDown16;
+        private System.Windows.Forms.ToolStripButton tlsArrowLeft16;
+        private System.Windows.Forms.ToolStripButton tlsArrowRight16;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator6;
+        private System.Windows.Forms.ToolStripButton tlsFourPrice16;
+        private System.Windows.Forms.ToolStripButton tlsSaya16;
+        private System.Windows.Forms.ToolStripButton tlsVolume16;
+        private System.Windows.Forms.ToolStripButton tlsOpenInterest16;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator9;
+        private System.Windows.Forms.ToolStripButton tlsChart16;
+        private System.Windows.Forms.ToolStripButton tlsNonTimeSeriese16;
+        private System.Windows.Forms.ToolStripButton tlsSayaChart16;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator7;
+        private System.Windows.Forms.ToolStripButton tlsSetting16;
+        public System.Windows.Forms.Panel pnlWsBase;
+        private System.Windows.Forms.Label lblMessage;
+        private System.Windows.Forms.Label lblSymbolCount;
+        public zenlezo.TabControlEx tabWorkSpace;
     }
 }
