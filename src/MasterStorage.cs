@@ -735,6 +735,16 @@ namespace zenlezo
             // master and colour settings are read.
             login_datetime = DateTime.Now;
 
+            // 再サインイン時は前回のマスタを残さない
+            lstMstExc.Clear();
+            lstMstGccd.Clear();
+            lstRefType.Clear();
+            mstUsrAlt.Clear();
+            dicMstRefcd.Clear();
+            dicMstLtrl.Clear();
+            dicMstDlvm.Clear();
+            dicMstBcal.Clear();
+
             // 取引所情報を取得
             Log4e.inf("起動", "取引所マスタの取得開始");
             if (!RequestMstExc())
@@ -837,6 +847,81 @@ namespace zenlezo
                 return false;
             }
             Log4e.inf("起動", "照会コード区分情報の取得終了");
+
+            // ティッカーマスタを取得
+            Log4e.inf("起動", "ティッカーマスタの取得開始");
+            if (!RequestTickerMst())
+            {
+                return false;
+            }
+            Log4e.inf("起動", "ティッカーマスタの取得終了");
+
+            return true;
+        }
+
+        /// <summary>
+        /// ティッカーマスタ（銘柄 "CX"/"FX"、ヘッダー "CX-HEADER"/"FX-HEADER-R"/"FX-HEADER"）の取得
+        /// 行は B,キー,gccd,gcname,refcd,refname,tbltyp または H,キー,refcd,refname
+        /// </summary>
+        /// <returns></returns>
+        private bool RequestTickerMst()
+        {
+            try
+            {
+                // 画面表示
+                Program.loginDlg.ShowProgressMsg("マスタ取得中（ティッカー）...");
+
+                // 送信データを作成
+                ConcurrentDictionary<string, string> SendDatas = new ConcurrentDictionary<string, string>();
+                SendDatas.TryAdd("DataType", "GTI");
+                SendDatas.TryAdd("UserCode", encrypt_userid);
+                SendDatas.TryAdd("Password", encrypt_password);
+
+                HttpRequest request = new HttpRequest();
+                if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
+                {
+                    List<string> responsLines = request.GetResult();
+                    string[] retkeys = null;
+                    if (!request.CheckHeader(responsLines.First(), "RTI", ref retkeys))
+                    {
+                        Log4e.err("ティッカーマスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
+                        MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return false;
+                    }
+                    dicTickerBrand.Clear();
+                    dicTickerHeader.Clear();
+                    foreach (string responsLine in responsLines.Skip(1))
+                    {
+                        string[] broken = responsLine.Split(',');
+                        if (broken[0] == "H")
+                        {
+                            dicTickerHeader.GetOrAdd(broken[1], k => new List<TickerHeader>())
+                                .Add(new TickerHeader { refcd = broken[2], refname = broken[3] });
+                        }
+                        else
+                        {
+                            dicTickerBrand.GetOrAdd(broken[1], k => new List<TickerBrand>())
+                                .Add(new TickerBrand { gccd = broken[2], gcname = broken[3], refcd = broken[4], refname = broken[5], tbltyp = broken[6][0] });
+                        }
+                    }
+                }
+                else
+                {
+                    //マスタ情報の取得に失敗しました。
+                    Log4e.err("ティッカーマスタ", string.Format("取得エラー({0})", request.GetException()));
+                    MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return false;
+                }
+            }
+            catch (Exception ex)
+            {
+                Log4e.err("ティッカーマスタ", $"取得エラー({ex.Message})");
+                MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
+
+                // メール送信
+                Program.ShowError(ex, "ティッカーマスタ取得エラー");
+                return false;
+            }
 
             return true;
         }
@@ -2428,7 +2513,7 @@ namespace zenlezo
                 StringBuilder sb = new StringBuilder();
 
                 // 送信データを作成
-                foreach (UserRgb rgb in GetUserRgbTrgUser(userid))
+                foreach (UserRgb rgb in GetUserRgbTrgUser(colorid))
                 {
                     string temp = string.Format("{0}\t{1}", rgb.datatype, (int)rgb.detailtype);
                     sb.Append(temp);
