@@ -497,12 +497,12 @@ namespace zenlezo {
                 case GUIDE.VERT:
                     parent.point[0].X = parent.point[1].X = point;
                     parent.point[0].Y = 0;
-                    parent.point[0].Y = parent.ClientSize.Height;
+                    parent.point[1].Y = parent.ClientSize.Height;
                     break;
                 case GUIDE.HORZ:
                     parent.point[0].Y = parent.point[1].Y = point;
                     parent.point[0].X = 0;
-                    parent.point[0].X = parent.ClientSize.Width;
+                    parent.point[1].X = parent.ClientSize.Width;
                     break;
             }
             parent.Refresh();

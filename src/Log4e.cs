@@ -38,8 +38,7 @@ namespace zenlezo
 
                 foreach (Object obj in objs)
                 {
-                    // A null element in the arguments throws here, before anything is written.
-                    logstr += "\t" + obj.ToString();
+                    logstr += "\t" + obj?.ToString();
                 }
             }
 

@@ -75,9 +75,17 @@ namespace zenlezo
 
             lblMacIEVer.Text = GetIEVersion();
 
-            RegistryKey rKey = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DESCRIPTION\System\CentralProcessor\0", false);
-            lblMacCPU.Text = (string)rKey.GetValue("ProcessorNameString");
-            rKey.Close();
+            // GetIEVersion と同様、取得できない環境（キー・WMIなし）では空欄のまま
+            try
+            {
+                RegistryKey rKey = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DESCRIPTION\System\CentralProcessor\0", false);
+                lblMacCPU.Text = (string)rKey.GetValue("ProcessorNameString");
+                rKey.Close();
+            }
+            catch (Exception ex)
+            {
+                Log4e.dbg("CPU情報", ex.Message);
+            }
 
             foreach (var drive in DriveInfo.GetDrives())
             {
@@ -90,12 +98,19 @@ namespace zenlezo
                 }
             }
 
-            foreach (var obj in new ManagementClass("Win32_OperatingSystem").GetInstances())
+            try
             {
-                // TotalVisibleMemorySize is in kilobytes, so two divisions give GB: 16,777,216 KB
-                // shows as "16.0 GB". If several instances are returned, the last one wins.
-                lblMacMEM.Text = (double.Parse(obj["TotalVisibleMemorySize"].ToString()) / 1024 / 1024).ToString("#,##0.0") + " GB";
-                lblMacOSVer2.Text = obj["Caption"].ToString();
+                foreach (var obj in new ManagementClass("Win32_OperatingSystem").GetInstances())
+                {
+                    // TotalVisibleMemorySize is in kilobytes, so two divisions give GB: 16,777,216 KB
+                    // shows as "16.0 GB". If several instances are returned, the last one wins.
+                    lblMacMEM.Text = (double.Parse(obj["TotalVisibleMemorySize"].ToString()) / 1024 / 1024).ToString("#,##0.0") + " GB";
+                    lblMacOSVer2.Text = obj["Caption"].ToString();
+                }
+            }
+            catch (Exception ex)
+            {
+                Log4e.dbg("OS情報", ex.Message);
             }
 
             foreach (var ipaddress in Dns.GetHostAddresses(Dns.GetHostName()))

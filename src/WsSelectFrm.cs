@@ -80,9 +80,10 @@ namespace zenlezo
                     }
                 }
                 
-                if (i == -1 && 12 <= lbxWorkspace.Items.Count)
+                int max = Program.masterStorage.serverInfo.WORKSPACEMAX;
+                if (i == -1 && max <= lbxWorkspace.Items.Count)
                 {
-                    MessageBox.Show(this, "サーバーに保存可能なワークスペースは20個迄です。", "ワークスペース数オーバー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    MessageBox.Show(this, string.Format("サーバーに保存可能なワークスペースは{0}個迄です。", max), "ワークスペース数オーバー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
 

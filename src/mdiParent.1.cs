@@ -122,7 +122,13 @@ namespace zenlezo
             PrintCtrl.Instance.Init(this);
 
             this.MdiChildActivate += (s, e) => DispRequestCount();
+            // 自動調整のガイドラインはMDIクライアント上に描く
+            foreach (MdiClient client in this.Controls.OfType<MdiClient>())
+            {
+                client.Paint += MdiClient_Paint;
+            }
             Application.Idle += mdiParent_Idle;
+            this.Shown += mdiParent_Shown;
 
             AddFirstWorkSpace();
         }
@@ -148,6 +154,27 @@ namespace zenlezo
             }
             normalBounds = this.Bounds;
             DispRequestCount();
+        }
+
+        /// <summary>ログイン時に指定されたら前回終了時のワークスペースを開く</summary>
+        private void mdiParent_Shown(object sender, EventArgs e)
+        {
+            if (Program.masterStorage.useFinishedWorkspace
+                && File.Exists(Commons.GetWorkspacePath() + Commons.WINDOW_SAVE_FILE))
+            {
+                RestoreWindow(true);
+            }
+        }
+
+        /// <summary>自動調整のガイドライン</summary>
+        private void MdiClient_Paint(object sender, PaintEventArgs e)
+        {
+            if (point[0].X < 0 && point[0].Y < 0 && point[1].X < 0 && point[1].Y < 0) return;
+            using (Pen pen = new Pen(Color.Red, 2))
+            {
+                pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
+                e.Graphics.DrawLine(pen, point[0], point[1]);
+            }
         }
 
         private void mdiParent_Move(object sender, EventArgs e)
