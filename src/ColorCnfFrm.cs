@@ -26,10 +26,10 @@ namespace zenlezo
 
         private void ColorCnfFrm_Load(object sender, EventArgs e)
         {
-            // 利用者自身の色設定を編集する
+            // 使用中の色設定を編集する
             try
             {
-                rgbList = Program.masterStorage.GetUserRgbTrgUser(Program.masterStorage.userid);
+                rgbList = Program.masterStorage.GetUserRgbTrgUser(Program.masterStorage.mstUsrId.colorid);
             }
             catch (Exception ex)
             {
@@ -76,11 +76,10 @@ namespace zenlezo
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            if (!Program.masterStorage.UpdateServerUserRgb(Program.masterStorage.userid))
+            if (!Program.masterStorage.UpdateServerUserRgb(Program.masterStorage.mstUsrId.colorid))
             {
                 return;
             }
-            Program.masterStorage.mstUsrId.colorid = Program.masterStorage.userid;
             // 各画面に色変更を通知
             Program.mctrl.RaiseSetColor(this);
             this.DialogResult = DialogResult.OK;
