@@ -72,7 +72,7 @@ namespace zenlezo
                         if (isLiteral)
                         {
                             // リテラル
-                            var mstLtrl = Program.masterStorage.dicMstLtrl[refCd];
+                            Program.masterStorage.dicMstLtrl.TryGetValue(refCd, out var mstLtrl);
                             if (string.IsNullOrEmpty(mstLtrl.refcd) || (!mstLtrl.valid))
                             {
                                 // リテラル銘柄が存在しない場合
@@ -332,11 +332,16 @@ namespace zenlezo
             var orgSet = new List<IPrintItemSetting>();
             printDefDic.TryGetValue(name, out orgSet);
             // 変更の場合は変更前の印刷名でリストあること 新規で同じ名前のリストはあってはならない
-            if ((orgSet != null) && (m_orgPItemSetName == ""))
+            if ((orgSet != null) && (name != m_orgPItemSetName))
             {
                 // 重複している場合は確認メッセージを出して、OKなら上書きにします。
                 if (MessageBox.Show(string.Format("「{0}」は既に登録されていますが、上書きしますか？", name), "リストの保存", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                 { return false; }
+                // 名前変更で別の登録を上書きする場合は、その行を消す
+                if (m_orgPItemSetName != "")
+                {
+                    registListBox.Items.Remove(name);
+                }
             }
 
             // 古い登録情報を削除
@@ -381,6 +386,7 @@ namespace zenlezo
 
             m_changeFlg = true;
             ok_btn.Enabled = true;
+            edit_btn.Enabled = true;
             del_btn.Enabled = true;
             apply_btn.Enabled = true;
 

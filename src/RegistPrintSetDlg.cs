@@ -29,8 +29,8 @@ namespace zenlezo
             this.registName.Text = selname;
             if (pageItems != null)
             {
-                // Until a move replaces it with a copy, the caller's list is edited in place.
-                this.pageItems = pageItems;
+                // 編集はコピーに行い、保存したときだけ呼び出し元の登録を置き換える
+                this.pageItems = new List<IPrintItemSetting>(pageItems);
                 pageItemListView.BeginUpdate();
                 foreach (IPrintItemSetting pageItem in pageItems)
                 {
@@ -277,7 +277,11 @@ namespace zenlezo
                 return;
             }
 
-            parent.updateRegistList(registName.Text, pageItems);
+            // 上書きを断られたときは画面を閉じない
+            if (!parent.updateRegistList(registName.Text, pageItems))
+            {
+                return;
+            }
             Close();
         }
 
