@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using DataStorage;
-using Master;
-using MasterStorage;
+using static zenlezo.DataStorage;
+using static zenlezo.Master;
+using static zenlezo.MasterStorage;
 using System.Threading;
 using Steema.TeeChart.Tools;
 using Steema.TeeChart.Drawing;
@@ -12,10 +12,9 @@ using Steema.TeeChart.Themes;
 using Steema.TeeChart.Events;
 using Steema.TeeChart.Styles;
 using Steema.TeeChart;
-using Steema.TeeChart.Axis;
 using System.Linq;
 using System.Threading.Tasks;
-using CommManage;
+using static zenlezo.CommManage;
 
 namespace zenlezo
 {

@@ -5,13 +5,13 @@ using Steema.TeeChart;
 using Steema.TeeChart.Drawing;
 using Steema.TeeChart.Styles;
 using Steema.TeeChart.Tools;
-using DataStorage;
+using static zenlezo.DataStorage;
 using System.Drawing.Drawing2D;
 using System.Threading;
-using Master;
-using CommManage;
+using static zenlezo.Master;
+using static zenlezo.CommManage;
 using System.Windows.Forms;
-using MasterStorage;
+using static zenlezo.MasterStorage;
 
 namespace zenlezo
 {
@@ -511,7 +511,7 @@ namespace zenlezo
             try
             {
                 // Picks the decimal-place setting of the symbol the tick belongs to.
-                int dispdcm = Commons.DispDecpList[mainFlg == true ? mstRefcd.dispdecp : mstRefcdSub.dispdecp];
+                decimal dispdcm = Commons.DispDecpList[mainFlg == true ? mstRefcd.dispdecp : mstRefcdSub.dispdecp];
                 CHART_DATA tmpChart;
                 decimal dispdcmcnt = 1;
                 if (mainFlg)

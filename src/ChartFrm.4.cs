@@ -1,4 +1,3 @@
-using Msg;
 using Steema.TeeChart.Drawing;
 using Steema.TeeChart.Editors;
 using Steema.TeeChart.Styles;
@@ -264,7 +263,7 @@ namespace zenlezo
                         if (!string.IsNullOrEmpty(stockInfoList[0].Option3))
                         {
                             // 値幅の初期設定を作成
-                            ashiName = zenlezo.Commons.GetPAFAmtInit(mstRefcd, stockInfoList[0].DeliveryMonth, frmInf.DataCnt.Key, out format);
+                            ashiName = zenlezo.Commons.GetPAFAmtInit(mstRefcd, stockInfoList[0].DeliveryMonth, frmInf.DataCnt.Key, ref format);
                             // The name and the width are replaced together, and only when the
                             // default computed for the new timeframe differs from the stored value
                             // as text.
@@ -281,7 +280,7 @@ namespace zenlezo
                         if (!string.IsNullOrEmpty(stockInfoList[0].Option2))
                         {
                             // 値幅の初期設定を作成
-                            ashiName = zenlezo.Commons.GetRenkoAmtInit(mstRefcd, stockInfoList[0].DeliveryMonth, frmInf.DataCnt.Key, out format);
+                            ashiName = zenlezo.Commons.GetRenkoAmtInit(mstRefcd, stockInfoList[0].DeliveryMonth, frmInf.DataCnt.Key, ref format);
                             if (format.ToString() != stockInfoList[0].Option2)
                             {
                                 stockInfoList[0].Option1 = ashiName;
@@ -295,7 +294,7 @@ namespace zenlezo
                         if (!string.IsNullOrEmpty(stockInfoList[0].Option2))
                         {
                             // 転換の初期設定を作成
-                            ashiName = zenlezo.Commons.GetKagiAmtInit(mstRefcd, stockInfoList[0].DeliveryMonth, frmInf.DataCnt.Key, out format);
+                            ashiName = zenlezo.Commons.GetKagiAmtInit(mstRefcd, stockInfoList[0].DeliveryMonth, frmInf.DataCnt.Key, ref format);
                             if (format.ToString() != stockInfoList[0].Option2)
                             {
                                 stockInfoList[0].Option1 = ashiName;
@@ -363,8 +362,8 @@ namespace zenlezo
                 // rebuilds its main series for the new style.
                 if (frmInf.FunctionInfo.ChartTypeNm == "サヤチャート" && frmInf.FunctionInfo.DispStyle != "rbStyleSayaCandle")
                 {
-                    (mainSeries as Candle).Style = frmInf.Asi;
-                    SAYAInf.candle.Style = frmInf.Asi;
+                    (mainSeries as Candle).Style = (CandleStyles)frmInf.Asi;
+                    SAYAInf.candle.Style = (CandleStyles)frmInf.Asi;
                     // Line style uses round pen caps so joints look continuous. Every other style
                     // switches back to flat caps.
                     if (frmInf.Asi == Chartinf.AsiType.line)

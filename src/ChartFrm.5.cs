@@ -11,7 +11,7 @@ using Steema.TeeChart.Tools;
 using Steema.TeeChart.Styles;
 using Steema.TeeChart.Drawing;
 
-using Master;
+using static zenlezo.Master;
 
 namespace zenlezo
 {

@@ -1,6 +1,6 @@
 using Steema.TeeChart;
 using Steema.TeeChart.Styles;
-using Steema.TeeChart.Styles.PointFigure;
+using static Steema.TeeChart.Styles.PointFigure;
 using System;
 using System.Drawing;
 using System.Linq;

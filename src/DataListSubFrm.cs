@@ -689,6 +689,14 @@ namespace zenlezo
 		}
 
 		/// <summary>
+		/// 印刷フォント判定用の見本文字列（ヘッダの最も長い行）
+		/// </summary>
+		public string GetSampleStr()
+		{
+			return ((ChartFrm)Owner).HeaderStr4P(true).Split('\n').OrderByDescending(x => x.Length).FirstOrDefault() ?? "";
+		}
+
+		/// <summary>
 		/// ヘッダ部印刷
 		/// </summary>
 		/// <param name="e"></param>

@@ -1,4 +1,4 @@
-using Master;
+using static zenlezo.Master;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -275,7 +275,7 @@ namespace zenlezo
 		}
 
 		// システムバインド系
-		public static void Init( ref ComboBox stockType, Master.StockSelectInfo info)
+		public static void Init( ref ComboBox stockType, Master.StockSelectInfo info = null)
 		{
 			stockType.ValueMember    = "Key";
 			stockType.DisplayMember  = "Value";
@@ -289,7 +289,7 @@ namespace zenlezo
 			}
 		}
 
-		public static ListBox StockTypeChange( ComboBox stockType, ListBox listStock, ref ComboBox dataTypeGen, Master.StockSelectInfo info, bool is4print = false)
+		public static ListBox StockTypeChange( ComboBox stockType, ListBox listStock, ref ComboBox dataTypeGen, Master.StockSelectInfo info = null, bool is4print = false)
 		{
 			Master.KeyValue<string, string> sel = (Master.KeyValue<string, string>)stockType.SelectedItem;
 			listStock.DataSource = null;
@@ -325,7 +325,7 @@ namespace zenlezo
 
 		}
 
-		public static void Dlvminfo( ComboBox stockType, ListBox listStock, ref ComboBox dataTypeGen, Master.StockSelectInfo info,bool isLimitType = false)
+		public static void Dlvminfo( ComboBox stockType, ListBox listStock, ref ComboBox dataTypeGen, Master.StockSelectInfo info = null,bool isLimitType = false)
 		{
 			dataTypeGen.DataSource = null;
 			dataTypeGen.ValueMember    = "Key";
@@ -458,7 +458,7 @@ namespace zenlezo
 		}
 
 
-		public static void SetDateSpan(MasterStorage.MstRefcd mstRef, string dataTypeGen, string chttyp, ref CheckBox cbDateSet, ref DateTimePicker dateTimeStart, ref DateTimePicker dateTimeEnd, Master.StockSelectInfo info)
+		public static void SetDateSpan(MasterStorage.MstRefcd mstRef, string dataTypeGen, string chttyp, ref CheckBox cbDateSet, ref DateTimePicker dateTimeStart, ref DateTimePicker dateTimeEnd, Master.StockSelectInfo info = null)
 		{
 
 			// A saved span is restored as is, and no server request is made.

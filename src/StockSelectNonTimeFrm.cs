@@ -239,7 +239,7 @@ namespace zenlezo {
             MasterStorage.MstRefcd tmpMstRefcd = (MasterStorage.MstRefcd)this.ListStock.SelectedItem;
             if( ListStock.Items.Count != 0 ) {
                 // The raw SelectedValue is passed here, not its string form.
-                StockSelectFrm.SetDateSpanOut( (this.ListStock.SelectedItem as MasterStorage.MstRefcd).refcd, cbDataTypeGen.SelectedValue, ref this.dateStart, ref this.dateEnd );
+                StockSelectFrm.SetDateSpanOut( ((MasterStorage.MstRefcd)this.ListStock.SelectedItem).refcd, cbDataTypeGen.SelectedValue, ref this.dateStart, ref this.dateEnd );
             }
             this.txtPAFAmt.Text = GetPAFAmtInit( tmpMstRefcd, this.cbDataTypeGen.SelectedValue.ToString(), this.Chttyp, ref this.PafMin );
             this.txtRenkoAmt.Text = GetRenkoAmtInit( tmpMstRefcd, this.cbDataTypeGen.SelectedValue.ToString(), this.Chttyp, ref this.RenkoMin );

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Master;
-using MasterStorage;
+using static zenlezo.Master;
+using static zenlezo.MasterStorage;
 
 
 namespace zenlezo

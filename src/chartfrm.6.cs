@@ -17,7 +17,6 @@ using Cursors = System.Windows.Forms.Cursors;
 using DrawingPoint = System.Drawing.Point;
 
 using zenlezo.Properties;
-using zenlezo.model;
 using Steema.TeeChart.Tools;
 using Steema.TeeChart.Drawing;
 using Steema.TeeChart;
@@ -649,9 +648,8 @@ namespace zenlezo
                         g.Font.Size = alertFont.Size;
                         int x = chartPnl.Axes.Bottom.IStartPos;
                         // The caption sits one text line above the alert line, and is pushed down
-                        // to 0 if that would go off the top. The value is cast to int before the
-                        // pixel position is computed, so fractional prices are truncated.
-                        int y = mainSeries.CalcYPosValue((int)tmp.Value) - (int)g.TextHeight("A");
+                        // to 0 if that would go off the top.
+                        int y = mainSeries.CalcYPosValue(tmp.Value) - (int)g.TextHeight("A");
                         if(0 > y)
                         {
                             y = 0;

@@ -1,0 +1,430 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Steema.TeeChart;
+using Steema.TeeChart.Drawing;
+using Steema.TeeChart.Styles;
+using Steema.TeeChart.Tools;
+using static zenlezo.DataStorage;
+using static zenlezo.Master;
+
+namespace zenlezo
+{
+    /// <summary>
+    /// チャートフォーム（チャートプラス・指標・非時系列・サヤチャート）
+    /// </summary>
+    public partial class ChartFrm : EpForm
+    {
+        /// <summary>チャートプラス・指標の計算に使う足データ</summary>
+        internal List<CHART_DATA> CalcData
+        {
+            get { return frmInf.FunctionInfo.DispStyle == "rbStyleSayaCandle" ? viewVolumeDataSaya : viewVolumeData; }
+        }
+
+        #region チャートプラス
+        /// <summary>
+        /// チャートプラス（主チャートに重ねる線）を作る
+        /// </summary>
+        private void SetMainSubChart(string title, Chartinf inf)
+        {
+            if (CPInf is ChartCalc old)
+            {
+                foreach (Series s in old.lines) chartPnl.Series.Remove(s);
+            }
+            CPInf = null;
+            string rb = cpParam == null ? "" : cpParam.rbName ?? "";
+            ChartCalc calc;
+            switch (rb)
+            {
+                case "rbIchi": calc = new Itimoku(cpParam); break;
+                case "rbPara": calc = new Parabolic(cpParam); break;
+                case "rbPriVol":
+                    CPInf = new PriceVolume();
+                    return;
+                case "":
+                case "rbNone":
+                    return;
+                default: calc = new MovingAverage(cpParam); break;
+            }
+
+            for (int k = 0; k < cpParam.chartPlusLine.Count; k++)
+            {
+                Series s = rb == "rbPara" ? (Series)new Points() : new FastLine();
+                s.Title = title + rb + (k + 1);
+                Color col = cpParam.chartPlusLine[k].LineColor;
+                if (s is FastLine line)
+                {
+                    line.LinePen.Color = col;
+                    line.LinePen.Width = Math.Max(1, Master.GetRgbLineWidth(cpParam.chartPlusLine[k].DetailTypeNo, cpParam.chartPlusLine[k].TagNm));
+                }
+                if (s is Points pt)
+                {
+                    pt.Pointer.Style = PointerStyles.Circle;
+                    pt.Pointer.Color = col;
+                }
+                s.Color = col;
+                chartPnl.Series.Add(s);
+                calc.lines.Add(s);
+            }
+            if (rb == "rbPara") foreach (Series s in calc.lines) s.Title = rb;
+            calc.Calc(CalcData);
+            CPInf = calc;
+        }
+
+        /// <summary>
+        /// チャートプラス設定画面の結果
+        /// </summary>
+        internal void SetChartPlus(ChartPlusParam param)
+        {
+            cpParam = param;
+            SetMainChart(stockInfoList[0].DispStyle, frmInf);
+            SetMargin(true);
+            chartPnl.Invalidate();
+        }
+
+        /// <summary>
+        /// 価格帯別出来高（表示範囲の足の出来高を価格帯に集計）
+        /// </summary>
+        internal List<KeyValuePair<double, double>> GetPriceVolume(int count)
+        {
+            var res = new List<KeyValuePair<double, double>>();
+            var data = CalcData;
+            double min = chartPnl.Axes.Left.Minimum, max = chartPnl.Axes.Left.Maximum;
+            if (data.Count == 0 || max <= min) return res;
+            double step = (max - min) / count;
+            var sum = new double[count];
+            for (int i = Math.Max(0, PosMin); i <= PosMax && i < data.Count; i++)
+            {
+                if (data[i].volume <= 0) continue;
+                int b = (int)((data[i].close - min) / step);
+                if (b >= 0 && b < count) sum[b] += data[i].volume;
+            }
+            for (int b = 0; b < count; b++) res.Add(new KeyValuePair<double, double>(min + step * b, sum[b]));
+            return res;
+        }
+
+        /// <summary>
+        /// 価格帯別出来高の描画（価格軸の左側に横棒）
+        /// </summary>
+        private void SetPriVolRect(Graphics3D g)
+        {
+            chartPnl.Axes.Top.Visible = false;
+            PriceVolume pv = CPInf as PriceVolume;
+            if (pv == null || pv.bands.Count < 2) return;
+            double maxVol = pv.bands.Max(x => x.Value);
+            if (maxVol <= 0) return;
+            int left = chartPnl.Axes.Bottom.IStartPos;
+            int width = (chartPnl.Axes.Bottom.IEndPos - left) / 3;
+            double step = pv.bands[1].Key - pv.bands[0].Key;
+            Color col = cpParam.chartPlusLine.Count > 0 ? cpParam.chartPlusLine[0].LineColor : Color.SteelBlue;
+            using (var b = new SolidBrush(Color.FromArgb(90, col)))
+            {
+                foreach (var band in pv.bands)
+                {
+                    int y0 = chartPnl.Axes.Left.CalcPosValue(band.Key + step);
+                    int y1 = chartPnl.Axes.Left.CalcPosValue(band.Key);
+                    int w = (int)(width * band.Value / maxVol);
+                    if (w > 0) g.Graphics.FillRectangle(b, left, Math.Min(y0, y1), w, Math.Max(1, Math.Abs(y1 - y0) - 1));
+                }
+            }
+        }
+        #endregion
+
+        #region 指標
+        /// <summary>
+        /// 指標（上段・下段）のカスタム軸とシリーズを作る
+        /// </summary>
+        private void SetIndicator()
+        {
+            foreach (object old in new[] { indicator1, indicator2 })
+            {
+                if (old is ChartCalc c)
+                {
+                    foreach (Series s in c.lines) chartPnl.Series.Remove(s);
+                }
+            }
+            chartPnl.Axes.Custom.Clear();
+            indicator1 = null;
+            indicator2 = null;
+            if (frmInf.FunctionInfo.ChartTypeNm == "非時系列") return;
+            // 指標を出さないサヤチャートの表示スタイル
+            if (frmInf.FunctionInfo.ChartTypeNm == "サヤチャート" && frmInf.FunctionInfo.DispStyle != "rbStyleSayaCandle") return;
+            indicator1 = CreateIndicator(indParam1);
+            indicator2 = CreateIndicator(indParam2);
+        }
+
+        private ChartCalc CreateIndicator(IndicatorParam p)
+        {
+            if (p == null || !p.dispChk || string.IsNullOrEmpty(p.rbName) || p.rbName.Length < 5) return null;
+            string kind = p.rbName.Substring(2, p.rbName.Length - 4);
+            ChartCalc calc;
+            switch (kind)
+            {
+                case "Vol": calc = new Dekidaka(); break;
+                case "OBV": calc = new OBV(); break;
+                case "VR": calc = new VR(p); break;
+                case "RCI": calc = new RCI(p); break;
+                default: calc = new Oscillator(p); break;
+            }
+            Axis axis = NewIndicatorAxis(p.rbName, false);
+            // 上下限が決まっている指標は目盛を固定（SetSubRangeView は目盛の最初と最後を範囲にする）
+            double[] items = kind == "RCI" ? new double[] { -100, 0, 100 }
+                           : kind == "RSI" || kind == "RSIS" || kind == "STKD" || kind == "STDSD" ? new double[] { 0, 30, 50, 70, 100 } : null;
+            if (items != null)
+            {
+                foreach (double v in items) axis.Labels.Items.Add(v, v.ToString("0"));
+            }
+
+            int count = kind == "Vol" ? 2 : kind == "OBV" || kind == "VR" ? 1 : Math.Max(1, p.indicatorLine.Count);
+            for (int k = 0; k < count; k++)
+            {
+                Series s;
+                if (kind == "Vol" && k == 0)
+                {
+                    s = new Volume();
+                }
+                else if (kind == "Vol")
+                {
+                    // 取組高は右側の軸
+                    if (!mstRefcd.oiflg) break;
+                    s = new FastLine();
+                    s.CustomVertAxis = NewIndicatorAxis(p.rbName, true);
+                }
+                else
+                {
+                    s = new FastLine();
+                }
+                s.Title = k == 0 ? p.rbName : (k + 1) + p.rbName;
+                if (s.CustomVertAxis == null) s.CustomVertAxis = axis;
+                if (k < p.indicatorLine.Count)
+                {
+                    var l = p.indicatorLine[k];
+                    s.Color = l.LineColor;
+                    int width = Master.GetRgbLineWidth(l.DetailTypeNo, l.TagNm);
+                    if (s is FastLine line) { line.LinePen.Color = l.LineColor; line.LinePen.Width = Math.Max(1, width); }
+                    if (s is Volume vol) vol.LinePen.Color = l.LineColor;
+                }
+                chartPnl.Series.Add(s);
+                calc.lines.Add(s);
+            }
+            calc.Calc(CalcData);
+            return calc;
+        }
+
+        private Axis NewIndicatorAxis(string rbName, bool otherSide)
+        {
+            Axis axis = new Axis(false, otherSide, chartPnl.Chart) { PositionUnits = PositionUnits.Pixels };
+            axis.Title.Text = rbName;
+            axis.Title.Visible = false;
+            axis.Labels.Font.Name = chartFont.Name;
+            axis.Labels.Font.Size = chartFont.Size;
+            axis.Labels.ValueFormat = "#,##0.##";
+            chartPnl.Axes.Custom.Add(axis);
+            return axis;
+        }
+
+        /// <summary>
+        /// 指標設定画面の結果
+        /// </summary>
+        internal void SetIndicatorParam(IndicatorParam param1, IndicatorParam param2)
+        {
+            indParam1 = param1;
+            indParam2 = param2;
+            SetIndicator();
+            SetColor(Program.masterStorage.GetUserRgbTrgData(Program.masterStorage.mstUsrId.colorid, "C"));
+            SetMargin(true);
+            chartPnl.Invalidate();
+        }
+        #endregion
+
+        #region 非時系列
+        /// <summary>
+        /// 非時系列の枠・線を足データから作る（新値足は足データを線に置き換える）
+        /// </summary>
+        private void SetNonTimeSet()
+        {
+            StockSelectInfo info = stockInfoList[0];
+            double v1 = ToDouble(info.Option1), v2 = ToDouble(info.Option2);
+            switch (frmInf.Asi)
+            {
+                case Chartinf.AsiType.paf:
+                    NONTIMEInf = new PnfSet(viewVolumeData, v2, Math.Max(1, v1));
+                    break;
+                case Chartinf.AsiType.renko:
+                    NONTIMEInf = new RenkoSet(viewVolumeData, v1);
+                    break;
+                case Chartinf.AsiType.kagi:
+                    NONTIMEInf = new KagiSet(viewVolumeData, v1);
+                    break;
+                case Chartinf.AsiType.shinne:
+                    ShinneSet shinne = new ShinneSet(viewVolumeData, (int)Math.Max(1, v1));
+                    NONTIMEInf = shinne;
+                    viewVolumeData = shinne.bars;
+                    break;
+            }
+        }
+
+        private static double ToDouble(string text)
+        {
+            double v;
+            return double.TryParse(text, out v) ? v : 0;
+        }
+
+        /// <summary>
+        /// 主シリーズに非時系列の枠の大きさを反映
+        /// </summary>
+        private void SetNonTimeSeries()
+        {
+            if (mainSeries is PointFigure pf && NONTIMEInf is PnfSet p)
+            {
+                pf.BoxSize = p.pnf.BoxSize;
+                pf.ReversalAmount = p.pnf.ReversalAmount;
+            }
+            else if (mainSeries is Renko rk && NONTIMEInf is RenkoSet r)
+            {
+                rk.BoxSize = r.renko.BoxSize;
+            }
+            else if (mainSeries is Kagi kg && NONTIMEInf is KagiSet k)
+            {
+                kg.ReversalAmount = k.kagi.ReversalAmount;
+            }
+        }
+
+        /// <summary>
+        /// 非時系列の日付軸の目盛位置（月が替わった枠・線）
+        /// </summary>
+        private Dictionary<int, string> NonTimeLabels()
+        {
+            var dates = new List<DateTime>();
+            if (NONTIMEInf is PnfSet p) dates = p.pnfList.Select(x => x.StartDate).ToList();
+            else if (NONTIMEInf is RenkoSet r) dates = r.renko.BoxLabels.Select(x => DateTime.FromOADate(x.BoxDate)).ToList();
+            else if (NONTIMEInf is KagiSet k) dates = k.GetBoxLabelList().Select(x => DateTime.FromOADate(x.BoxDate)).ToList();
+            else if (NONTIMEInf is ShinneSet s) dates = s.ShinneList;
+            var res = new Dictionary<int, string>();
+            for (int i = 0; i < dates.Count; i++)
+            {
+                if (i == 0 || dates[i].ToString("yyyyMM") != dates[i - 1].ToString("yyyyMM")) res[i] = dates[i].ToString("yy/MM");
+            }
+            return res;
+        }
+        #endregion
+
+        #region サヤチャート
+        /// <summary>
+        /// サヤデータ（両銘柄にある日付の差）を作る
+        /// </summary>
+        private void SetSayaData(string dispStyle)
+        {
+            var sub = new Dictionary<string, CHART_DATA>();
+            foreach (CHART_DATA d in viewVolumeDataSub) sub[d.datedisp] = d;
+            viewVolumeDataSaya = new List<CHART_DATA>();
+            sayaDateList = new SortedSet<string>();
+            foreach (CHART_DATA m in viewVolumeData)
+            {
+                CHART_DATA s;
+                if (!sub.TryGetValue(m.datedisp, out s) || sayaDateList.Contains(m.datedisp)) continue;
+                CHART_DATA saya = m;
+                saya.open = m.open - s.open;
+                saya.close = m.close - s.close;
+                saya.high = Math.Max(saya.open, saya.close);
+                saya.low = Math.Min(saya.open, saya.close);
+                viewVolumeDataSaya.Add(saya);
+                sayaDateList.Add(m.datedisp);
+            }
+        }
+
+        /// <summary>
+        /// サヤチャートのシリーズに値を入れる
+        /// </summary>
+        private void SetSayaChart(string dispStyle)
+        {
+            Candle main = mainSeries as Candle;
+            if (main == null) return;
+            if (SAYAInf != null && SAYAInf.candle != null) chartPnl.Series.Remove(SAYAInf.candle);
+            for (int i = chartPnl.Series.Count - 1; i >= 0; i--)
+            {
+                if (chartPnl.Series[i].Title == "rbStyleComboSayabo") chartPnl.Series.RemoveAt(i);
+            }
+            foreach (Axis a in chartPnl.Axes.Custom.Where(x => x.Title.Text == "rbStyleUpDnSub" || x.Title.Text == "rbStyleComboSayabo").ToList())
+            {
+                chartPnl.Axes.Custom.Remove(a);
+            }
+            SAYAInf = new SayaSet();
+            BottomLabels.Clear();
+            main.BeginUpdate();
+            main.Clear();
+            string bk = "";
+            if (dispStyle == "rbStyleSayaCandle")
+            {
+                for (int i = 0; i < viewVolumeDataSaya.Count; i++)
+                {
+                    CHART_DATA d = viewVolumeDataSaya[i];
+                    main.Add(i, d.open, d.high, d.low, d.close);
+                    Labelset(d.datedisp, frmInf.DataCnt, bk, i);
+                    bk = d.datedisp;
+                }
+                main.EndUpdate();
+                return;
+            }
+            var mainData = viewVolumeData.ToDictionary(x => x.datedisp, x => x, StringComparer.Ordinal);
+            var subData = new Dictionary<string, CHART_DATA>();
+            foreach (CHART_DATA d in viewVolumeDataSub) subData[d.datedisp] = d;
+            Candle sub = new Candle() { Title = dispStyle == "rbStyleUpDn" ? "rbStyleUpDnSub" : dispStyle + "Sub", Style = (CandleStyles)frmInf.Asi };
+            main.Style = (CandleStyles)frmInf.Asi;
+            if (dispStyle == "rbStyleUpDn")
+            {
+                Axis axis = new Axis(false, false, chartPnl.Chart) { PositionUnits = PositionUnits.Pixels };
+                axis.Title.Text = "rbStyleUpDnSub";
+                axis.Title.Visible = false;
+                chartPnl.Axes.Custom.Add(axis);
+                sub.CustomVertAxis = axis;
+            }
+            else
+            {
+                sub.VertAxis = VerticalAxis.Right;
+            }
+            Volume bo = null;
+            if (dispStyle == "rbStyleComboSaya")
+            {
+                // サヤを棒で下段に
+                Axis axis = new Axis(false, false, chartPnl.Chart) { PositionUnits = PositionUnits.Pixels };
+                axis.Title.Text = "rbStyleComboSayabo";
+                axis.Title.Visible = false;
+                chartPnl.Axes.Custom.Add(axis);
+                bo = new Volume() { Title = "rbStyleComboSayabo", Tag = RGBNo.RGB01, UseOrigin = true };
+                bo.CustomVertAxis = axis;
+                chartPnl.Series.Add(bo);
+            }
+            int idx = 0;
+            foreach (string date in sayaDateList)
+            {
+                CHART_DATA m = mainData[date], s = subData[date];
+                main.Add(idx, m.open, m.high, m.low, m.close);
+                sub.Add(idx, s.open, s.high, s.low, s.close);
+                if (bo != null) bo.Add(idx, m.close - s.close);
+                Labelset(date, frmInf.DataCnt, bk, idx);
+                bk = date;
+                idx++;
+            }
+            main.EndUpdate();
+            chartPnl.Series.Add(sub);
+            SAYAInf.candle = sub;
+        }
+
+        /// <summary>
+        /// リアルタイムの足の追加・更新をサヤチャートに反映（サヤを作り直す）
+        /// </summary>
+        private void SetSayaDataUpdate(string dispStyle, string dType, bool mainFlg, int idx, bool add)
+        {
+            SetSayaData(dispStyle);
+            SetSayaChart(dispStyle);
+            if (CPInf is ChartCalc cp) cp.Calc(CalcData);
+            foreach (object ind in new[] { indicator1, indicator2 })
+            {
+                if (ind is ChartCalc c) c.Calc(CalcData);
+            }
+        }
+        #endregion
+    }
+}
