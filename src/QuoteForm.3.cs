@@ -129,7 +129,7 @@ namespace zenlezo
             if (exchangeDraw == false)
             {
                 quoteUsdJpy = Program.dataStorage.quoteUsdJpy;
-                updateUsdJpy(quoteUsdJpy);
+                updateUsdJpy(quoteUsdJpy, false);
             }
 
             switch (mstRefcd.disptyp)
@@ -187,8 +187,8 @@ namespace zenlezo
                 {
                     g = Graphics.FromImage(hbuff);
 
-                    brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, CA.Q, CA.BASE, CA.HEADER));
-                    penborder = new Pen(GetColorByName(colorInfo, mstRefcd.refcd, CA.Q, CA.BASE, CA.BORDER));
+                    brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "HEADER"));
+                    penborder = new Pen(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "BORDER"));
 
                     string refname = mstRefcd.refname.Trim();
                     lblRefname.Text = refname;
@@ -332,7 +332,7 @@ namespace zenlezo
                     // 描画
                     g = Graphics.FromImage(dbuff);
 
-                    penborder = new Pen(GetColorByName(colorInfo, mstRefcd.refcd, CA.Q, CA.BASE, CA.BORDER));
+                    penborder = new Pen(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "BORDER"));
 
                     float linePos = baseX, x = baseX, fontPos, workX;
                     if (printg != null)
@@ -584,15 +584,15 @@ namespace zenlezo
                                 {
                                     case 0:
                                         s = "出来高";
-                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, CA.Q, CA.BASE, CA.HEADER));
+                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "HEADER"));
                                         break;
                                     case 8:
                                         s = EditPrice(mstRefcd.refcd, PTYPE.VOLINT, dispdecp, vol);
-                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, CA.Q, CA.BASE, CA.VOL));
+                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "VOL"));
                                         break;
                                     case 10:
                                         s = EditPrice(mstRefcd.refcd, PTYPE.VOLINT, dispdecp, pvol);
-                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, CA.Q, CA.BASE, CA.VOL));
+                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "VOL"));
                                         break;
                                     default:
                                         s = "";
@@ -605,15 +605,15 @@ namespace zenlezo
                                 {
                                     case 0:
                                         s = "出来高";
-                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, CA.Q, CA.BASE, CA.HEADER));
+                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "HEADER"));
                                         break;
                                     case 6:
                                         s = EditPrice(mstRefcd.refcd, PTYPE.VOLINT, dispdecp, vol);
-                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, CA.Q, CA.BASE, CA.VOL));
+                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "VOL"));
                                         break;
                                     case 8:
                                         s = EditPrice(mstRefcd.refcd, PTYPE.VOLINT, dispdecp, pvol);
-                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, CA.Q, CA.BASE, CA.VOL));
+                                        brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "VOL"));
                                         break;
                                     default:
                                         s = "";

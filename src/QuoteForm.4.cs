@@ -472,7 +472,7 @@ namespace zenlezo {
                             break;
                     }
                     // The draw info is keyed by the update's own refcd, dlvm and tdate.
-                    TDraw.DrawInfo di = new TDraw.DrawInfo(rt.refcd, rt.dlvm, rt.tdate, 0, qt, this.baseX, 2f, ud.items, row, col, ud.value, disp, -1, -1, -1, -1, ud.pm, ud.chg);
+                    TDraw.DrawInfo di = new TDraw.DrawInfo(rt.refcd, rt.dlvm, rt.tdate, 0, qt, baseX, 2f, ud.items, row, col, ud.value, disp, -1, -1, -1, -1, ud.pm, ud.chg);
                     di.SetRefname("");
                     // 色は反転色の文字色、反転色の背景色、ノーマル色の文字色、ノーマル色の背景色の順番で設定
                     Color[] ca = new Color[] { Color.FromArgb(ud.revFore), Color.FromArgb(ud.revBack), Color.FromArgb(ud.nrmFore), Color.FromArgb(ud.nrmBack) };

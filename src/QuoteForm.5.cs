@@ -6,8 +6,8 @@ namespace zenlezo
 	using System.Drawing;
 	using System.Linq;
 	using System.Threading.Tasks;
-	using MasterStorage;
-	using DataStorage;
+	using static zenlezo.MasterStorage;
+	using static zenlezo.DataStorage;
 
 	public partial class QuoteForm : EpForm, QuoteFormIf
 	{
@@ -103,7 +103,7 @@ namespace zenlezo
 				try { 
 					// The true argument draws the cell highlighted. Clear passes false to redraw
 					// it normally.
-					int l = TDraw.DrawCell(dbuff, commonFont, di, true);
+					TDraw.DrawCell(dbuff, commonFont, di, true);
 					pnlQuote.Invalidate();
 				}
 				catch (Exception ex)
@@ -138,7 +138,7 @@ namespace zenlezo
 			lock (lockDraw)
 			{
 				try { 
-					int l = TDraw.DrawCell(dbuff, commonFont, di, false);
+					TDraw.DrawCell(dbuff, commonFont, di, false);
 					pnlQuote.Invalidate();
 				}
 				catch (Exception ex)

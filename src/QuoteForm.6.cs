@@ -8,10 +8,7 @@ using System.Windows.Forms;
 using static zenlezo.Commons;
 using static zenlezo.DataStorage;
 using static zenlezo.MasterStorage;
-using static zenlezo.MessageFrm;
-using static zenlezo.MwUDP;
 using static zenlezo.Program;
-using static zenlezo.TimeSale;
 
 namespace zenlezo
 {

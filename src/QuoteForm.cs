@@ -7,20 +7,15 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
-using EpForm;
-
-using MainCtrl;
-
-using MasterStorage;
-
-using TDraw;
+using static zenlezo.MainCtrl;
+using static zenlezo.TDraw;
 
 namespace zenlezo
 {
     /// <summary>
     /// 相場表フォーム
     /// </summary>
-    public partial class QuoteForm : EpForm.EpForm, QuoteFormIf
+    public partial class QuoteForm : EpForm, QuoteFormIf
     {
 
         /// <summary>

@@ -381,9 +381,6 @@ namespace zenlezo
                         QuoteOtherForm quoteFrm = new QuoteOtherForm(parentForm, (int)Commons.DispType.LMT, mstRefcd.refcd, name.Substring(5));
                         quoteFrm.formIdent = mdiParent.FORM_IDENT.QUOTE_OTHER;
                         quoteFrm.Disposed += new EventHandler(parentForm.menuCtrl.clientDisposed);
-                        Program.mctrl.msgEventRealTickHandler += new MainCtrl.MsgEventRealTickHandler(quoteFrm.OnMsgEventRealTick);
-                        Program.mctrl.msgEventPastTickHandler += new MainCtrl.MsgEventPastTickHandler(quoteFrm.OnMsgEventPastTick);
-                        Program.mctrl.setColorHandler += new MainCtrl.SetColorHandler(quoteFrm.SetEventColor);
                         quoteFrm.nWorkSpace = parentForm.tabWorkSpace.SelectedIndex;
                         quoteFrm.nStartupNo = parentForm.currStartupNo++;
                         // Initial can close the form, for example when the symbol quota is

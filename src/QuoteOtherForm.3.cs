@@ -627,7 +627,7 @@ namespace zenlezo
                                             }
                                         }
                                     }
-                                    string drawstr = GetDrawText(dispType, j, listQuoteData[i], cdp, out brush);
+                                    string drawstr = GetDrawText(dispType, j, listQuoteData[i], cdp, ref brush);
                                     SizeF ds2 = Commons.GetTextSize(g, drawstr, this.commonFont);
                                     if (j == 0)
                                     {
@@ -675,7 +675,7 @@ namespace zenlezo
                                         height = ds.Height + 1;
                                         // The total line is added after the contract rows and
                                         // offset two pixels down, so it clears the rule above it.
-                                        string drawstr = GetDrawTextSum(dispType, table, listQuoteData, out brush);
+                                        string drawstr = GetDrawTextSum(dispType, table, listQuoteData, ref brush);
                                         SizeF ds2 = Commons.GetTextSize(g, drawstr, this.commonFont);
                                         float offsetW = TDraw.GetDrawXPos(qt.alignment, ds.Width, ds2.Width);
                                         g.DrawString(drawstr, this.commonFont, brush, x + offsetW, y + 2);
@@ -732,7 +732,7 @@ namespace zenlezo
             // table.
             int vmax = 1;
             long tm  = 0;
-            TDraw.DrawInfo di = new TDraw.DrawInfo(qdata.refcd, qdata.dlvm, qdata.tdate, 1, TypeList, baseX, 2.0f, 0, wmax, vmax, tm);
+            TDraw.DrawInfo di = new TDraw.DrawInfo(qdata.refcd, qdata.dlvm, qdata.tdate, 1, TypeList, baseX, 2.0f, 0, wmax, vmax, tm, "", -1, -1);
             if (printg != null)
             {
                 // When printing, the table origin moves to the print position. On screen the
@@ -905,9 +905,7 @@ namespace zenlezo
                             break;
                         // CHG
                         case 1:
-                            // The open-interest change cell is coloured from the volume figures,
-                            // not from openint and poi.
-                            brush = Commons.CretaeChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.volume, qdata.volume, qdata.pvol, qdata.pvol);
+                            brush = Commons.CretaeChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.openint, qdata.openint, qdata.poi, qdata.poi);
                             break;
                         // TIME
                         case 3:

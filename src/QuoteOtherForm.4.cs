@@ -1,6 +1,6 @@
-using DataStorage;
+using static zenlezo.DataStorage;
 using zenlezo.Properties;
-using MasterStorage;
+using static zenlezo.MasterStorage;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using static TDraw;
+using static zenlezo.TDraw;
 
 namespace zenlezo
 {

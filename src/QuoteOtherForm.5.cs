@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using static zenlezo.DataStorage;
 using static zenlezo.TDraw;
 using static zenlezo.MasterStorage;
-using static zenlezo.zenleZo;
 using static zenlezo.QuoteOtherForm;
 namespace zenlezo
 {
@@ -179,8 +178,7 @@ namespace zenlezo
                         SetUpdateData(OTHER_ITEMS.DEAL_HIGH, rt.high, subData.high, -1, rt.highcd, 0, 5);
                         SetUpdateData(OTHER_ITEMS.DEAL_HIGH_DATE, long.Parse(rt.tdate), -1, -1, ' ', 1, 5);
                     }
-                    // The guard tests rt.high for usability but compares rt.low.
-                    if (Commons.EnableValue(mstRefcd.refcd, Commons.PTYPE.PRICE, rt.high) && subData.minprice > rt.low)
+                    if (Commons.EnableValue(mstRefcd.refcd, Commons.PTYPE.PRICE, rt.low) && subData.minprice > rt.low)
                     {
                         SetUpdateData(OTHER_ITEMS.DEAL_LOW, rt.low, subData.low, -1, rt.lowcd, 2, 5);
                         SetUpdateData(OTHER_ITEMS.DEAL_LOW_DATE, long.Parse(rt.tdate), -1, -1, ' ', 3, 5);
@@ -200,12 +198,10 @@ namespace zenlezo
                         SetUpdateData(OTHER_ITEMS.OI, rt.openint, -1, -1, ' ', 0, 9);
                         SetUpdateData(OTHER_ITEMS.OI_CHG, rt.openint, subData.openint, subData.poi, ' ', 1, 9);
                     }
-                    // Both open-interest maximum calls target cell (2, 7) and the date call passes
-                    // rt.openint, not the trade date.
                     if (Commons.EnableValue(mstRefcd.refcd, Commons.PTYPE.VOLINT, rt.openint) && subData.maxoi < rt.openint)
                     {
-                        SetUpdateData(OTHER_ITEMS.OI_MAX, rt.openint, -1, -1, ' ', 2, 7);
-                        SetUpdateData(OTHER_ITEMS.OI_MAX_DATE, rt.openint, -1, -1, ' ', 2, 7);
+                        SetUpdateData(OTHER_ITEMS.OI_MAX, rt.openint, -1, -1, ' ', 2, 9);
+                        SetUpdateData(OTHER_ITEMS.OI_MAX_DATE, long.Parse(rt.tdate), -1, -1, ' ', 3, 9);
                     }
                 }
             }
@@ -248,7 +244,7 @@ namespace zenlezo
                         SetUpdateData(OTHER_ITEMS.DEAL_HIGH, rt.high, subData.high, -1, rt.highcd, -1, -1);
                         SetUpdateData(OTHER_ITEMS.DEAL_HIGH_DATE, long.Parse(rt.tdate), -1, -1, ' ', -1, -1);
                     }
-                    if (Commons.EnableValue(mstRefcd.refcd, Commons.PTYPE.PRICE, rt.high) && subData.minprice > rt.low)
+                    if (Commons.EnableValue(mstRefcd.refcd, Commons.PTYPE.PRICE, rt.low) && subData.minprice > rt.low)
                     {
                         SetUpdateData(OTHER_ITEMS.DEAL_LOW, rt.low, subData.low, -1, rt.lowcd, -1, -1);
                         SetUpdateData(OTHER_ITEMS.DEAL_LOW_DATE, long.Parse(rt.tdate), -1, -1, ' ', -1, -1);

@@ -755,7 +755,7 @@ namespace zenlezo
             {
                 MasterStorage.MstRefcd mstRefcdUsdJpy = Program.masterStorage.GetRefMst(Program.masterStorage.serverInfo.USDJPY);
                 string strUsdJpy = string.Format(@"ドル円 {0} ({1})", Commons.EditValueLatest(mstRefcdUsdJpy.refcd, mstRefcdUsdJpy.dispdecp, rt.sett, rt.close), Commons.TimeFormatHM("{0}:{1}", rt.dtime, "-"));
-                TDraw.DrawInfo di = new TDraw.DrawInfo(Program.masterStorage.serverInfo.USDJPY, "", "", -1, tyList, baseX, 2f, -1, -1, -1, -1, strUsdJpy);
+                TDraw.DrawInfo di = new TDraw.DrawInfo(Program.masterStorage.serverInfo.USDJPY, "", "", -1, tyList, baseX, 2f, -1, -1, -1, -1, strUsdJpy, -1, -1);
                 di.SetRefname("");
                 Color[] color = new Color[4];
                 color[0] = Commons.GetColorByName(this.colorInfo, this.mstRefcd.refcd, "Q", TDraw.CA.REV, "REV_FOREX_TX");

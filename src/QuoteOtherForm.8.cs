@@ -7,7 +7,7 @@ using System.Drawing.Printing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using static TDraw;
+using static zenlezo.TDraw;
 
 namespace zenlezo
 {
@@ -140,6 +140,16 @@ namespace zenlezo
 			SP03,
 			COPY
 		};
+
+		/// <summary>表示形式(dispType の値)</summary>
+		private static class DATA_DSP_TYPE
+		{
+			public const int ONE_PRICE = (int)DT_OTHER.DT_DLVM, FOUR_PRICE = (int)DT_OTHER.DT_FOUR_PRICE, SAYA_BLOCK = (int)DT_OTHER.DT_SAYA_BLOCK,
+				VOLUME = (int)DT_OTHER.DT_VOLUME, OPENINT = (int)DT_OTHER.DT_OPENINT;
+		}
+
+		/// <summary>サヤ・ブロックの価格項目(cmbDlvm の並び)</summary>
+		private enum ROW_SAYA_BLOCK { LATEST, OPEN, HIGH, LOW };
 
 		private delegate void ResizeDelegate(object sender, EventArgs e);
 		private delegate void setCBFlagDelegate(string flg);
@@ -306,7 +316,6 @@ namespace zenlezo
 			{
 				tdate = "99999999";
 			}
-			mstRefcd = Program.masterStorage.GetRefMst(refcd);
 			this.setInitial(refcd, tdate);
 			ViewChartFrm vcf = null;
 			// ブランド切り替わる時はチャート画面を閉じる

@@ -6,10 +6,10 @@ using System.Text;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.Linq;
-using TDraw;
-using CommManage;
-using DataStorage;
-using MasterStorage;
+using static zenlezo.TDraw;
+using static zenlezo.CommManage;
+using static zenlezo.DataStorage;
+using static zenlezo.MasterStorage;
 
 
 namespace zenlezo
@@ -168,7 +168,7 @@ namespace zenlezo
         /// <summary>
         /// ドル円相場データ
         /// </summary>
-        private QUOTE_DATA quoteUsdJpy = null;
+        private QUOTE_DATA quoteUsdJpy;
         #endregion
 
         #region サヤブロック
