@@ -505,7 +505,7 @@ namespace Steema.TeeChart.Styles
     public class Candle : OHLC
     {
         public Candle() : this(null) { }
-        public Candle(Chart c) : base(c) { Pointer.Pen.Color = Color.Black; }
+        public Candle(Chart c) : base(c) { Pen.Color = Color.Black; }
         public CandleStyles Style { get; set; } = CandleStyles.CandleStick;
         public int CandleWidth { get; set; } = 4;
         public Color UpCloseColor { get; set; } = Color.White;
@@ -519,11 +519,12 @@ namespace Steema.TeeChart.Styles
         {
             var h = GetHorizAxis; var v = GetVertAxis;
             int half = Math.Max(1, CandleWidth / 2);
-            var border = Pointer.Pen;
+            var border = Pen;
             if (Style == CandleStyles.Line)
             {
+                var lp = Pointer.Pen;
                 var pts = ShownIndexes().Select(i => new Point(h.CalcPosValue(XValues[i]), v.CalcPosValue(CloseValues[i]))).ToArray();
-                using (var pen = new Pen(Color, Math.Max(1, border.Width)) { StartCap = border.EndCap, EndCap = border.EndCap, LineJoin = LineJoin.Round })
+                using (var pen = new Pen(Color, Math.Max(1, lp.Width)) { StartCap = lp.EndCap, EndCap = lp.EndCap, LineJoin = LineJoin.Round })
                     if (pts.Length > 1) g.G.DrawLines(pen, pts);
                 return;
             }
@@ -534,7 +535,7 @@ namespace Steema.TeeChart.Styles
                 bool up = c >= o;
                 Color col = ColorEach ? PointColor(i) : up ? UpCloseColor : DownCloseColor;
                 int yo = v.CalcPosValue(o), yc = v.CalcPosValue(c), yh = v.CalcPosValue(HighValues[i]), yl = v.CalcPosValue(LowValues[i]);
-                Color hl = HighLowPen.Color.IsEmpty ? (Style == CandleStyles.CandleBar ? col : border.Color) : HighLowPen.Color;
+                Color hl = HighLowPen.Color.IsEmpty ? col : HighLowPen.Color;
                 using (var hp = new Pen(hl, Math.Max(1, HighLowPen.Width)))
                 using (var bp = new Pen(border.Color, Math.Max(1, border.Width)))
                 using (var fill = new SolidBrush(col))
