@@ -46,9 +46,12 @@ namespace Steema.TeeChart.Export
     public class PNGFormat : ImageExportFormat
     {
         internal PNGFormat(TChart chart) : base(chart) { }
+        /// <summary>Writes the PNG and puts a seekable stream back where the picture starts, ready to be read.</summary>
         public override void Save(Stream stream)
         {
+            long start = stream.CanSeek ? stream.Position : 0;
             using (var bmp = Bitmap()) bmp.Save(stream, ImageFormat.Png);
+            if (stream.CanSeek) stream.Position = start;
         }
     }
 

@@ -117,7 +117,8 @@ namespace Steema.TeeChart.Styles
 
         public string Title { get; set; } = "";
         public object Tag { get; set; }
-        public bool Active { get; set; } = true;
+        public bool Active { get { return active; } set { active = value; chart?.ClearRanges(); Invalidate(); } }
+        bool active = true;
         public bool Visible { get { return Active; } set { Active = value; } }
         public bool ShowInLegend { get; set; } = true;
         public bool ColorEach { get; set; }
@@ -141,8 +142,10 @@ namespace Steema.TeeChart.Styles
         public List<string> Labels { get; } = new List<string>();
         public int Count { get { return XValues.Count; } }
 
-        public HorizontalAxis HorizAxis { get; set; } = HorizontalAxis.Bottom;
-        public VerticalAxis VertAxis { get; set; } = VerticalAxis.Left;
+        public HorizontalAxis HorizAxis { get { return horizAxis; } set { horizAxis = value; chart?.ClearRanges(); } }
+        HorizontalAxis horizAxis = HorizontalAxis.Bottom;
+        public VerticalAxis VertAxis { get { return vertAxis; } set { vertAxis = value; chart?.ClearRanges(); } }
+        VerticalAxis vertAxis = VerticalAxis.Left;
         /// <summary>The custom vertical axis of the series; null when it uses the left or right axis.</summary>
         public Axis CustomVertAxis
         {
@@ -183,8 +186,11 @@ namespace Steema.TeeChart.Styles
         }
 
         internal bool sourceChanged;
+        internal int version;
         internal void Changed()
         {
+            version++;
+            chart?.ClearRanges();
             if (updating > 0) return;
             if (chart != null) foreach (var s in chart.Series) if (s != this && s.DataSource == this) s.sourceChanged = true;
             Invalidate();
@@ -592,51 +598,59 @@ namespace Steema.TeeChart.Styles
         public double ReversalAmount { get { return reversal; } set { reversal = value; Changed(); } }
         double reversal = 3;
 
+        int computedAt = -1;
+        List<PFColumn> columns;
         /// <summary>The columns computed from the closes added.</summary>
         public List<PFColumn> Columns
         {
             get
             {
-                var res = new List<PFColumn>();
-                double box = BoxSize;
-                if (box <= 0 || Count == 0) return res;
-                double start = CloseValues[0];
-                PFColumn col = null;
-                for (int i = 1; i < Count; i++)
+                if (computedAt != version) { columns = Compute(); computedAt = version; }
+                return columns.ToList();
+            }
+        }
+
+        List<PFColumn> Compute()
+        {
+            var res = new List<PFColumn>();
+            double box = BoxSize;
+            if (box <= 0 || Count == 0) return res;
+            double start = CloseValues[0];
+            PFColumn col = null;
+            for (int i = 1; i < Count; i++)
+            {
+                if (IsNull(i)) continue;
+                double p = CloseValues[i];
+                var date = System.DateTime.FromOADate(XValues[i]);
+                if (col == null)
                 {
-                    if (IsNull(i)) continue;
-                    double p = CloseValues[i];
-                    var date = System.DateTime.FromOADate(XValues[i]);
-                    if (col == null)
+                    if (p >= Floor(start, box) + box)
+                        col = new PFColumn { ColIndex = 0, StartDate = System.DateTime.FromOADate(XValues[0]), IsUp = true, LowValue = Floor(start, box), HighValue = Floor(p, box) };
+                    else if (p <= Ceil(start, box) - box)
+                        col = new PFColumn { ColIndex = 0, StartDate = System.DateTime.FromOADate(XValues[0]), IsUp = false, HighValue = Ceil(start, box), LowValue = Ceil(p, box) };
+                    if (col != null) res.Add(col);
+                    continue;
+                }
+                if (col.IsUp)
+                {
+                    if (p >= col.HighValue + box) col.HighValue = Floor(p, box);
+                    else if (p <= col.HighValue - reversal * box)
                     {
-                        if (p >= Floor(start, box) + box)
-                            col = new PFColumn { ColIndex = 0, StartDate = System.DateTime.FromOADate(XValues[0]), IsUp = true, LowValue = Floor(start, box), HighValue = Floor(p, box) };
-                        else if (p <= Ceil(start, box) - box)
-                            col = new PFColumn { ColIndex = 0, StartDate = System.DateTime.FromOADate(XValues[0]), IsUp = false, HighValue = Ceil(start, box), LowValue = Ceil(p, box) };
-                        if (col != null) res.Add(col);
-                        continue;
-                    }
-                    if (col.IsUp)
-                    {
-                        if (p >= col.HighValue + box) col.HighValue = Floor(p, box);
-                        else if (p <= col.HighValue - reversal * box)
-                        {
-                            col = new PFColumn { ColIndex = res.Count, StartDate = date, IsUp = false, HighValue = col.HighValue - box, LowValue = Ceil(p, box) };
-                            res.Add(col);
-                        }
-                    }
-                    else
-                    {
-                        if (p <= col.LowValue - box) col.LowValue = Ceil(p, box);
-                        else if (p >= col.LowValue + reversal * box)
-                        {
-                            col = new PFColumn { ColIndex = res.Count, StartDate = date, IsUp = true, LowValue = col.LowValue + box, HighValue = Floor(p, box) };
-                            res.Add(col);
-                        }
+                        col = new PFColumn { ColIndex = res.Count, StartDate = date, IsUp = false, HighValue = col.HighValue - box, LowValue = Ceil(p, box) };
+                        res.Add(col);
                     }
                 }
-                return res;
+                else
+                {
+                    if (p <= col.LowValue - box) col.LowValue = Ceil(p, box);
+                    else if (p >= col.LowValue + reversal * box)
+                    {
+                        col = new PFColumn { ColIndex = res.Count, StartDate = date, IsUp = true, LowValue = col.LowValue + box, HighValue = Floor(p, box) };
+                        res.Add(col);
+                    }
+                }
             }
+            return res;
         }
 
         public override double MinXValue() { return 0; }
@@ -686,11 +700,24 @@ namespace Steema.TeeChart.Styles
         public Color DownSwingColor { get; set; } = Color.Red;
 
         /// <summary>Lower edge of each brick, in order.</summary>
-        public List<double> Bricks { get { Compute(out var b, out _); return b; } }
+        public List<double> Bricks { get { Compute(out var b, out _); return b.ToList(); } }
         /// <summary>One label per brick: its index, the OA date of the close that made it, and its direction.</summary>
-        public List<BoxLabel> BoxLabels { get { Compute(out _, out var l); return l; } }
+        public List<BoxLabel> BoxLabels { get { Compute(out _, out var l); return l.ToList(); } }
 
+        int computedAt = -1;
+        List<double> bricksDone;
+        List<BoxLabel> labelsDone;
         void Compute(out List<double> bricks, out List<BoxLabel> labels)
+        {
+            if (computedAt != version)
+            {
+                Make(out bricksDone, out labelsDone);
+                computedAt = version;
+            }
+            bricks = bricksDone; labels = labelsDone;
+        }
+
+        void Make(out List<double> bricks, out List<BoxLabel> labels)
         {
             bricks = new List<double>(); labels = new List<BoxLabel>();
             double box = BoxSize;
@@ -765,38 +792,47 @@ namespace Steema.TeeChart.Styles
         public double ReversalAmount { get { return reversal; } set { reversal = value; Changed(); } }
         double reversal = 1;
 
+        int computedAt = -1;
+        List<PointGroup> groups;
+        /// <summary>The kagi's vertical lines, computed from the closes added.</summary>
         public List<PointGroup> PointsGroup
         {
             get
             {
-                var res = new List<PointGroup>();
-                if (Count == 0 || reversal <= 0) return res;
-                PointGroup cur = null;
-                double start = CloseValues[0];
-                for (int i = 1; i < Count; i++)
+                if (computedAt != version) { groups = Compute(); computedAt = version; }
+                return groups.ToList();
+            }
+        }
+
+        List<PointGroup> Compute()
+        {
+            var res = new List<PointGroup>();
+            if (Count == 0 || reversal <= 0) return res;
+            PointGroup cur = null;
+            double start = CloseValues[0];
+            for (int i = 1; i < Count; i++)
+            {
+                if (IsNull(i)) continue;
+                double p = CloseValues[i];
+                if (cur == null)
                 {
-                    if (IsNull(i)) continue;
-                    double p = CloseValues[i];
-                    if (cur == null)
+                    if (Math.Abs(p - start) >= reversal)
                     {
-                        if (Math.Abs(p - start) >= reversal)
-                        {
-                            cur = new PointGroup { BoxIdx = 0, valueStart = new PointDouble(0, start), valueEnd = new PointDouble(0, p), Date = XValues[0] };
-                            res.Add(cur);
-                        }
-                        continue;
-                    }
-                    double end = cur.valueEnd.Y;
-                    if (cur.IsUp ? p > end : p < end) cur.valueEnd.Y = p;
-                    else if (Math.Abs(end - p) >= reversal)
-                    {
-                        int idx = res.Count;
-                        cur = new PointGroup { BoxIdx = idx, valueStart = new PointDouble(idx, end), valueEnd = new PointDouble(idx, p), Date = XValues[i] };
+                        cur = new PointGroup { BoxIdx = 0, valueStart = new PointDouble(0, start), valueEnd = new PointDouble(0, p), Date = XValues[0] };
                         res.Add(cur);
                     }
+                    continue;
                 }
-                return res;
+                double end = cur.valueEnd.Y;
+                if (cur.IsUp ? p > end : p < end) cur.valueEnd.Y = p;
+                else if (Math.Abs(end - p) >= reversal)
+                {
+                    int idx = res.Count;
+                    cur = new PointGroup { BoxIdx = idx, valueStart = new PointDouble(idx, end), valueEnd = new PointDouble(idx, p), Date = XValues[i] };
+                    res.Add(cur);
+                }
             }
+            return res;
         }
 
         public List<BoxLabel> BoxLabels
