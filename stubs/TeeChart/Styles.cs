@@ -37,16 +37,18 @@ namespace Steema.TeeChart.Styles
         }
         public double First { get { return items.Count == 0 ? 0 : items[0]; } }
         public double Last { get { return items.Count == 0 ? 0 : items[items.Count - 1]; } }
-        public double Maximum { get { return Where().DefaultIfEmpty(0).Max(); } }
-        public double Minimum { get { return Where().DefaultIfEmpty(0).Min(); } }
-        public double Total { get { return Where().Sum(); } }
+        public double Maximum { get { return items.Count == 0 ? 0 : items.Max(); } }
+        public double Minimum { get { return items.Count == 0 ? 0 : items.Min(); } }
+        public double Total { get { return items.Sum(); } }
         public int IndexOf(double value) { return items.IndexOf(value); }
 
         /// <summary>Values of the points that are not null.</summary>
-        IEnumerable<double> Where()
+        internal IEnumerable<double> NotNull()
         {
             for (int i = 0; i < items.Count; i++) if (Series == null || !Series.IsNull(i)) yield return items[i];
         }
+        internal double MinNotNull { get { return NotNull().DefaultIfEmpty(0).Min(); } }
+        internal double MaxNotNull { get { return NotNull().DefaultIfEmpty(0).Max(); } }
 
         internal void Append(double v) { items.Add(v); cache = null; }
         internal void RemoveAt(int i) { items.RemoveAt(i); cache = null; }
@@ -252,10 +254,10 @@ namespace Steema.TeeChart.Styles
         internal void SetColor(int i, Color c) { colors[i] = c; Invalidate(); }
 
         // ----- ranges -----
-        public virtual double MinXValue() { return XValues.Minimum; }
-        public virtual double MaxXValue() { return XValues.Maximum; }
-        public virtual double MinYValue() { return YValues.Minimum; }
-        public virtual double MaxYValue() { return YValues.Maximum; }
+        public virtual double MinXValue() { return XValues.MinNotNull; }
+        public virtual double MaxXValue() { return XValues.MaxNotNull; }
+        public virtual double MinYValue() { return YValues.MinNotNull; }
+        public virtual double MaxYValue() { return YValues.MaxNotNull; }
 
         // ----- pixels -----
         public int CalcXPos(int index) { return GetHorizAxis.CalcPosValue(XValues[index]); }
@@ -503,8 +505,8 @@ namespace Steema.TeeChart.Styles
             return Add(Count, open, high, low, close);
         }
 
-        public override double MinYValue() { return LowValues.Minimum; }
-        public override double MaxYValue() { return HighValues.Maximum; }
+        public override double MinYValue() { return LowValues.MinNotNull; }
+        public override double MaxYValue() { return HighValues.MaxNotNull; }
     }
 
     /// <summary>Candles, OHLC bars, open-close bodies or a close line, as Style says.</summary>
