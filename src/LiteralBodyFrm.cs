@@ -75,6 +75,7 @@ namespace zenlezo
             }
             lblHeader.Text = getHeaderText(false);
             txtBody.Text = body.Replace("\n", Environment.NewLine);
+            txtBody.Select(0, 0);
             this.Text = caption;
             return ok;
         }

@@ -147,10 +147,14 @@ namespace zenlezo
             lblMessage.Visible = false;
             menuCtrl.SetServerWsStatus(Program.masterStorage.mstUsrId.wspace);
 
-            // 前回終了時のウィンドウ状態
+            // 前回終了時のウィンドウ状態（なければ画面いっぱい）
             if (File.Exists(Commons.GetWorkspacePath() + Commons.WINDOW_SAVE_FILE))
             {
                 RestoreWindow(false);
+            }
+            else
+            {
+                this.Bounds = Screen.FromControl(this).WorkingArea;
             }
             normalBounds = this.Bounds;
             DispRequestCount();
@@ -246,13 +250,12 @@ namespace zenlezo
             int sel = tabWorkSpace.SelectedIndex;
             foreach (Form frm in this.MdiChildren)
             {
-                if (((EpForm)frm).nWorkSpace == sel)
+                bool show = ((EpForm)frm).nWorkSpace == sel;
+                if (show != frm.Visible) frm.Visible = show;
+                // 本文・解説などの所有画面も一緒に
+                foreach (EpForm owned in frm.OwnedForms.OfType<EpForm>())
                 {
-                    if (!frm.Visible) frm.Show();
-                }
-                else if (frm.Visible)
-                {
-                    frm.Hide();
+                    if (show != owned.Visible) owned.Visible = show;
                 }
             }
             tabChanging = false;
