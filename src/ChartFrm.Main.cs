@@ -169,8 +169,11 @@ namespace zenlezo
             // 上段は ～Up、下段は ～Dn
             indParam1 = new IndicatorParam(ind1, ind1?.rbName + "Up");
             indParam2 = new IndicatorParam(ind2, ind2?.rbName + "Dn");
-            frmInf = new Chartinf(stockInfoList);
-
+            if (stockInfoList.Count > 0)
+            {
+                SetMstRefinfo(stockInfoList);
+                frmInf = new Chartinf(stockInfoList);
+            }
             SetChartTool();
             if (checkList != null)
             {
@@ -421,22 +424,21 @@ namespace zenlezo
                 SetInitLoad(frmInf.Asi);
             }
 
-            // リアルタイム要求（足の元の銘柄が変わったものは解除してから）
+            // リアルタイム要求（要求銘柄が変わったものは解除してから）
             if (!realFlg) return;
             for (int i = 0; i < infoList.Count; i++)
             {
                 var old = oldSymbols[i];
                 var now = infoList[i].ReqSymbol;
                 bool changed = old.refcd != now.refcd || old.dlvm != now.dlvm;
-                if (old.reqFlg && changed)
+                if (old.reqFlg && (changed || !now.reqFlg))
                 {
                     Program.commManage.SendText("DLS", new List<CommManage.SYMBOLS> { new CommManage.SYMBOLS { refcd = old.refcd, dlvm = old.dlvm } });
                 }
-                if (!old.reqFlg || changed)
+                if (now.reqFlg && (changed || !old.reqFlg))
                 {
                     Program.commManage.SendText("ADS", new List<CommManage.SYMBOLS> { new CommManage.SYMBOLS { refcd = now.refcd, dlvm = now.dlvm } });
                 }
-                infoList[i].ReqSymbol.reqFlg = true;
             }
         }
 
