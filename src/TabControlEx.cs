@@ -97,6 +97,8 @@ namespace zenlezo
 
         private void PlaceHolder_Deactivate(object sender, EventArgs e)
         {
+            // 確定は一度だけ（Enter/Esc からも呼ばれる）
+            this.placeHolder.Deactivate -= new EventHandler(this.PlaceHolder_Deactivate);
             // An empty box keeps the old name. Escape relies on this to cancel.
             if (!string.IsNullOrEmpty(this.textbox.Text))
             {
@@ -121,10 +123,9 @@ namespace zenlezo
 
             if (key == Keys.Escape || key == Keys.Return)
             {
-                // Hiding makes the form lose activation, so PlaceHolder_Deactivate does the commit
-                // and the Close.
+                // 非アクティブ化を待たずに確定して閉じる（Mono では非アクティブ化が来ないことがある）
                 e.Handled = true;
-                this.placeHolder.Hide();
+                this.PlaceHolder_Deactivate(this.placeHolder, EventArgs.Empty);
             }
         }
 

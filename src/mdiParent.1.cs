@@ -155,6 +155,7 @@ namespace zenlezo
             else
             {
                 this.Bounds = Screen.FromControl(this).WorkingArea;
+                this.WindowState = FormWindowState.Maximized;
             }
             normalBounds = this.Bounds;
             DispRequestCount();
