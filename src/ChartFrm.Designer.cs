@@ -382,6 +382,7 @@ namespace zenlezo
             this.chartPnl.BeforeDrawSeries += this.ChartPnl_BeforeDrawSeries;
             this.chartPnl.AfterDraw += this.ChartPnl_AfterDraw;
             this.chartPnl.VisibleChanged += new System.EventHandler(this.ChartPnl_VisibleChanged);
+            this.chartPnl.SizeChanged += new System.EventHandler(this.ChartPnl_SizeChanged);
             this.chartPnl.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Chart_Click);
             this.chartPnl.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Chart_ClickOff);
             this.chartPnl.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Mouse_Move);
@@ -425,6 +426,10 @@ namespace zenlezo
             this.commentToolStripMenuItem.Size = new System.Drawing.Size(136, 22);
             this.commentToolStripMenuItem.Text = "コメント";
             this.commentToolStripMenuItem.Click += new System.EventHandler(this.CommentToolStripMenuItem_Click);
+            // 
+            // cursorTool1
+            // 
+            this.cursorTool1.FollowMouse = true;
             // 
             // drawLine1
             // 

@@ -52,12 +52,6 @@ namespace zenlezo
             public string WaitType = "";
         }
 
-        /// <summary>チャートプラス・指標のシリーズのまとまり</summary>
-        private class SeriesGroup
-        {
-            public string rbName;
-            public List<Series> series = new List<Series>();
-        }
         #endregion
 
         #region フィールド
@@ -443,6 +437,15 @@ namespace zenlezo
         }
 
         /// <summary>
+        /// チャートの大きさが変わったら余白・指標欄の位置を計算しなおす
+        /// </summary>
+        private void ChartPnl_SizeChanged(object sender, EventArgs e)
+        {
+            if (IsDisposed || frmInf == null || waitFlg || stockInfoList.Count == 0 || string.IsNullOrEmpty(mstRefcd.refcd)) return;
+            SetMargin(true);
+        }
+
+        /// <summary>
         /// 足の形変更後の表示更新
         /// </summary>
         private void SetChartExchange()
@@ -711,46 +714,46 @@ namespace zenlezo
         }
 
         /// <summary>
-        /// チャートプラス・指標名のシリーズ
+        /// チャートプラス・指標のシリーズのまとまり
         /// </summary>
-        private SeriesGroup GetSeriesGroup(string rbName)
+        private Steema.TeeChart.Styles.SeriesGroup GetSeriesGroup(string rbName)
         {
-            var group = new SeriesGroup { rbName = rbName };
-            foreach (Series s in chartPnl.Series)
-            {
-                if (s.Title != null && s.Title.Contains(rbName) && s.Active) group.series.Add(s);
-            }
-            return group;
+            return chartPnl.Series.Groups.FirstOrDefault(x => x.Name == rbName) ?? new Steema.TeeChart.Styles.SeriesGroup(rbName);
         }
 
         /// <summary>
         /// カーソル位置のチャートプラス・指標の値をヒント文字列にする
         /// </summary>
-        private void SetIndText(SeriesGroup group, ref int cnt, ref string text, Color textCol)
+        private void SetIndText(Steema.TeeChart.Styles.SeriesGroup group, ref int cnt, ref string text, Color textCol)
         {
             string rbText;
-            List<Color> colors = new List<Color>();
-            List<string> legends = new List<string>();
-            if (cpParam != null && cpParam.rbName == group.rbName)
+            List<ChartLine> lines;
+            if (cpParam != null && cpParam.rbName == group.Name)
             {
                 rbText = cpParam.rbText;
-                foreach (var l in cpParam.chartPlusLine) { colors.Add(l.LineColor); legends.Add(l.LineLegend); }
+                lines = cpParam.chartPlusLine;
             }
             else
             {
-                IndicatorParam ind = indParam1.rbName == group.rbName ? indParam1 : indParam2;
+                IndicatorParam ind = indParam1.rbName == group.Name ? indParam1 : indParam2;
                 rbText = ind.rbText;
-                foreach (var l in ind.indicatorLine) { colors.Add(l.LineColor); legends.Add(l.LineLegend); }
+                lines = ind.indicatorLine;
             }
             double x = Math.Round(cursorTool1.XValue, 0);
             text = Commons.annoText(textCol, (rbText ?? "").Replace("<BR>", ""), "", "", ANNO_CLICK_LENGTH, true, 1);
             cnt = 1;
-            for (int i = 0; i < group.series.Count && i < legends.Count; i++)
+            for (int k = 0; k < lines.Count; k++)
             {
-                Series s = group.series[i];
-                int idx = s.XValues.IndexOf(x);
+                Series s = group.Series.FirstOrDefault(v => v.Tag is RGBNo t && (int)t == k);
+                if (s == null && group.Name == "rbBB" && k >= 3)
+                {
+                    // ボリンジャーバンドの－σは＋σの LowBand
+                    Series band = group.Series.FirstOrDefault(v => v.Tag is RGBNo t && (int)t == k - 2);
+                    s = (band?.Function as Steema.TeeChart.Functions.Bollinger)?.LowBand;
+                }
+                int idx = s == null ? -1 : s.XValues.IndexOf(x);
                 string val = idx == -1 || s.IsNull(idx) ? "" : s.YValues[idx].ToString("###0.0000");
-                text += "<br>" + Commons.annoText(colors[i], legends[i], "", val, ANNO_CLICK_LENGTH, true, 2);
+                text += "<br>" + Commons.annoText(lines[k].LineColor, lines[k].LineLegend, "", val, ANNO_CLICK_LENGTH, true, 2);
                 cnt++;
             }
         }
@@ -793,13 +796,16 @@ namespace zenlezo
 
             Candle candle = mainSeries as Candle;
             if (candle == null) return;
-            candle.Style = asi == Chartinf.AsiType.candleBar || asi == Chartinf.AsiType.line ? (CandleStyles)asi : CandleStyles.CandleStick;
-            SetSeriesColor(candle, title);
+            // サヤチャートのラインはローソク足の線表示
+            bool saya = frmInf.FunctionInfo.ChartTypeNm == "サヤチャート" || frmInf.FunctionInfo.ChartTypeNm == "非時系列";
+            candle.Style = asi == Chartinf.AsiType.candleBar || (saya && asi == Chartinf.AsiType.line) ? (CandleStyles)asi : CandleStyles.CandleStick;
+            string key = title + Chartinf.GetAsiTypeMark(asi);
+            SetSeriesColor(candle, Master.ColorControlList.ContainsKey(key) ? key : title);
             mainUpCloseColor = candle.UpCloseColor;
-            if (frmInf.FunctionInfo.ChartTypeNm == "サヤチャート" || frmInf.FunctionInfo.ChartTypeNm == "非時系列") return;
-            if (asi != Chartinf.AsiType.area && asi != Chartinf.AsiType.range && asi != Chartinf.AsiType.average) return;
+            if (saya) return;
+            if (asi != Chartinf.AsiType.line && asi != Chartinf.AsiType.area && asi != Chartinf.AsiType.range && asi != Chartinf.AsiType.average) return;
 
-            // エリア・レンジ・平均足は主シリーズを隠し、表示用シリーズを重ねる
+            // ライン・エリア・レンジ・平均足は主シリーズを隠し、表示用シリーズを重ねる
             candle.Active = false;
             string subTitle = "candle" + Chartinf.GetAsiTypeMark(asi);
             if (asi == Chartinf.AsiType.average)

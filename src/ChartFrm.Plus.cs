@@ -24,14 +24,11 @@ namespace zenlezo
 
         #region チャートプラス
         /// <summary>
-        /// チャートプラス（主チャートに重ねる線）を作る
+        /// チャートプラス（主チャートに重ねる線）を作る。シリーズ名は rbName、Tag は線の色の位置。
         /// </summary>
         private void SetMainSubChart(string title, Chartinf inf)
         {
-            if (CPInf is ChartCalc old)
-            {
-                foreach (Series s in old.lines) chartPnl.Series.Remove(s);
-            }
+            RemoveSeriesGroups(Master.ChartPluslist.Keys);
             CPInf = null;
             string rb = cpParam == null ? "" : cpParam.rbName ?? "";
             ChartCalc calc;
@@ -47,29 +44,69 @@ namespace zenlezo
                     return;
                 default: calc = new MovingAverage(cpParam); break;
             }
-
-            for (int k = 0; k < cpParam.chartPlusLine.Count; k++)
+            Steema.TeeChart.Styles.SeriesGroup group = chartPnl.Series.Groups.Add(rb);
+            // ボリンジャーバンドの±σはボリンジャー関数（－側は LowBand）、中心の移動平均だけ計算する
+            int count = rb == "rbBB" ? 1 : cpParam.chartPlusLine.Count;
+            if (rb == "rbBB")
             {
-                Series s = rb == "rbPara" ? (Series)new Points() : new FastLine();
-                s.Title = title + rb + (k + 1);
-                Color col = cpParam.chartPlusLine[k].LineColor;
-                if (s is FastLine line)
+                int n;
+                if (!int.TryParse(cpParam.txt1, out n) || n <= 0) n = 25;
+                foreach (var sd in new[] { new { txt = cpParam.txt3, tag = RGBNo.RGB03 }, new { txt = cpParam.txt2, tag = RGBNo.RGB02 } })
                 {
-                    line.LinePen.Color = col;
-                    line.LinePen.Width = Math.Max(1, Master.GetRgbLineWidth(cpParam.chartPlusLine[k].DetailTypeNo, cpParam.chartPlusLine[k].TagNm));
+                    double dev;
+                    if (!double.TryParse(sd.txt, out dev) || dev <= 0) dev = 1;
+                    FastLine band = NewLine(rb, sd.tag, cpParam.chartPlusLine[(int)sd.tag]);
+                    band.Function = new Steema.TeeChart.Functions.Bollinger { Period = n, Deviation = dev };
+                    band.DataSource = mainSeries;
+                    group.Add(band);
                 }
-                if (s is Points pt)
+            }
+            for (int k = 0; k < count; k++)
+            {
+                Series s;
+                if (rb == "rbPara")
                 {
+                    Points pt = new Points() { Title = rb, Tag = (RGBNo)k };
                     pt.Pointer.Style = PointerStyles.Circle;
-                    pt.Pointer.Color = col;
+                    pt.Pointer.Color = cpParam.chartPlusLine[k].LineColor;
+                    pt.Color = pt.Pointer.Color;
+                    chartPnl.Series.Add(pt);
+                    s = pt;
                 }
-                s.Color = col;
-                chartPnl.Series.Add(s);
+                else
+                {
+                    s = NewLine(rb, (RGBNo)k, cpParam.chartPlusLine[k]);
+                }
+                group.Add(s);
                 calc.lines.Add(s);
             }
-            if (rb == "rbPara") foreach (Series s in calc.lines) s.Title = rb;
             calc.Calc(CalcData);
             CPInf = calc;
+        }
+
+        /// <summary>チャートプラス・指標の線（シリーズ名 rbName、Tag は色の位置）</summary>
+        private FastLine NewLine(string rbName, RGBNo tag, ChartLine line)
+        {
+            FastLine s = new FastLine() { Title = rbName, Tag = tag };
+            s.LinePen.Color = line.LineColor;
+            s.LinePen.Width = Math.Max(1, Master.GetRgbLineWidth(line.DetailTypeNo, line.TagNm));
+            s.Color = line.LineColor;
+            chartPnl.Series.Add(s);
+            return s;
+        }
+
+        /// <summary>名前が names のシリーズとそのまとまりを外す</summary>
+        private void RemoveSeriesGroups(IEnumerable<string> names)
+        {
+            var set = new HashSet<string>(names);
+            for (int i = chartPnl.Series.Count - 1; i >= 0; i--)
+            {
+                if (set.Contains(chartPnl.Series[i].Title)) chartPnl.Series.RemoveAt(i);
+            }
+            foreach (var g in chartPnl.Series.Groups.Where(x => set.Contains(x.Name)).ToList())
+            {
+                chartPnl.Series.Groups.Remove(g);
+            }
         }
 
         /// <summary>
@@ -137,13 +174,7 @@ namespace zenlezo
         /// </summary>
         private void SetIndicator()
         {
-            foreach (object old in new[] { indicator1, indicator2 })
-            {
-                if (old is ChartCalc c)
-                {
-                    foreach (Series s in c.lines) chartPnl.Series.Remove(s);
-                }
-            }
+            RemoveSeriesGroups(Master.Indicatorlist.Keys);
             chartPnl.Axes.Custom.Clear();
             indicator1 = null;
             indicator2 = null;
@@ -176,6 +207,7 @@ namespace zenlezo
                 foreach (double v in items) axis.Labels.Items.Add(v, v.ToString("0"));
             }
 
+            Steema.TeeChart.Styles.SeriesGroup group = chartPnl.Series.Groups.Add(p.rbName);
             int count = kind == "Vol" ? 2 : kind == "OBV" || kind == "VR" ? 1 : Math.Max(1, p.indicatorLine.Count);
             for (int k = 0; k < count; k++)
             {
@@ -195,7 +227,8 @@ namespace zenlezo
                 {
                     s = new FastLine();
                 }
-                s.Title = k == 0 ? p.rbName : (k + 1) + p.rbName;
+                s.Title = p.rbName;
+                s.Tag = (RGBNo)k;
                 if (s.CustomVertAxis == null) s.CustomVertAxis = axis;
                 if (k < p.indicatorLine.Count)
                 {
@@ -206,6 +239,7 @@ namespace zenlezo
                     if (s is Volume vol) vol.LinePen.Color = l.LineColor;
                 }
                 chartPnl.Series.Add(s);
+                group.Add(s);
                 calc.lines.Add(s);
             }
             calc.Calc(CalcData);
