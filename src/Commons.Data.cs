@@ -8,7 +8,7 @@ namespace zenlezo
     /// <summary>
     /// 共通処理（色、相場データ・要求シンボル、チャートの足）
     /// </summary>
-    internal static partial class Commons
+    public static partial class Commons
     {
         #region 色
         /// <summary>
@@ -24,7 +24,7 @@ namespace zenlezo
         /// 名前で色を取得。先物(reftyp '1','2')は先物、それ以外(tcmspot 含む)は現物の色表を使い、
         /// 色表に無い名前は先物の色表で探す。設定が無ければ背景は白、文字は黒。
         /// </summary>
-        public static Color GetColorByName(List<MasterStorage.UserRgb> rgb, string refcd, string datatype, TDraw.CA area, string name)
+        internal static Color GetColorByName(List<MasterStorage.UserRgb> rgb, string refcd, string datatype, TDraw.CA area, string name)
         {
             var mst = GetMst(refcd);
             int rev = area == TDraw.CA.REV ? 1 : 0;

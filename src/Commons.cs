@@ -12,7 +12,7 @@ namespace zenlezo
     /// <summary>
     /// 共通処理（値・日付の編集、入力チェック、色、要求シンボル、チャート足の作成など）
     /// </summary>
-    internal static partial class Commons
+    public static partial class Commons
     {
         #region 定数
         /// <summary>値なし（サーバーの 0x7FFFFFFF）</summary>
@@ -57,7 +57,7 @@ namespace zenlezo
         }
 
         /// <summary>相場表の色領域（TDraw.CA と同じもの）</summary>
-        public static class QUOTE_COLOR_AREA
+        internal static class QUOTE_COLOR_AREA
         {
             public const TDraw.CA BASE = TDraw.CA.BASE;
             public const TDraw.CA REV = TDraw.CA.REV;
