@@ -99,7 +99,7 @@ namespace zenlezo
             return new List<DataStorage.QUOTE_DATA>();
         }
 
-        /// <summary>銘柄のリアル要求シンボル（取引中の限月ごと。限月のない銘柄は 000000）</summary>
+        /// <summary>銘柄のリアル要求シンボル（取引中の限月ごと。限月のない銘柄は全限月）</summary>
         public static List<CommManage.SYMBOLS> SetRequestParms(string refcd)
         {
             var list = new List<CommManage.SYMBOLS>();
@@ -114,7 +114,7 @@ namespace zenlezo
             }
             if (list.Count == 0)
             {
-                list.Add(new CommManage.SYMBOLS { refcd = refcd, dlvm = DLVM_NON });
+                list.Add(new CommManage.SYMBOLS { refcd = refcd, dlvm = DLVM_ALL });
             }
             return list;
         }

@@ -23,8 +23,10 @@ namespace zenlezo
         public const string DLVM_TUNAGI = "TUNAGI";
         /// <summary>つなぎ足の表示名</summary>
         public const string DLVM_TUNAGI_DISP = "つなぎ";
-        /// <summary>限月を持たない銘柄の限月コード</summary>
+        /// <summary>限月を持たない銘柄の限月コード（画面側）</summary>
         private const string DLVM_NON = "000000";
+        /// <summary>サーバーへの要求の全限月（限月を持たない銘柄・つなぎ）</summary>
+        private const string DLVM_ALL = "      ";
         /// <summary>リアル要求コマンド</summary>
         public const string TEGSEND_DLS = "DLS";
         public const string TEGSEND_ADS = "ADS";
@@ -262,20 +264,24 @@ namespace zenlezo
             return date.Date.AddDays(-diff).ToString("yyyyMMdd");
         }
 
-        /// <summary>限月 "yyyyMM" を fmt({0}=年下2桁,{1}=月)で編集</summary>
+        /// <summary>年月の限月か（つなぎ・限月なし(000000・空白)は違う）</summary>
+        private static bool IsMonth(string dlvm)
+        {
+            return dlvm != null && dlvm.Length >= 6 && dlvm.Substring(0, 6).All(char.IsDigit) && dlvm.Substring(4, 2) != "00";
+        }
+
+        /// <summary>限月 "yyyyMM" を fmt({0}=年下2桁,{1}=月)で編集（限月なしは空文字）</summary>
         public static string DlvmFormatYYMM(string fmt, string dlvm)
         {
             if (dlvm == DLVM_TUNAGI) return DLVM_TUNAGI_DISP;
-            if (dlvm == null || dlvm.Length < 6) return dlvm ?? "";
-            return string.Format(fmt, dlvm.Substring(2, 2), dlvm.Substring(4, 2));
+            return IsMonth(dlvm) ? string.Format(fmt, dlvm.Substring(2, 2), dlvm.Substring(4, 2)) : "";
         }
 
-        /// <summary>限月 "yyyyMM" を fmt({0}=年,{1}=月)で編集</summary>
+        /// <summary>限月 "yyyyMM" を fmt({0}=年,{1}=月)で編集（限月なしは空文字）</summary>
         public static string DlvmFormatYYYYMM(string fmt, string dlvm)
         {
             if (dlvm == DLVM_TUNAGI) return DLVM_TUNAGI_DISP;
-            if (dlvm == null || dlvm.Length < 6) return dlvm ?? "";
-            return string.Format(fmt, dlvm.Substring(0, 4), dlvm.Substring(4, 2));
+            return IsMonth(dlvm) ? string.Format(fmt, dlvm.Substring(0, 4), dlvm.Substring(4, 2)) : "";
         }
 
         /// <summary>限月表示("yy/MM 停止区分")の限月部分（位置合わせの幅を限月だけで測る）</summary>
@@ -320,11 +326,10 @@ namespace zenlezo
             return mst.prevnext == 'N' ? open.Last().dlvm : open.First().dlvm;
         }
 
-        /// <summary>チャート履歴を要求する限月（未指定はつなぎ、限月のない銘柄は 000000）</summary>
+        /// <summary>チャート履歴を要求する限月（つなぎ・限月のない銘柄は全限月の空白6文字）</summary>
         public static string GetHistDlvm(string refcd, string dlvm, string tngrefcd)
         {
-            if (string.IsNullOrEmpty(dlvm)) dlvm = DLVM_TUNAGI;
-            if (dlvm == DLVM_TUNAGI && GetMst(refcd).tbltyp == '1') return DLVM_NON;
+            if (string.IsNullOrWhiteSpace(dlvm) || dlvm == DLVM_TUNAGI || dlvm == DLVM_NON) return DLVM_ALL;
             return dlvm;
         }
 
@@ -356,7 +361,7 @@ namespace zenlezo
             string caption = shortName ? mst.refshort : mst.refname;
             if (withCode) caption += "(" + mst.refcd + ")";
             if (dlvm == DLVM_TUNAGI) return caption + " " + DLVM_TUNAGI_DISP;
-            if (mst.tcmspot || string.IsNullOrEmpty(dlvm) || dlvm == DLVM_NON) return caption;
+            if (mst.tcmspot || !IsMonth(dlvm)) return caption;
             return caption + " " + DlvmFormatYYYYMM("{0}/{1}", dlvm);
         }
         #endregion

@@ -65,7 +65,8 @@ namespace zenlezo
         }
 
         /// <summary>
-        /// 要求シンボルを決める。履歴は GetHistDlvm の限月、リアルはつなぎなら取引日の中心限月。
+        /// 要求シンボルを決める。履歴は GetHistDlvm の限月、リアルはつなぎなら取引日の中心限月
+        /// （限月のない銘柄は全限月）。
         /// 非時系列と銘柄の表示区分 'H'(過去のみ) はリアル要求しない。
         /// </summary>
         internal static void SetSymbol(StockSelectInfo info, Chartinf inf)
@@ -75,9 +76,8 @@ namespace zenlezo
             info.GetReqHist.refcd = info.Refcd;
             info.GetReqHist.dlvm = Commons.GetHistDlvm(info.Refcd, info.DeliveryMonth, info.TngRefcd);
             info.ReqSymbol.refcd = info.Refcd;
-            info.ReqSymbol.dlvm = info.DeliveryMonth == Commons.DLVM_TUNAGI
-                ? (mst.tbltyp == '1' ? info.GetReqHist.dlvm : Commons.GetActDlvm(info.Refcd, info.Tdate, inf != null && inf.DType != "0"))
-                : info.DeliveryMonth;
+            info.ReqSymbol.dlvm = info.DeliveryMonth != Commons.DLVM_TUNAGI ? info.GetReqHist.dlvm
+                : mst.tbltyp == '1' ? info.GetReqHist.dlvm : Commons.GetActDlvm(info.Refcd, info.Tdate, inf != null && inf.DType != "0");
             info.ReqSymbol.reqFlg = mst.datadisp != 'H' && !string.IsNullOrEmpty(info.ReqSymbol.dlvm)
                 && (info.DispStyle == null || !info.DispStyle.StartsWith("rbNonTime"))
                 && (!info.Span || info.End.Date >= Commons.StrToDateTime(info.Tdate).Date);

@@ -163,10 +163,14 @@ namespace zenlezo.Tests
             Assert.Equal("2024/06", Commons.DlvmFormatYYYYMM("{0}/{1}", "202406"));
             Assert.Equal("　", Commons.DlvmFormatYYYYMM("　", "202406"));
             Assert.Equal(Commons.DLVM_TUNAGI_DISP, Commons.DlvmFormatYYMM("{0}/{1}", Commons.DLVM_TUNAGI));
+            // 限月のない銘柄（画面の 000000、サーバーの空白6文字）は限月を出さない
+            Assert.Equal("", Commons.DlvmFormatYYMM("{0}/{1}", "      "));
+            Assert.Equal("", Commons.DlvmFormatYYYYMM("{0}/{1}", "000000"));
             Assert.Equal("24/06", Commons.GetDlvmString("24/06 S"));
             var mst = new MasterStorage.MstRefcd { refcd = "GOLD", refname = "金標準先物" };
             Assert.Equal("金標準先物 2024/06", Commons.GetCaption("202406", mst, false, false));
             Assert.Equal("金標準先物 " + Commons.DLVM_TUNAGI_DISP, Commons.GetCaption(Commons.DLVM_TUNAGI, mst));
+            Assert.Equal("金標準先物", Commons.GetCaption("000000", mst));
         }
 
         /// <summary>チェックが false を返し、出したメッセージ（閉じる）の本文を返す</summary>
