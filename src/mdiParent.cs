@@ -804,15 +804,15 @@ namespace zenlezo
 
             if (!Program.dataStorage.dicLtrlBody.ContainsKey(refcd + ddate))
             {
-                // The failure message is shown on a separate thread so this handler does not block
-                // on the dialog.
-                new Thread(() =>
+                // The failure message is posted to the UI thread so this handler does not block on
+                // the dialog (a dialog on another thread crashes Mono's WinForms).
+                this.BeginInvoke(new Action(() =>
                 {
                     MessageBox.Show("お知らせ情報の取得に失敗しました。"
                     , "お知らせ情報取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 
 
-                }).Start();
+                }));
                 return;
             }
 
@@ -905,10 +905,9 @@ namespace zenlezo
                     break;
             }
 
-            // The message box runs on its own thread with DefaultDesktopOnly, so this handler
-            // returns at once. Closing the active form and closing the app are marshalled back
-            // through Invoke.
-            new Thread(() =>
+            // The message box is posted to the UI thread (a dialog on another thread crashes Mono's
+            // WinForms), so this handler returns at once.
+            this.BeginInvoke(new Action(() =>
             {
                 if (closeform) { this.Invoke(new CloseActiveFormDelegate(CloseActiveForm)); }
 
@@ -923,7 +922,7 @@ namespace zenlezo
                 {
                     if (exit) { this.Invoke(new FormCloseDelegate(FormClose)); }
                 }
-            }).Start();
+            }));
 
             // These flags are set as soon as the notice arrives, before the user has dismissed the
             // dialog. The form is closed only after the OK button is pressed.
@@ -1032,6 +1031,9 @@ namespace zenlezo
                 await Task.Delay(new Random().Next(1, CASCADE_MAX) * 1000);
                 retry = Program.masterStorage.serverInfo.RETRYCOUNT;
             }
+
+            // 今の通信を止めてから接続し直す（残すと強制接続で二重ログイン通知を受ける）
+            Program.commManage.Destruction();
 
             // リトライ幅が大きい(IISのタイムアウトに引っかかる場合がある)
             for (var i = 0; i < retry; ++i)
