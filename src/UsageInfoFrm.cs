@@ -286,7 +286,7 @@ namespace zenlezo
 
             foreach (string files in Directory.EnumerateFiles(logDir, Filter))
             {
-                File.Copy(files, works + "." + "\\" + Path.GetFileName(files), true);
+                File.Copy(files, works + "\\" + Path.GetFileName(files), true);
             }
 
             string zipPath = logDir + "\\logupload.zip";
