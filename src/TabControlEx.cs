@@ -194,9 +194,13 @@ namespace zenlezo
                     this.mdiParentForm.SwapWorkSpace(sourceIndex, targetIndex); // Swap work space views accordingly; (save the previous content and load in the appropriate content after swap)
 
                     this.SuspendLayout();
-                    TabPage temp = this.TabPages[sourceIndex];
-                    this.TabPages[sourceIndex] = this.TabPages[targetIndex];
-                    this.TabPages[targetIndex] = temp;
+                    // 入替は取り外して挿入し直す（Mono ではインデクサへの代入でページが消える）
+                    TabPage low = this.TabPages[Math.Min(sourceIndex, targetIndex)];
+                    TabPage high = this.TabPages[Math.Max(sourceIndex, targetIndex)];
+                    this.TabPages.Remove(high);
+                    this.TabPages.Remove(low);
+                    this.TabPages.Insert(Math.Min(sourceIndex, targetIndex), high);
+                    this.TabPages.Insert(Math.Max(sourceIndex, targetIndex), low);
                     this.SelectedTab = source;
                     this.ResumeLayout();
                 }
