@@ -202,8 +202,12 @@ FIELDS = ["refcd", "dlvm", "tdate", "ddate", "dtime", "qflag", "cbds", "excseq",
           "maxoi", "maxoid", "minoi", "minoid"]
 
 
+TEXT = {"refcd", "dlvm", "tdate", "ddate", "dtime", "qflag", "cbds", "opencd", "highcd", "lowcd", "closecd",
+        "maxpriced", "minpriced", "maxvold", "minvold", "maxoid", "minoid"}
+
+
 def _record(q):
-    return ",".join("%s=%s" % (f, q.get(f, "")) for f in FIELDS)
+    return ",".join("%s=%s" % (f, q.get(f, "" if f in TEXT else NOVAL)) for f in FIELDS)
 
 
 def trade_day(state, refcd):
@@ -626,6 +630,8 @@ def _span(state, refcd, dlvm, chttyp):
     listed = [r[2] for r in _memo(("months", refcd), lambda: master.delivery_months(state, refcd)) if r[1] == dlvm]
     if listed:
         first = max(first, _d(listed[0]))
+    while not _is_open(state, refcd, first):
+        first += datetime.timedelta(days=1)
     return first, cur
 
 
