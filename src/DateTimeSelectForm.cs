@@ -25,6 +25,7 @@ namespace zenlezo
             this.SuspendLayout();
 
             this.calendar.Location = new Point(9, 9);
+            this.calendar.Font = new Font("MS UI Gothic", 8F);
             this.calendar.MaxSelectionCount = 1;
             this.calendar.Name = "calendar";
             // 日付のダブルクリックは OK と同じ

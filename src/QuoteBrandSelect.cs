@@ -120,9 +120,8 @@ namespace zenlezo
 
             if (mstRefcd == null || mstRefcd.Count == 0) return lstBrand;
 
-            // Entries whose refcd starts with "2DJX0" are left out of the list. This requires
-            // every refcd to be at least 5 characters.
-            List<MasterStorage.MstRefcd> mstRefcd_2 = mstRefcd.FindAll(x => x.refcd.Substring(0,5) == "2DJX0");
+            // Entries whose refcd starts with "2DJX0" are left out of the list.
+            List<MasterStorage.MstRefcd> mstRefcd_2 = mstRefcd.FindAll(x => x.refcd.StartsWith("2DJX0"));
             if ( 0 < mstRefcd_2.Count()) {
                 foreach (MasterStorage.MstRefcd iRefcd in mstRefcd_2) {
                     mstRefcd.Remove(iRefcd);

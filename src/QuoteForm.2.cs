@@ -255,7 +255,7 @@ namespace zenlezo
             ClearDisplay();
 
             // ダウ平均株価・市場気配は表示しない1
-            if (mstRefcd.refcd.Substring(0, 5) == "2DJX0")
+            if (mstRefcd.refcd.StartsWith("2DJX0"))
             {
                 Log4e.inf("ダウ平均株価", "ダウ平均株価の相場表は参照出来ません。");
                 Close();
@@ -553,12 +553,12 @@ namespace zenlezo
             }
             else
             {
-                // 画面を再描画する
+                // 画面を再描画する（データ取得の await 後はバッファを表の大きさにし直す）
+                blnPrepare = true;
                 ForceRedraw();
 
                 lblTargetDate.Visible = true;
                 lblRefname.Visible = true;
-                blnPrepare = true;
 
                 if (parentForm.ReconnectComplete)
                 {

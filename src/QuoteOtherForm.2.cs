@@ -805,6 +805,8 @@ namespace zenlezo
             setTargetDate();
 
             CreateDlvmMenu();
+            // 再描画の前に準備完了にする（データ取得の await 後はバッファを表の大きさにし直す）
+            this.blnPrepare = true;
             ForceRedraw();
 
             lblTargetDate.Visible = true;
@@ -818,8 +820,6 @@ namespace zenlezo
 
             Cursor.Current = preCursor;
             if( parentForm.ReconnectComplete) parentForm.ReconnectProc("", "", null);
-            // Set last so that Resize does nothing until the buffers and data are ready.
-            this.blnPrepare = true;
         }
     }
 }

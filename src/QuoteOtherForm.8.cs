@@ -587,6 +587,7 @@ namespace zenlezo
 			this.lblTargetDate.AutoSize = true;
 			this.lblTargetDate.BackColor = System.Drawing.SystemColors.ControlLight;
 			this.lblTargetDate.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+			this.lblTargetDate.UseCompatibleTextRendering = true;   // Mono: Fixed3D の枠付きラベルは TextRenderer では文字が出ない
 			this.lblTargetDate.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.lblTargetDate.Location = new System.Drawing.Point(10, 6);
 			this.lblTargetDate.Margin = new System.Windows.Forms.Padding(0, 3, 3, 0);
