@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace zenlezo
 {
     /// <summary>
-    /// 運用設定画面（自動再接続、サーバーワークスペース、詳細表示の分単位）
+    /// 運用設定画面（自動再接続、サーバーワークスペース、表示する限月数）
     /// </summary>
     public class VariousSettingForm : EpForm
     {
@@ -77,7 +77,7 @@ namespace zenlezo
             this.lblDlvmumax.AutoSize = true;
             this.lblDlvmumax.Location = new System.Drawing.Point(20, 84);
             this.lblDlvmumax.Name = "lblDlvmumax";
-            this.lblDlvmumax.Text = "詳細表示の分単位";
+            this.lblDlvmumax.Text = "表示する限月数（最大）";
             // 
             // numDlvmumax
             // 

@@ -701,7 +701,7 @@ namespace zenlezo
                 frmChild = new QuoteForm(this, child.refcd, string.IsNullOrEmpty(child.tdate) ? "99999999" : child.tdate);
                 SetRestoreInfo(frmChild, wsno, child);
                 frmChild.quoteViewKey = child.quote_view_key ?? "";
-                if (!string.IsNullOrEmpty(child.font_nm)) frmChild.setInitFont(child.font_nm, child.font_sz, (FontStyle)child.font_st);
+                if (!string.IsNullOrEmpty(child.font_nm) && 0 < child.font_sz) frmChild.setInitFont(child.font_nm, child.font_sz, (FontStyle)child.font_st);
                 frmChild.Initial();
                 if (frmChild.IsDisposed) return null;
                 OpeLog.log(OpeLog.LV1["QUOTE"], OpeLog.Q_LV2["QUOTE"], child.refcd);
@@ -724,7 +724,7 @@ namespace zenlezo
                     string.IsNullOrEmpty(child.tdate) ? "99999999" : child.tdate);
                 SetRestoreInfo(frmChild, wsno, child);
                 frmChild.quoteViewKey = child.quote_view_key ?? "";
-                if (!string.IsNullOrEmpty(child.font_nm)) frmChild.setInitFont(child.font_nm, child.font_sz, (FontStyle)child.font_st);
+                if (!string.IsNullOrEmpty(child.font_nm) && 0 < child.font_sz) frmChild.setInitFont(child.font_nm, child.font_sz, (FontStyle)child.font_st);
                 frmChild.Initial();
                 if (frmChild.IsDisposed) return null;
                 return child.active ? frmChild : null;
