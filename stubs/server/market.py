@@ -171,8 +171,9 @@ def _months(state, refcd, day):
 
 
 def _factor(refcd, dlvm, day):
-    """Price of a delivery month relative to the underlying (carry of 0.2 % a month)."""
-    if dlvm == ALL:
+    """Price of a delivery month relative to the underlying (carry of 0.2 % a month); 1 for the
+    underlying itself (no month, or a continuous series)."""
+    if not dlvm.isdigit():
         return 1.0
     return 1.0 + 0.002 * ((int(dlvm[:4]) * 12 + int(dlvm[4:])) - (day.year * 12 + day.month))
 
