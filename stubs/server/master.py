@@ -192,11 +192,24 @@ def ggc(state, req, uid):
     return _rows(state, "genre.csv")
 
 
+def _argb(v):
+    """A colour "#RRGGBB" (alpha FF) or a plain number (line widths) as the signed ARGB int."""
+    if isinstance(v, str):
+        v = 0xFF000000 | int(v[1:], 16)
+    return v - (1 << 32) if v >= 1 << 31 else v
+
+
 @master("RUS", with_count=False)
 def gus(state, req, uid):
+    """Colour sets: colors.json {colorid: {datatype: {detailtype: [values]}}}; a colorid without
+    its own set gets the standard set 00000001. Field 0 of a row is the colorid."""
     sets = state.read_json("master/colors.json", {})
     cid = req.get("ColorId")
-    return [[cid, r[0], str(r[1]), r[2]] + [str(v) for v in r[3]] for r in sets.get(cid, [])]
+    rows = []
+    for dt, details in sets.get(cid, sets.get("00000001", {})).items():
+        for no, values in details.items():
+            rows.append([cid, dt, no, "20260101000000"] + [str(_argb(v)) for v in values])
+    return rows
 
 
 @route("GRL")
@@ -306,7 +319,10 @@ def _body(req):
 @master("RUS")
 def uus(state, req, uid):
     sets = state.read_json("master/colors.json", {})
-    sets[req.get("ColorId")] = [[r[0], int(r[1]), _stamp(), [int(v) for v in r[2:]]] for r in _body(req)]
+    new = {}
+    for r in _body(req):
+        new.setdefault(r[0], {})[r[1]] = [int(v) for v in r[2:]]
+    sets[req.get("ColorId")] = new
     state.write_json("master/colors.json", sets)
     return []
 
