@@ -322,7 +322,9 @@ namespace zenlezo
                     });
                     break;
                 case "PTK":
-                    var pastArgs = new MainCtrl.MsgEventPastTickArgs(DataStorage.ParseQuote(f.Skip(1)));
+                    DataStorage.QUOTE_DATA past = DataStorage.ParseQuote(f.Skip(1));
+                    ds.SetPastTick(past);
+                    var pastArgs = new MainCtrl.MsgEventPastTickArgs(past);
                     events.Add(() => mc.RaiseMsgEventPastTick(this, pastArgs));
                     break;
                 case "LTH":

@@ -116,6 +116,22 @@ namespace zenlezo
             SetLatest(tick);
         }
 
+        /// <summary>
+        /// 過去ティック受信：取得済みの過去日相場（キー refcd+tdate）の該当限月を置き換える
+        /// </summary>
+        internal void SetPastTick(QUOTE_DATA tick)
+        {
+            List<QUOTE_DATA> list;
+            string key = tick.refcd + tick.tdate;
+            if (dicQuote.TryGetValue(key, out list))
+            {
+                list = new List<QUOTE_DATA>(list);
+                int i = list.FindIndex(x => x.dlvm == tick.dlvm);
+                if (i < 0) { list.Add(tick); } else { list[i] = tick; }
+                dicQuote[key] = list;
+            }
+        }
+
         private void SetLatest(QUOTE_DATA q)
         {
             MasterStorage ms = Program.masterStorage;

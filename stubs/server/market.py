@@ -27,20 +27,23 @@ DataStorage.QUOTE_DATA; prices are integers in units of 10^-dispdecp, NOVAL = no
                                       DLVM_SUM row for futures)
     TCK,<quote record>                real-time tick of a registered symbol (qflag T; qflag M on a new
                                       trade date, after a new SNP of the instrument)
+    PTK,<quote record>                past tick: on a new trade date, the settled rows of the day before
     LTH,<refcd>,<ftype>,<ddate>,<ldate>,<headline>   headline (market reports, news)
     INF,<refcd>,<ddate>               notice published: its text is the body of refcd+ddate
     NTC,<code>,<text>                 notification (M001, M002, M004, E203, ...)
 
 Notices: entries of DIR/market/notices.json ({"at": "yyyyMMddHHmmss", "code": "INF"|"M004"|...,
 "refcd", "ddate", "head", "body"}) are sent to every session when their time comes (entries
-added while the server runs are picked up). Market reports (literal codes of market.json
-"reports") are one article per code and trade date, rewritten every `report_minutes`.
+added while the server runs are picked up). Code "LTH" publishes an article (headline + body)
+as an LTH push; with "ftype": "D" it deletes the article refcd+ddate (LTH push with ftype D).
+Market reports (literal codes of market.json "reports") are one article per code and trade date,
+rewritten every `report_minutes`.
 
 HTTP (DataStorage, REQMODE.HISTORICAL): DataType HQT quote board, HMM chart span, HCH chart
 history, HLH headlines, HLC text body, HSL snapshot list, HWL/HWU/HWD server workspaces.
 Header "Rxx,OK,<DataType>,..." then rows, or "Rxx,NG,<DataType>,<code>,<text>".
 """
-import datetime, json, math, random, socketserver, threading, time, zlib
+import datetime, json, math, random, re, socketserver, sys, threading, time, zlib
 from server import route
 import master
 
@@ -389,6 +392,31 @@ def _step(state, refcd, day):
     return min(len(path) - 1, int((datetime.datetime.now() - start).total_seconds()) // step)
 
 
+def _tick(state, me, now):
+    """Ticks of one session's registered symbols whose walk moved on since the last ones."""
+    with _lock:
+        symbols = sorted(me.symbols)
+    for refcd in sorted({s[0] for s in symbols}):
+        if _inst(state, refcd) is None or refcd not in me.sent:
+            continue
+        day = trade_day(state, refcd)
+        k = _step(state, refcd, day)
+        if (day, k) == me.sent[refcd]:
+            continue
+        rows = board(state, refcd, day, now)
+        if day != me.sent[refcd][0]:
+            # the day before is settled (past ticks), then the new day's board and its M ticks
+            lines = ["PTK," + _record(q) for q in board(state, refcd, me.sent[refcd][0])]
+            lines += ["SNP,%s,%s,%d" % (refcd, ALL, len(rows))] + ["QTE," + _record(q) for q in rows]
+            lines += ["TCK," + _record(dict(q, qflag="M")) for q in rows]
+        else:
+            mine = [d for r, d in symbols if r == refcd]
+            lines = ["TCK," + _record(q) for q in rows
+                     if any(d.strip() == "" or d == q["dlvm"] or q["dlvm"] == DLVM_SUM for d in mine)]
+        me.sent[refcd] = (day, k)
+        me.send(*lines)
+
+
 def _tick_loop(state):
     """Each second: ticks for the registered symbols whose walk moved on, a new board and a
     day-change tick on a new trade date, market reports and notices that are due."""
@@ -401,26 +429,7 @@ def _tick_loop(state):
             with _slock:
                 sessions = list(_sessions.values())
             for me in sessions:
-                with _lock:
-                    symbols = sorted(me.symbols)
-                for refcd in sorted({s[0] for s in symbols}):
-                    if _inst(state, refcd) is None or refcd not in me.sent:
-                        continue
-                    day = trade_day(state, refcd)
-                    k = _step(state, refcd, day)
-                    if (day, k) == me.sent[refcd]:
-                        continue
-                    rows = board(state, refcd, day, now)
-                    lines = []
-                    if day != me.sent[refcd][0]:
-                        lines = ["SNP,%s,%s,%d" % (refcd, ALL, len(rows))] + ["QTE," + _record(q) for q in rows]
-                        lines += ["TCK," + _record(dict(q, qflag="M")) for q in rows]
-                    else:
-                        mine = [d for r, d in symbols if r == refcd]
-                        lines = ["TCK," + _record(q) for q in rows
-                                 if any(d.strip() == "" or d == q["dlvm"] or q["dlvm"] == DLVM_SUM for d in mine)]
-                    me.sent[refcd] = (day, k)
-                    me.send(*lines)
+                _tick(state, me, now)
             for lit, codes in _cfg(state).get("reports", {}).items():
                 refcd = codes[0]
                 slot = (trade_day(state, refcd), int(time.time()) // (60 * _cfg(state)["report_minutes"]))
@@ -438,10 +447,11 @@ def _tick_loop(state):
                 if n["code"] == "INF":
                     _broadcast("LTH,%s,,%s,%s,%s" % (n["refcd"], n["ddate"], n["at"], n["head"]),
                                "INF,%s,%s" % (n["refcd"], n["ddate"]))
+                elif n["code"] == "LTH":
+                    _broadcast("LTH,%s,%s,%s,%s,%s" % (n["refcd"], n.get("ftype", ""), n["ddate"], n["at"], n.get("head", "")))
                 else:
                     _broadcast("NTC,%s,%s" % (n["code"], n.get("head", "")))
         except Exception as ex:  # the loop must go on; the log tells why
-            import sys
             sys.stderr.write("market tick loop: %r\n" % ex)
 
 
@@ -517,7 +527,6 @@ def _literal(state):
 
 def _match(lit, where):
     """Evaluates the client's filter on the literal master: name='value' terms joined by OR/AND."""
-    import re
     text = where.strip()
     if not text or lit is None:
         return lit is not None
@@ -545,10 +554,14 @@ def articles(state, upto=None):
         out.append({"refcd": n["refcd"], "ftype": "", "ddate": _s(day), "ldate": _s(day) + n["time"],
                     "head": n["head"], "body": n["body"]})
     stamp = now.strftime("%Y%m%d%H%M%S")
-    for n in _notices(state):
-        if n["code"] == "INF" and n["at"] <= stamp:
-            out.append({"refcd": n["refcd"], "ftype": "", "ddate": n["ddate"], "ldate": n["at"],
-                        "head": n["head"], "body": n["body"]})
+    # the latest published notice or article (INF, LTH) of a refcd+ddate replaces it; ftype D deletes it
+    latest = {}
+    for n in sorted(_notices(state), key=lambda n: n["at"]):
+        if n["code"] in ("INF", "LTH") and n["at"] <= stamp:
+            latest[(n["refcd"], n["ddate"])] = n
+    out = [a for a in out if (a["refcd"], a["ddate"]) not in latest]
+    out += [{"refcd": n["refcd"], "ftype": "", "ddate": n["ddate"], "ldate": n["at"], "head": n["head"],
+             "body": n["body"]} for n in latest.values() if n.get("ftype") != "D"]
     return sorted(out, key=lambda a: a["ldate"], reverse=True)
 
 
