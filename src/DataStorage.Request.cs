@@ -331,12 +331,14 @@ namespace zenlezo
         /// <summary>
         /// 本文取得（dicLtrlBody[refcd+ddate]）。direction は E:指定の記事 P:前の記事 N:次の記事
         /// （where の条件の中で）で、P/N の時は refcd・ddate をその記事のものにする。
-        /// 過去日の本文はローカルの文字履歴（ltrlhist）に保存し、次からはそこから読む。
+        /// 最新の取引日より前の本文はローカルの文字履歴（ltrlhist）に保存し、次からはそこから読む。
         /// </summary>
         public bool requestLtct(ref string refcd, ref string ddate, string where, string kind, string direction, string key)
         {
             string dbPath = LocalStorage.GetDbPath(LocalStorage.SelectDB.HISTORICAL);
-            bool past = string.Compare(ddate, DateTime.Now.ToString("yyyyMMdd")) < 0;
+            // 最新の取引日より前の記事はもう変わらない
+            string tradeDate = Program.masterStorage.GetRefMst().Max(r => r.tdate) ?? DateTime.Now.ToString("yyyyMMdd");
+            bool past = string.Compare(ddate, tradeDate) < 0;
             try
             {
                 if (direction == "E" && past)
@@ -369,7 +371,7 @@ namespace zenlezo
                 dicLtrlBody[refcd + ddate] = text;
                 dicLtrlBodyEnable[refcd + ddate] = true;
 
-                if (string.Compare(ddate, DateTime.Now.ToString("yyyyMMdd")) < 0)
+                if (string.Compare(ddate, tradeDate) < 0)
                 {
                     using (var cnn = new SQLite.SQLiteConnection("Data Source=" + dbPath))
                     using (var cmd = new SQLite.SQLiteCommand("INSERT OR REPLACE INTO ltrlhist (refcd, ddate, body, ldate) VALUES (@refcd, @ddate, @body, @ldate)", cnn))
