@@ -333,7 +333,7 @@ class Handler(socketserver.StreamRequestHandler):
         if acc is None or acc["password"] != pw:
             self.wfile.write(("CON,E1,%s\n" % master.NG_AUTH[1]).encode("utf-8"))
             return
-        need = _cfg(state)["min_version"]
+        need = state.read_json("market/market.json")["min_version"]
         if _version(f[3]) < _version(need):
             self.wfile.write(("CON,E2,バージョンが古いため接続出来ません。最新版（%s）に更新して下さい。\n" % need).encode("utf-8"))
             return

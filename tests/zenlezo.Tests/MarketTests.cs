@@ -113,6 +113,33 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void RefusedSignInsLeadProgramToItsMessages()
+        {
+            using (var srv = Connect())
+            {
+                Program.commManage.Destruction();
+                var ms = Program.masterStorage;
+
+                // Wrong password: no version text, so Program asks MNT for the reason
+                string password = ms.encrypt_password;
+                ms.encrypt_password = LoginDlg.Encrypt("wrong");
+                var cm = new CommManage("CON");
+                Assert.False(cm.m_connectFlag);
+                Assert.Equal("E1", cm.ConnCode);
+                Assert.Equal("", cm.ConnError);
+                ms.encrypt_password = password;
+
+                // Version too old: the server's text is shown
+                var file = Path.Combine(srv.DataDir, "market", "market.json");
+                File.WriteAllText(file, File.ReadAllText(file).Replace("\"min_version\": \"1.0.0\"", "\"min_version\": \"9.0.0\""));
+                cm = new CommManage("CON");
+                Assert.False(cm.m_connectFlag);
+                Assert.Equal("E2", cm.ConnCode);
+                Assert.Contains("9.0.0", cm.ConnError);
+            }
+        }
+
+        [Fact]
         public void RegistrationPastRealumaxIsRefused()
         {
             using (var srv = Connect())
