@@ -341,9 +341,10 @@ namespace zenlezo
                     events.Add(() => mc.RaiseMsgEventLthd(this, headArgs));
                     break;
                 case "INF":
-                    // お知らせ "INF,<refcd>,<ddate>"
+                    // お知らせ "INF,<refcd>,<ddate>"（受け側は本文を取ってダイアログを出すまで戻らないので、
+                    // 相場のイベントを止めないよう別スレッドで発行する）
                     var info = new MainCtrl.MsgEventInformationArgs(f[1], f[2]);
-                    events.Add(() => mc.RaiseMsgEventInformation(this, info));
+                    new Thread(() => mc.RaiseMsgEventInformation(this, info)) { IsBackground = true }.Start();
                     break;
             }
         }
