@@ -83,6 +83,13 @@ namespace zenlezo
         /// <summary>表示日付の切替</summary>
         public void ChangeData(string refcd, string tdate)
         {
+            ChangeData(refcd, tdate, caption);
+        }
+
+        /// <summary>表示する記事の切替（見出し一覧から）</summary>
+        public void ChangeData(string refcd, string tdate, string caption)
+        {
+            this.caption = caption;
             this.refcd = refcd;
             this.tdate = tdate;
             LoadBody();

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
@@ -39,10 +41,46 @@ namespace zenlezo
         /// <summary>種別（N:ニュース それ以外:市況）</summary>
         private string Kind { get { return menuitem.menutyp == "N" ? "N" : "H"; } }
 
+        /// <summary>見出し項目の条件（メニューの hlitemno。無ければ条件なし）</summary>
+        private string HlItem { get { return string.IsNullOrEmpty(menuitem.hlitemno) ? "" : "hlitem" + menuitem.hlitemno + "='1'"; } }
+
+        /// <summary>見出しの条件：メニューの filelink かつ hlitemno の見出し項目</summary>
+        public string GetWhere()
+        {
+            string where = menuitem.filelink ?? "";
+            if (HlItem == "" || where.Contains(HlItem)) return where;
+            return where == "" ? HlItem : "(" + where + ") AND " + HlItem;
+        }
+
+        /// <summary>配信された見出しがこの一覧の対象か（文字マスタで filelink と見出し項目を判定）</summary>
+        public bool IsTarget(string refcd)
+        {
+            MasterStorage.MstLtrl lit;
+            if (refcd == null || !Program.masterStorage.dicMstLtrl.TryGetValue(refcd, out lit)) return false;
+            return Fits(lit, menuitem.filelink ?? "") && Fits(lit, HlItem);
+        }
+
+        /// <summary>name='value' を AND / OR でつないだ条件の判定（括弧は無視）</summary>
+        private static bool Fits(MasterStorage.MstLtrl lit, string where)
+        {
+            if (where.Trim() == "") return true;
+            foreach (string or in Regex.Split(where, @"\s+OR\s+", RegexOptions.IgnoreCase))
+            {
+                bool all = true;
+                foreach (Match m in Regex.Matches(or, @"(\w+)\s*=\s*'([^']*)'"))
+                {
+                    PropertyInfo p = typeof(MasterStorage.MstLtrl).GetProperty(m.Groups[1].Value);
+                    all &= p != null && (p.GetValue(lit) as string) == m.Groups[2].Value;
+                }
+                if (all) return true;
+            }
+            return false;
+        }
+
         private void LoadHeadline()
         {
             string key = HeadKey;
-            string where = menuitem.filelink;
+            string where = GetWhere();
             string kind = Kind;
             Task.Run(() => Program.dataStorage.requestLthd(key, where, "", HEAD_MAX, kind)).Wait();
 
@@ -55,12 +93,36 @@ namespace zenlezo
             lvHead.Items.Clear();
             foreach (DataStorage.LTHD_DATA h in heads)
             {
-                DateTime dt;
-                string time = DateTime.TryParseExact(h.ldate, "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out dt)
-                    ? dt.ToString("MM/dd HH:mm") : h.ddate;
-                lvHead.Items.Add(new ListViewItem(new[] { time, h.lthead }));
+                lvHead.Items.Add(NewItem(h));
             }
             lvHead.EndUpdate();
+        }
+
+        private static ListViewItem NewItem(DataStorage.LTHD_DATA h)
+        {
+            DateTime dt;
+            string time = DateTime.TryParseExact(h.ldate, "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out dt)
+                ? dt.ToString("MM/dd HH:mm") : h.ddate;
+            return new ListViewItem(new[] { time, h.lthead });
+        }
+
+        /// <summary>配信された見出しを先頭に（同じ記事は置換え、ftype "D" は削除）</summary>
+        private void PutHeadline(DataStorage.LTHD_DATA h)
+        {
+            int i = heads.FindIndex(x => x.refcd == h.refcd && x.ddate == h.ddate);
+            if (i >= 0)
+            {
+                heads.RemoveAt(i);
+                lvHead.Items.RemoveAt(i);
+            }
+            if (h.ftype == "D") return;
+            heads.Insert(0, h);
+            lvHead.Items.Insert(0, NewItem(h));
+            if (int.Parse(HEAD_MAX) < heads.Count)
+            {
+                heads.RemoveAt(heads.Count - 1);
+                lvHead.Items.RemoveAt(lvHead.Items.Count - 1);
+            }
         }
 
         /// <summary>メニュー（銘柄・データ種別）切替</summary>
@@ -77,17 +139,32 @@ namespace zenlezo
             this.Font = new Font(name, size, style);
         }
 
-        /// <summary>見出し配信：一覧を取り直す</summary>
+        /// <summary>見出し配信：対象の見出しを一覧に反映</summary>
         public override void OnMsgEventLthd(object sender, MainCtrl.MsgEventLthdArgs e)
         {
-            if (this.IsDisposed || !this.IsHandleCreated) return;
-            this.BeginInvoke(new Action(LoadHeadline));
+            if (this.IsDisposed || !this.IsHandleCreated || !IsTarget(e.Headline.refcd)) return;
+            DataStorage.LTHD_DATA h = e.Headline;
+            this.BeginInvoke(new Action(() => PutHeadline(h)));
         }
 
         public override void SetEventColor(object sender, MainCtrl.SetColorArgs e)
         {
             if (this.IsDisposed || !this.IsHandleCreated) return;
-            this.BeginInvoke(new Action(ForceRedraw));
+            this.BeginInvoke(new Action(() => { SetDispInfo(); ForceRedraw(); }));
+        }
+
+        /// <summary>表示色（文字の色設定 "L" DETAIL1 の本文色）</summary>
+        private void SetDispInfo()
+        {
+            try
+            {
+                MasterStorage.UserRgb rgb = Program.masterStorage.GetUserRgbTrgDetail(Program.masterStorage.mstUsrId.colorid, "L", Master.DetailTypeNo.DETAIL1);
+                if (rgb.rgb != null) lvHead.ForeColor = Color.FromArgb(255, Color.FromArgb(rgb.rgb[0]));
+            }
+            catch (Exception ex)
+            {
+                Log4e.err("見出し表示色", ex.Message);
+            }
         }
 
         public override void ForceRedraw()
@@ -110,7 +187,7 @@ namespace zenlezo
             LiteralBodyFrm body = this.OwnedForms.OfType<LiteralBodyFrm>().FirstOrDefault();
             if (body != null)
             {
-                body.ChangeData(h.refcd, h.ddate);
+                body.ChangeData(h.refcd, h.ddate, h.lthead);
             }
             else
             {
@@ -132,6 +209,7 @@ namespace zenlezo
 
         private void LiteralHeadFrm_Load(object sender, EventArgs e)
         {
+            SetDispInfo();
             LoadHeadline();
         }
 

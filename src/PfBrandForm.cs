@@ -117,7 +117,8 @@ namespace zenlezo
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            // Resetting DialogResult to None keeps the form open even though btnOk carries OK.
+            // btnOk carries no DialogResult: OK is set once every check has passed (Mono closes a
+            // modal form as soon as OK is set, so a later reset to None would not keep it open).
             Action<string> fail = (msg) =>
             {
                 MessageBox.Show(this, "銘柄選択:\r\n" + msg, Commons.GetAppTitle(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -158,16 +159,17 @@ namespace zenlezo
                     return;
                 }
 
-                // c1 counts filled slots and c2 all slots. With 10 slots and 7 filled, 3
-                // selections pass and 4 fail.
+                // c1 counts filled slots (the slot being changed excluded) and c2 all slots. With
+                // 10 slots and 7 filled, 3 selections pass and 4 fail.
                 var c1 = this.BrandList
-                    .Count(r => !string.IsNullOrEmpty(r.RefCode));
+                    .Count(r => !string.IsNullOrEmpty(r.RefCode) && r.RefCode != this.InitialRefCode);
                 var c2 = this.BrandList.Count;
                 if (c1 + this.SelectedBrands.Count > c2)
                 {
                     fail("選択数が多すぎます。");
                     return;
                 }
+                this.DialogResult = DialogResult.OK;
             }
             catch (Exception ex)
             {

@@ -9,10 +9,14 @@ namespace zenlezo
     /// </summary>
     public class VariousSettingForm : EpForm
     {
+        /// <summary>表示する限月数の範囲</summary>
+        private const int DLVMUMAX_MIN = 1;
+        private const int DLVMUMAX_MAX = 99;
+
         private CheckBox chkAutonet;
         private CheckBox chkWspace;
         private Label lblDlvmumax;
-        private NumericUpDown numDlvmumax;
+        private TextBox txtDlvmumax;
         private Button btnOk;
         private Button btnCancel;
 
@@ -22,14 +26,27 @@ namespace zenlezo
             MasterStorage.MstUsrId usr = Program.masterStorage.mstUsrId;
             chkAutonet.Checked = usr.autonet;
             chkWspace.Checked = usr.wspace;
-            numDlvmumax.Value = Math.Max(numDlvmumax.Minimum, Math.Min(numDlvmumax.Maximum, usr.dlvmumax));
+            txtDlvmumax.Text = usr.dlvmumax.ToString();
+        }
+
+        /// <summary>限月数は数字のみ</summary>
+        private void txtDlvmumax_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (!char.IsDigit(e.KeyChar) && e.KeyChar != 8 /* backspace */) e.Handled = true;
         }
 
         private void btnOk_Click(object sender, EventArgs e)
         {
             bool autonet = chkAutonet.Checked;
             bool wspace = chkWspace.Checked;
-            int dlvmumax = (int)numDlvmumax.Value;
+            int dlvmumax;
+            if (!int.TryParse(txtDlvmumax.Text.Trim(), out dlvmumax) || dlvmumax < DLVMUMAX_MIN || DLVMUMAX_MAX < dlvmumax)
+            {
+                MessageBox.Show(this, string.Format("運用設定:\r\n表示する限月数は {0}～{1} の数値で入力してください。", DLVMUMAX_MIN, DLVMUMAX_MAX),
+                    Commons.GetAppTitle(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                txtDlvmumax.Focus();
+                return;
+            }
             // サーバー保存に失敗したら閉じない（メッセージは MasterStorage が出す）
             if (!Program.masterStorage.UpdateServerUserIdInfo(autonet, wspace, dlvmumax))
             {
@@ -50,10 +67,9 @@ namespace zenlezo
             this.chkAutonet = new System.Windows.Forms.CheckBox();
             this.chkWspace = new System.Windows.Forms.CheckBox();
             this.lblDlvmumax = new System.Windows.Forms.Label();
-            this.numDlvmumax = new System.Windows.Forms.NumericUpDown();
+            this.txtDlvmumax = new System.Windows.Forms.TextBox();
             this.btnOk = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
-            ((System.ComponentModel.ISupportInitialize)(this.numDlvmumax)).BeginInit();
             this.SuspendLayout();
             // 
             // chkAutonet
@@ -79,13 +95,15 @@ namespace zenlezo
             this.lblDlvmumax.Name = "lblDlvmumax";
             this.lblDlvmumax.Text = "表示する限月数（最大）";
             // 
-            // numDlvmumax
+            // txtDlvmumax
             // 
-            this.numDlvmumax.Location = new System.Drawing.Point(180, 80);
-            this.numDlvmumax.Maximum = new decimal(new int[] { 999, 0, 0, 0 });
-            this.numDlvmumax.Name = "numDlvmumax";
-            this.numDlvmumax.Size = new System.Drawing.Size(70, 19);
-            this.numDlvmumax.TabIndex = 2;
+            this.txtDlvmumax.Location = new System.Drawing.Point(180, 80);
+            this.txtDlvmumax.MaxLength = 2;
+            this.txtDlvmumax.Name = "txtDlvmumax";
+            this.txtDlvmumax.Size = new System.Drawing.Size(70, 19);
+            this.txtDlvmumax.TabIndex = 2;
+            this.txtDlvmumax.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            this.txtDlvmumax.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtDlvmumax_KeyPress);
             // 
             // btnOk
             // 
@@ -115,7 +133,7 @@ namespace zenlezo
             this.Controls.Add(this.chkAutonet);
             this.Controls.Add(this.chkWspace);
             this.Controls.Add(this.lblDlvmumax);
-            this.Controls.Add(this.numDlvmumax);
+            this.Controls.Add(this.txtDlvmumax);
             this.Controls.Add(this.btnOk);
             this.Controls.Add(this.btnCancel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -126,7 +144,6 @@ namespace zenlezo
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "運用設定";
-            ((System.ComponentModel.ISupportInitialize)(this.numDlvmumax)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }
