@@ -8,7 +8,7 @@
 DIR starts as a copy of stubs/server/data (the start script and the tests copy it), and the
 updates that the program posts are written back into it.
 
-This file is only the launcher: master.py and market.py register their handlers with
+This file is only the launcher: master.py, market.py and pages.py register their handlers with
 @route(DataType) (HTTP form posts are dispatched on their DataType field, or on the path when
 a post has none) and market.py starts the TCP link with start(state, host, port).
 """
@@ -121,7 +121,7 @@ def main():
     sys.path.insert(0, os.path.dirname(os.path.abspath(__file__)))
     sys.modules.setdefault("server", sys.modules[__name__])  # so that `from server import route` shares ROUTES
     import importlib
-    modules = [importlib.import_module(m) for m in ("master", "market")
+    modules = [importlib.import_module(m) for m in ("master", "market", "pages")
                if os.path.exists(os.path.join(os.path.dirname(os.path.abspath(__file__)), m + ".py"))]
     for m in modules:
         if hasattr(m, "start"):
