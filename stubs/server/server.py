@@ -19,7 +19,8 @@ ROUTES = {}
 
 
 def route(key):
-    """Registers fn(state, req) -> str for a DataType code (or a path such as '/logupload')."""
+    """Registers fn(state, req) -> str (or (content type, str)) for a DataType code (or a path
+    such as '/operation')."""
     def deco(fn):
         ROUTES[key] = fn
         return fn
@@ -102,9 +103,12 @@ def make_handler(state):
                 except Exception as ex:  # the program sees a server error, the log sees why
                     sys.stderr.write("error in %s: %r\n" % (req.get("DataType") or req.path, ex))
                     status, text = 500, "NG,server error"
+            ctype = "text/plain; charset=utf-8"
+            if isinstance(text, tuple):  # (content type, text), e.g. the HTML pages of pages.py
+                ctype, text = text
             body = text.encode("utf-8")
             self.send_response(status)
-            self.send_header("Content-Type", "text/plain; charset=utf-8")
+            self.send_header("Content-Type", ctype)
             self.send_header("Content-Length", str(len(body)))
             self.end_headers()
             self.wfile.write(body)
