@@ -16,6 +16,7 @@ namespace zenlezo
         public PageSettings PageSettings { get; set; }
         public PrintCtrl.PritatraPrintSetting PritatraPageSettings { get; set; }
 
+        // フォントボタンで選んだときだけ設定する
         private Font hFont;
         private Font fFont;
 
@@ -110,9 +111,8 @@ namespace zenlezo
             this.footer_txt.Text = (s.footer_str ?? "").Replace("\r\n", "\n").Replace("\n", "\r\n");
             this.h_align_combo.SelectedIndex = s.h_align_comboIndex;
             this.f_align_combo.SelectedIndex = s.f_align_comboIndex;
-            this.hFont = s.getCommonHFont();
-            this.fFont = s.getCommonFFont();
-            ShowFontName();
+            ShowFontName(this.h_font_lbl, s.getCommonHFont());
+            ShowFontName(this.f_font_lbl, s.getCommonFFont());
         }
 
         private void SetPaperList(string printerName, PaperSize current)
@@ -159,10 +159,9 @@ namespace zenlezo
             return (int)Math.Round(this.EnableMetric ? value / 0.254m : value * 100m);
         }
 
-        private void ShowFontName()
+        private void ShowFontName(Label lbl, Font font)
         {
-            this.h_font_lbl.Text = string.Format("{0} {1}pt", this.hFont.Name, this.hFont.SizeInPoints);
-            this.f_font_lbl.Text = string.Format("{0} {1}pt", this.fFont.Name, this.fFont.SizeInPoints);
+            lbl.Text = string.Format("{0} {1}pt", font.OriginalFontName ?? font.Name, font.SizeInPoints);
         }
 
         private void Printer_combo_SelectionChangeCommitted(object sender, EventArgs e)
@@ -174,7 +173,8 @@ namespace zenlezo
         {
             using (var dlg = new FontDialog())
             {
-                dlg.Font = (sender == this.h_font_btn) ? this.hFont : this.fFont;
+                var s = this.PritatraPageSettings;
+                dlg.Font = (sender == this.h_font_btn) ? (this.hFont ?? s.getCommonHFont()) : (this.fFont ?? s.getCommonFFont());
                 if (dlg.ShowDialog(this) != DialogResult.OK)
                 {
                     return;
@@ -182,12 +182,13 @@ namespace zenlezo
                 if (sender == this.h_font_btn)
                 {
                     this.hFont = dlg.Font;
+                    ShowFontName(this.h_font_lbl, this.hFont);
                 }
                 else
                 {
                     this.fFont = dlg.Font;
+                    ShowFontName(this.f_font_lbl, this.fFont);
                 }
-                ShowFontName();
             }
         }
 
@@ -213,8 +214,14 @@ namespace zenlezo
             s.footer_str = this.footer_txt.Text.Replace("\r\n", "\n");
             s.h_align_comboIndex = this.h_align_combo.SelectedIndex;
             s.f_align_comboIndex = this.f_align_combo.SelectedIndex;
-            s.setHFont(this.hFont);
-            s.setFFont(this.fFont);
+            if (this.hFont != null)
+            {
+                s.setHFont(this.hFont);
+            }
+            if (this.fFont != null)
+            {
+                s.setFFont(this.fFont);
+            }
             s.copy2PrintSetting(this.PageSettings);
 
             this.DialogResult = DialogResult.OK;
@@ -420,7 +427,7 @@ namespace zenlezo
             this.Name = "EpPageSetupDialog";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "ページ設定";
             this.ResumeLayout(false);
         }

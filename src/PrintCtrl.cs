@@ -36,10 +36,15 @@ namespace zenlezo
 
         /// <summary>
         /// The working setting is copied again from the saved master, so unconfirmed dialog changes
-        /// are discarded. The copy is also pushed into m_pSettings. Requires Init to have set both.
+        /// are discarded. The copy is also pushed into m_pSettings.
         /// </summary>
         private void resetPritatraSetting()
         {
+            // プリンタ未設定で初期化されなかったときは CheckPrinter が知らせる
+            if (m_PritatraSetting_master == null)
+            {
+                return;
+            }
             m_PritatraSetting = m_PritatraSetting_master.DeepCopy();
             m_PritatraSetting.copy2PrintSetting(m_pSettings);
         }
@@ -357,8 +362,9 @@ namespace zenlezo
                     m_PritatraSetting = null;
                 }
             }
-            // The master is the saved baseline that resetPritatraSetting copies from.
-            m_PritatraSetting_master = m_PritatraSetting.DeepCopy();
+            // The master is the saved baseline that resetPritatraSetting copies from. It stays
+            // null when no printer gave a setting.
+            m_PritatraSetting_master = m_PritatraSetting?.DeepCopy();
 
         }
         public void PrintSetting(object sender, System.EventArgs e)
