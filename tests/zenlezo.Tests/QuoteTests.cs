@@ -1,0 +1,390 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+using zenlezo;
+
+namespace zenlezo.Tests
+{
+    /// <summary>
+    /// The quote boards (menu rows "Q"): QuoteForm, the other tables of QuoteOtherForm and the
+    /// snapshot windows, opened from the main window against the stand-in server (GOLD: futures
+    /// with months and a totals row; GSPOT: a spot; portfolios of portfolio.tsv).
+    /// </summary>
+    public class QuoteTests
+    {
+        private static void Run(Action<mdiParent, Ui> body)
+        {
+            using (var srv = StandInServer.Start())
+            {
+                srv.SignIn();
+                Program.mctrl = new MainCtrl();
+                Program.dataStorage = new DataStorage();
+                Program.commManage = new CommManage("CON");
+                Ui.Run(() =>
+                {
+                    using (var ui = new Ui())
+                    {
+                        var main = new mdiParent();
+                        main.Show();
+                        // the boards' awaits come back to this thread, as under Application.Run
+                        WindowsFormsSynchronizationContext.AutoInstall = false;
+                        SynchronizationContext.SetSynchronizationContext(new FormContext(main));
+                        try { body(main, ui); }
+                        finally { main.blnExitFlag = true; main.Dispose(); }
+                        Assert.Empty(ui.Unexpected);
+                    }
+                });
+                Program.commManage.Destruction();
+            }
+        }
+
+        private sealed class FormContext : SynchronizationContext
+        {
+            private readonly Control control;
+            public FormContext(Control control) { this.control = control; }
+            public override void Post(SendOrPostCallback d, object state) { control.BeginInvoke(d, state); }
+            public override void Send(SendOrPostCallback d, object state) { control.Invoke(d, state); }
+        }
+
+        private static IEnumerable<ToolStripMenuItem> All(ToolStripItemCollection items)
+        {
+            return items.OfType<ToolStripMenuItem>().SelectMany(i => new[] { i }.Concat(All(i.DropDownItems)));
+        }
+
+        /// <summary>Clicks the main menu row picked from the menu master.</summary>
+        private static void MainMenu(mdiParent main, Func<MenuCtrl.MenuItem, bool> pick)
+        {
+            string seq = main.menuCtrl.dicMenuItem.Values.First(pick).menuseq.ToString();
+            All(main.menuCtrl.mspMainMenu.Items).First(i => (string)i.Tag == seq).PerformClick();
+        }
+
+        private static QuoteForm OpenBoard(mdiParent main, string refcd)
+        {
+            MainMenu(main, m => m.menutyp == "Q" && m.refcd == refcd);
+            return main.MdiChildren.OfType<QuoteForm>().Last();
+        }
+
+        /// <summary>Clicks an entry of the window's context menu by its name.</summary>
+        private static void Context(Form f, string name)
+        {
+            All(f.ContextMenuStrip.Items).First(i => i.Name == name).PerformClick();
+        }
+
+        private static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+        }
+
+        /// <summary>Edit → copy of the window: the CSV lines put on the clipboard.</summary>
+        private static string[] Csv(QuoteFormIf f)
+        {
+            f.CopyCSVText();
+            return Clipboard.GetText().TrimEnd('\n').Split('\n');
+        }
+
+        private static List<DataStorage.QUOTE_DATA> Months(string refcd)
+        {
+            return Program.dataStorage.dicQuote[refcd].Where(q => q.dlvm != Commons.DLVM_SUM).ToList();
+        }
+
+        private static string N(long v) { return v.ToString(); }
+
+        /// <summary>Ticks come from the test only: the window is taken off the feed of the server.</summary>
+        private static void OwnTicks(EpForm f)
+        {
+            Program.mctrl.msgEventRealTickHandler -= f.OnMsgEventRealTick;
+        }
+
+        [Theory]
+        [InlineData("GOLD")]
+        [InlineData("GSPOT")]
+        public void BoardShowsEveryMonthOfTheSnapshotWithTheVolumeTotalAndReleasesItsSymbolsOnClose(string refcd)
+        {
+            Run((main, ui) =>
+            {
+                var board = OpenBoard(main, refcd);
+                var mst = Program.masterStorage.GetRefMst(refcd);
+                Assert.Equal("相場表 - " + mst.refname, board.Text);
+                var rows = Months(refcd);
+                var csv = Csv(board);
+
+                Assert.StartsWith(Commons.DateFormatYMD("{0}年{1}月{2}日", board.currDataDate) + " ", csv[0]);
+                Assert.Contains("," + mst.refname.Trim() + ",ドル円 ", csv[0]);
+                bool future = mst.tbltyp != '1';
+                // header, one line per month, and for futures the volume totals line
+                Assert.Equal(2 + rows.Count + (future ? 1 : 0), csv.Length);
+                for (int i = 0; i < rows.Count; i++)
+                {
+                    var cells = csv[2 + i].Split(',');
+                    int latest = Array.IndexOf(csv[1].Split(','), "最新値");
+                    Assert.Equal(N(rows[i].close), cells[latest]);
+                    if (future) Assert.Equal(Commons.DlvmFormatYYMM("{0}/{1}", rows[i].dlvm), cells[0].Trim());
+                }
+                if (future)
+                {
+                    var sum = Program.dataStorage.dicQuote[refcd].Single(q => q.dlvm == Commons.DLVM_SUM);
+                    var total = csv.Last().Split(',');
+                    Assert.Equal("出来高", total[0]);
+                    Assert.Contains(N(sum.volume), total);
+                    Assert.Contains(N(sum.pvol), total);
+                }
+                Assert.Contains(Program.commManage.listNeedRequest, s => s.refcd == refcd);
+
+                board.Close();
+                Assert.DoesNotContain(Program.commManage.listNeedRequest, s => s.refcd == refcd);
+            });
+        }
+
+        [Fact]
+        public void LiveTickRedrawsAndFlashesOnlyTheCellsOfItsMonth()
+        {
+            Run((main, ui) =>
+            {
+                var board = OpenBoard(main, "GOLD");
+                OwnTicks(board);
+                var before = Csv(board);
+                var month = Field<List<DataStorage.QUOTE_DATA>>(board, "listQuoteData")[2];
+                var tick = month;
+                tick.close = month.close + 7;
+                tick.dtime = "235959";
+                // as CommManage hands a tick on: stored, then the event
+                Program.dataStorage.SetRealTick(tick);
+                board.OnMsgEventRealTick(null, new MainCtrl.MsgEventRealTickArgs(tick));
+
+                var flashing = Field<List<TDraw.DrawInfo>>(board, "lstDrawInfo");
+                Assert.True(Ui.Pump(() => flashing.Count > 0), "no flash");
+                // 3rd month = 3rd line of the table: latest and change, nothing else
+                Assert.All(flashing, d => Assert.Equal(3, d.row));
+                Assert.Equal(new[] { (int)QuoteForm.QUOTE_ITEMS.LATEST, (int)QuoteForm.QUOTE_ITEMS.CHG }, flashing.Select(d => d.item).OrderBy(x => x));
+                Assert.Equal(month.close + 7, flashing.Single(d => d.item == (int)QuoteForm.QUOTE_ITEMS.LATEST).value);
+
+                var after = Csv(board);
+                Assert.Equal(before.Length, after.Length);
+                Assert.Contains(N(month.close + 7), after[4].Split(','));
+                // the flash ends after REVERSESEC
+                Assert.True(Ui.Pump(() => flashing.Count == 0, 10), "flash stays " + string.Join(";", flashing.Select(d => d.row + "/" + d.item)));
+            });
+        }
+
+        /// <summary>An open day whose day before is closed (a Monday after a weekend).</summary>
+        private static DateTime OpenAfterHoliday(string calrefcd, string from)
+        {
+            var d = Commons.StrToDateTime(from);
+            while (!(Program.masterStorage.IsOpenDate(calrefcd, d.ToString("yyyyMMdd")) && !Program.masterStorage.IsOpenDate(calrefcd, d.AddDays(-1).ToString("yyyyMMdd"))))
+            {
+                d = d.AddDays(-1);
+            }
+            return d;
+        }
+
+        private static void PickDate(Ui ui, DateTime day)
+        {
+            ui.On<DateTimeSelectForm>(f =>
+            {
+                Ui.Find<MonthCalendar>(f, "calendar").SetDate(day);
+                Ui.Click(f, "btnOk");
+            });
+        }
+
+        [Fact]
+        public void DayNavigationStepsOverClosedDaysAndTheCalendarRefusesAHoliday()
+        {
+            Run((main, ui) =>
+            {
+                var board = OpenBoard(main, "GOLD");
+                string cal = board.mstRefcd.calrefcd;
+                var monday = OpenAfterHoliday(cal, Program.masterStorage.NextOpenDate(cal, board.currTradeDate, -1));
+                string day = monday.ToString("yyyyMMdd");
+                string prev = Program.masterStorage.NextOpenDate(cal, day, -1);
+                Assert.True((monday - Commons.StrToDateTime(prev)).Days > 1);
+
+                // the date label opens the calendar
+                PickDate(ui, monday);
+                board.Calendar();
+                Assert.True(Ui.Pump(() => board.currTradeDate == day), "picked " + board.currTradeDate);
+                Assert.Equal(Commons.DateFormatYMD("{0}年{1}月{2}日", day), Csv(board)[0].Split(',')[0]);
+
+                Context(board, "prev_day");
+                Assert.True(Ui.Pump(() => board.currTradeDate == prev), "prev " + board.currTradeDate);
+                Context(board, "next_day");
+                Assert.True(Ui.Pump(() => board.currTradeDate == day), "next " + board.currTradeDate);
+
+                // a holiday is refused with the message, and the board stays on its day
+                PickDate(ui, monday.AddDays(-1));
+                ui.Answer(DialogResult.OK);
+                board.Calendar();
+                Assert.Equal(0, ui.Pending);
+                Assert.Equal(day, board.currTradeDate);
+
+                Context(board, "latest");
+                Assert.True(Ui.Pump(() => board.currTradeDate == Program.masterStorage.GetTradeDate("GOLD")), "latest " + board.currTradeDate);
+            });
+        }
+
+        [Fact]
+        public void InstrumentChangesThroughTheNameLabelAndTheContextMenu()
+        {
+            Run((main, ui) =>
+            {
+                var board = OpenBoard(main, "GOLD");
+                ui.On<QuoteBrandSelect>(f =>
+                {
+                    Ui.Find<ListBox>(f, "lstBrand").SelectedValue = "PLAT";
+                    Ui.Click(f, "btnOk");
+                });
+                typeof(QuoteForm).GetMethod("lblRefname_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(board, new object[] { null, EventArgs.Empty });
+                Assert.Equal("PLAT", board.mstRefcd.refcd);
+                Assert.DoesNotContain(Program.commManage.listNeedRequest, s => s.refcd == "GOLD");
+
+                // 銘柄変更: the rows of the 相場 menu
+                var seq = main.menuCtrl.dicMenuItem.Values.First(m => m.menutyp == "Q" && m.refcd == "GSPOT").menuseq.ToString();
+                Context(board, seq);
+                Assert.Equal("GSPOT", board.mstRefcd.refcd);
+                Assert.Equal(2 + 1, Csv(board).Length);
+                Assert.DoesNotContain(Program.commManage.listNeedRequest, s => s.refcd == "PLAT");
+            });
+        }
+
+        private static QuoteOtherForm OpenOther(mdiParent main, Form from, string name)
+        {
+            Context(from, name);
+            return main.MdiChildren.OfType<QuoteOtherForm>().Last();
+        }
+
+        [Fact]
+        public void OtherTablesListTheMonthsOfTheBoard()
+        {
+            Run((main, ui) =>
+            {
+                var board = OpenBoard(main, "GOLD");
+                var rows = Months("GOLD");
+                var sum = Program.dataStorage.dicQuote["GOLD"].Single(q => q.dlvm == Commons.DLVM_SUM);
+
+                var four = OpenOther(main, board, "four_price");
+                Assert.True(Ui.Pump(() => Field<bool>(four, "blnPrepare")));
+                var csv = Csv(four);
+                Assert.Equal(new[] { "限月", "始値", "高値", "安値", "最新値", "前日比", "約定高値", "日付", "約定安値", "日付", "" }, csv[1].Split(','));
+                Assert.Equal(rows.Select(q => Commons.DlvmFormatYYMM("{0}/{1}", q.dlvm)), csv.Skip(2).Select(l => l.Split(',')[0].Trim()));
+                Assert.Equal(rows.Select(q => N(q.open)), csv.Skip(2).Select(l => l.Split(',')[1]));
+
+                // volume and open interest: one line per month and the totals of the sum row
+                foreach (var kind in new[] { "volume", "openint" })
+                {
+                    var t = OpenOther(main, four, kind);
+                    Assert.True(Ui.Pump(() => Field<bool>(t, "blnPrepare")));
+                    csv = Csv(t);
+                    Assert.Equal(2 + rows.Count + 1, csv.Length);
+                    Assert.Equal(rows.Select(q => N(kind == "volume" ? q.volume : q.openint)), csv.Skip(2).Take(rows.Count).Select(l => l.Split(',')[1]));
+                    Assert.Equal(N(kind == "volume" ? sum.volume : sum.openint), csv.Last().Split(',')[1]);
+                }
+
+                // spread block: each month against the nearer ones
+                var saya = OpenOther(main, board, "saya_block");
+                Assert.True(Ui.Pump(() => Field<bool>(saya, "blnPrepare")));
+                csv = Csv(saya);
+                Assert.Contains(csv.Skip(2).SelectMany(l => l.Split(',')), c => c == "+" + N(rows[1].close - rows[0].close));
+
+                // per-month information of the 2nd month (from the other table): its values in the 6×10 grid
+                var dlvm = OpenOther(main, four, "dlvm_" + rows[1].dlvm);
+                Assert.True(Ui.Pump(() => Field<bool>(dlvm, "blnPrepare")));
+                csv = Csv(dlvm);
+                Assert.Equal(1 + 6, csv.Length);
+                Assert.All(csv.Skip(1), l => Assert.Equal(11, l.Split(',').Length));
+                Assert.Equal(new[] { "始値", N(rows[1].open), "売気配", N(rows[1].ask) }, csv[1].Split(',').Take(4));
+                Assert.Equal(N(rows[1].openint), csv[1].Split(',')[9]);
+                // opened once: one subscription of each board to the ticks
+                Assert.Single(Program.mctrl.msgEventRealTickHandler.GetInvocationList(), d => d.Target == dlvm);
+            });
+        }
+
+        [Fact]
+        public void PerMonthTickPutsNewOpenInterestHighsAndNewLowsInTheirOwnCells()
+        {
+            Run((main, ui) =>
+            {
+                var board = OpenBoard(main, "GOLD");
+                var info = OpenOther(main, board, "dlvm_" + Months("GOLD")[0].dlvm);
+                Assert.True(Ui.Pump(() => Field<bool>(info, "blnPrepare")));
+                OwnTicks(info);
+                var month = Field<List<DataStorage.QUOTE_DATA>>(info, "listQuoteData")[0];
+
+                var tick = month;
+                tick.openint = month.maxoi + 100;
+                tick.high = Commons.VALUE_7F;           // no high in this tick
+                tick.low = month.minprice - 5;
+                tick.dtime = "235959";
+                info.OnMsgEventRealTick(null, new MainCtrl.MsgEventRealTickArgs(tick));
+
+                var cells = Field<List<TDraw.DrawInfo>>(info, "lstDrawInfo");
+                Assert.True(Ui.Pump(() => cells.Any(d => d.item == (int)QuoteOtherForm.OTHER_ITEMS.DEAL_LOW)));
+                var oiMax = cells.Single(d => d.item == (int)QuoteOtherForm.OTHER_ITEMS.OI_MAX);
+                var oiDate = cells.Single(d => d.item == (int)QuoteOtherForm.OTHER_ITEMS.OI_MAX_DATE);
+                Assert.Equal(new[] { 2, 9 }, new[] { oiMax.prow, oiMax.pcol });
+                Assert.Equal(new[] { 3, 9 }, new[] { oiDate.prow, oiDate.pcol });
+                Assert.Equal(Commons.DateFormatYMD("{0}/{1}/{2}", tick.tdate), oiDate.text);
+                Assert.Equal(tick.low, cells.Single(d => d.item == (int)QuoteOtherForm.OTHER_ITEMS.DEAL_LOW).value);
+                Assert.DoesNotContain(cells, d => d.pcol == 7 && d.prow == 2);
+            });
+        }
+
+        [Fact]
+        public void OtherTableChangeBrandReleasesTheOldInstrumentAndShowsTheNewOne()
+        {
+            Run((main, ui) =>
+            {
+                var board = OpenBoard(main, "GOLD");
+                var four = OpenOther(main, board, "four_price");
+                Assert.True(Ui.Pump(() => Field<bool>(four, "blnPrepare")));
+                board.Close();
+                Assert.Contains(Program.commManage.listNeedRequest, s => s.refcd == "GOLD");
+
+                four.ChangeBrand("PLAT");
+                Assert.True(Ui.Pump(() => four.Text.EndsWith(Program.masterStorage.GetRefMst("PLAT").refname)));
+                Assert.DoesNotContain(Program.commManage.listNeedRequest, s => s.refcd == "GOLD");
+                Assert.Contains(Program.commManage.listNeedRequest, s => s.refcd == "PLAT");
+            });
+        }
+
+        [Fact]
+        public void PortfolioAndSnapshotWindowsListTheirInstrumentsLiveAndReloadOnAPortfolioChange()
+        {
+            Run((main, ui) =>
+            {
+                main.menuCtrl.GetMenuItem("", "1").PerformClick();
+                var pf = main.MdiChildren.OfType<SnapshotForm>().Last();
+                OwnTicks(pf);
+                var def = Program.masterStorage.lstMyportfolio.Find(p => p.portfNo == 1);
+                var csv = Csv(pf);
+                Assert.Equal(def.snapName, csv[0]);
+                Assert.Equal(def.refCds.Select(r => Program.masterStorage.GetRefMst(r).refshort.Trim()), csv.Skip(2).Select(l => l.Split(',')[0]));
+                Assert.DoesNotContain("売気配", csv[1].Split(','));
+
+                // a tick of the shown month changes its row only
+                var gold = Program.dataStorage.dicSnapshot["GOLD" + Commons.GetActDlvm("GOLD", Program.masterStorage.GetTradeDate("GOLD"), true)];
+                var tick = gold;
+                tick.close = gold.close + 3;
+                pf.OnMsgEventRealTick(null, new MainCtrl.MsgEventRealTickArgs(tick));
+                Assert.True(Ui.Pump(() => Csv(pf)[2].Split(',')[2] == N(gold.close + 3)));
+                Assert.Equal(csv[3], Csv(pf)[3]);
+
+                // the portfolio is changed elsewhere: the window reads it again
+                def.refCd = "{GSPOT}";
+                Program.mctrl.RaiseMsgEventMyPortfolio(null);
+                Assert.True(Ui.Pump(() => Csv(pf).Length == 3));
+                Assert.Equal(Program.masterStorage.GetRefMst("GSPOT").refshort.Trim(), Csv(pf)[2].Split(',')[0]);
+
+                // the snapshot list of the menu row "S", with asks and bids for portfolio 2
+                MainMenu(main, m => m.menutyp == "S");
+                var snap = main.MdiChildren.OfType<SnapshotForm>().Last();
+                var list = Program.dataStorage.dicSnapshotList[snap.snapshotCode];
+                Assert.Equal(2 + list.Count, Csv(snap).Length);
+                main.menuCtrl.GetMenuItem("", "2").PerformClick();
+                Assert.Contains("売気配", Csv(main.MdiChildren.OfType<SnapshotForm>().Last())[1].Split(','));
+            });
+        }
+    }
+}
