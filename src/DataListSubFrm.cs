@@ -72,7 +72,7 @@ namespace zenlezo
 				dispTable.Rows[i]["日付"] = pnfList[i].StartDate;
 				if (type == "2" || type == "1")
 				{
-					dispTable.Rows[i]["時間"] = Commons.TimeFormatHMColon(pnfList[i].StartDate.ToString("YYYYMMDDHHmmss"), "");
+					dispTable.Rows[i]["時間"] = Commons.TimeFormatHMColon(pnfList[i].StartDate.ToString("yyyyMMddHHmmss"), "");
 				}
 				dispTable.Rows[i]["上"] = pnfList[i].HighValue;
 				dispTable.Rows[i]["下"] = pnfList[i].LowValue;
@@ -114,7 +114,7 @@ namespace zenlezo
 						dispTable.Rows[i]["日付"] = shinList[i];
 						if (type == "2" || type == "1")
 						{
-							dispTable.Rows[i]["時間"] = Commons.TimeFormatHMColon(shinList[i].ToString("YYYYMMDDHHmmss"), "");
+							dispTable.Rows[i]["時間"] = Commons.TimeFormatHMColon(shinList[i].ToString("yyyyMMddHHmmss"), "");
 						}
 						dispTable.Rows[i]["上"] = s.ValuesLists[1].Value[i];
 						dispTable.Rows[i]["下"] = s.ValuesLists[4].Value[i];
@@ -166,7 +166,7 @@ namespace zenlezo
 					dispTable.Rows[i1]["日付"] = DateTime.FromOADate(wrk.BoxDate);
 					if (type == "2" || type == "1")
 					{
-						dispTable.Rows[i1]["時間"] = Commons.TimeFormatHMColon(DateTime.FromOADate(wrk.BoxDate).ToString("YYYYMMDDHHmmss"), "");
+						dispTable.Rows[i1]["時間"] = Commons.TimeFormatHMColon(DateTime.FromOADate(wrk.BoxDate).ToString("yyyyMMddHHmmss"), "");
 					}
 					// Each brickList value is used as a brick's lower edge, so the upper edge is
 					// that value plus boxsize.
@@ -215,7 +215,7 @@ namespace zenlezo
 				dispTable.Rows[idx]["日付"] = DateTime.FromOADate(b.BoxDate);
 				if (type == "2" || type == "1")
 				{
-					dispTable.Rows[idx]["時間"] = Commons.TimeFormatHMColon(DateTime.FromOADate(b.BoxDate).ToString("YYYYMMDDHHmmss"), "");
+					dispTable.Rows[idx]["時間"] = Commons.TimeFormatHMColon(DateTime.FromOADate(b.BoxDate).ToString("yyyyMMddHHmmss"), "");
 				}
 				dispTable.Rows[idx]["上"] = b.HighValue;
 				dispTable.Rows[idx]["下"] = b.LowValue;
