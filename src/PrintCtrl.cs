@@ -1150,6 +1150,11 @@ namespace zenlezo
                     if (!m_goNext)
                     {
                         m_y += BODY_B_MARGIN;
+                        // 印刷しない種類（見出し一覧など）は次のフォームへ進める
+                        if (m_formIndx == saved_indx)
+                        {
+                            m_formIndx++;
+                        }
                     }
                 }
                 // The footer is drawn on every page after the forms, at the page's fixed bottom

@@ -46,6 +46,12 @@ namespace zenlezo.Tests
             return this;
         }
 
+        public Ui On<T>(Func<T, bool> match, Action<T> act) where T : Form
+        {
+            steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f is T && match((T)f), f => act((T)f)));
+            return this;
+        }
+
         /// <summary>Answers the next message box.</summary>
         public Ui Answer(DialogResult answer)
         {
@@ -117,10 +123,11 @@ namespace zenlezo.Tests
     public class TickerTests
     {
         /// <summary>Signs in, connects and opens the main window as Program.Main does, then runs the scenario.</summary>
-        private static void Run(Action<StandInServer, mdiParent, Ui> body)
+        internal static void Run(Action<StandInServer, mdiParent, Ui> body, Action<StandInServer> prepare = null)
         {
             using (var srv = StandInServer.Start())
             {
+                prepare?.Invoke(srv);
                 srv.SignIn();
                 Program.mctrl = new MainCtrl();
                 Program.dataStorage = new DataStorage();
