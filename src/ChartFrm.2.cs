@@ -138,9 +138,7 @@ namespace zenlezo
                     else
                     {
                         setFunc(p2_series);
-                        // This branch reads scaleParamList[1] without a count check, so it
-                        // requires at least two scale entries.
-                        if(scaleParamList[1].scale)
+                        if(scaleParamList.Count > 1 && scaleParamList[1].scale)
                             this.chartPnl.Axes.Custom[0].Increment = Double.Parse(scaleParamList[1].txtScale);
                     }
                 }
