@@ -554,6 +554,7 @@ namespace zenlezo
         public static EdgeDriver ShowEdge(string query, Point location, Size size, ref int processId, Form owner)
         {
             EdgeDriverService service = null;
+            EdgeDriver edge = null;
             try
             {
                 string url = Program.masterStorage.serverInfo.QUOTES10 + query;
@@ -563,7 +564,7 @@ namespace zenlezo
                     : null;
                 service = EdgeDriverService.CreateDefaultService(driver == null ? folder : Path.GetDirectoryName(driver), "msedgedriver.exe");
                 service.HideCommandPromptWindow = true;
-                EdgeDriver edge = new EdgeDriver(service, new EdgeOptions());
+                edge = new EdgeDriver(service, new EdgeOptions());
                 processId = service.ProcessId;
                 if (!size.IsEmpty)
                 {
@@ -576,7 +577,8 @@ namespace zenlezo
             catch (Exception ex)
             {
                 Log4e.err("インディカティブ表示", ex.Message);
-                if (service != null) service.Dispose();
+                // 起動できなかったドライバーは EdgeDriver 自身が片付ける
+                if (edge != null) edge.Quit();
                 MessageBox.Show(owner, "Microsoft Edge を起動できませんでした。", GetAppTitle(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return null;
             }

@@ -3535,15 +3535,18 @@ namespace zenlezo
             var folder = Environment.CurrentDirectory + @"\Edge\";
             if(!Directory.Exists(folder)) return;
 
-            // Each driver is expected under its own subfolder of Edge, whose name begins with the
-            // version.
+            // Each driver is expected under its own subfolder of Edge, named by its version; the
+            // versions are compared as numbers and only the newest driver is kept.
+            Func<string, Version> version = file =>
+            {
+                Version v;
+                return Version.TryParse(Path.GetFileName(Path.GetDirectoryName(file)), out v) ? v : new Version();
+            };
             var engines = Directory.GetFiles(folder, "msedgedriver.exe", SearchOption.AllDirectories);
-            string maxdriver = "";
+            Version maxdriver = new Version();
             foreach(var file in engines)
             {
-                // Only the first dot-separated part of each subfolder name is compared, so drivers
-                // are grouped by major version.
-                var ver = file.Replace(folder, "").Split('\\')[0].Split('.')[0];
+                var ver = version(file);
                 if(maxdriver.CompareTo(ver) < 0)
                 {
                     maxdriver = ver;
@@ -3552,10 +3555,7 @@ namespace zenlezo
 
             foreach(var file in engines)
             {
-                var ver = file.Replace(folder, "").Split('\\')[0];
-                // The full folder name is compared with the major version that was kept. Any
-                // folder that sorts lower as a string is deleted, so these are string comparisons,
-                // not numeric ones.
+                var ver = version(file);
                 if(maxdriver.CompareTo(ver) > 0)
                 {
                     File.Delete(file);
