@@ -33,14 +33,9 @@ namespace zenlezo
             Log4e.inf("起動", Commons.GetAppTitle() + "を起動しました。");
 
             //--- 複数起動利用
-
-            foreach (string arg in args)
+            if (!MultiStartCheck(args))
             {
-                // The flag is set if "-multiuser" appears anywhere among the arguments.
-                if (arg == "-multiuser")
-                {
-                    blnMultiUser = true;
-                }
+                return;
             }
             //--- 未処理の例外処理設定
             Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
@@ -163,6 +158,42 @@ namespace zenlezo
 
             //--- ログ終了
             Log4e.inf("終了", Commons.GetAppTitle() + "を終了しました。");
+        }
+
+        /// <summary>
+        /// 複数起動チェック。-multiuser なら常に起動する。それ以外は名前付きミューテックスで
+        /// 起動中のコピーを探し、あればその主画面を前面に出して（最小化中は元に戻して）false。
+        /// </summary>
+        internal static bool MultiStartCheck(string[] args)
+        {
+            foreach (string arg in args)
+            {
+                // The flag is set if "-multiuser" appears anywhere among the arguments.
+                if (arg == "-multiuser")
+                {
+                    blnMultiUser = true;
+                }
+            }
+            if (blnMultiUser) return true;
+
+            bool createdNew;
+            mutex = new System.Threading.Mutex(true, Commons.GetAppTitle(), out createdNew);
+            if (createdNew) return true;
+            mutex.Close();
+            mutex = null;
+
+            //--- 起動中のコピーの主画面を前面へ
+            System.Diagnostics.Process current = System.Diagnostics.Process.GetCurrentProcess();
+            foreach (System.Diagnostics.Process prc in System.Diagnostics.Process.GetProcessesByName(current.ProcessName))
+            {
+                if (prc.Id == current.Id) continue;
+                if (WinAPI.IsIconic(prc.MainWindowHandle))
+                {
+                    WinAPI.ShowWindowAsync(prc.MainWindowHandle, WinAPI.ShowWindowEnum.SW_RESTORE);
+                }
+                WinAPI.SetForegroundWindow(prc.MainWindowHandle);
+            }
+            return false;
         }
 
         /// <summary>
