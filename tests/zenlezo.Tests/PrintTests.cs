@@ -153,14 +153,15 @@ namespace zenlezo.Tests
                 Assert.Equal(0, ui.Pending);
             }, srv =>
             {
-                // a set of the GOLD daily chart, a market text and the PLAT weekly chart
-                File.WriteAllText(Path.Combine(srv.DataDir, "master", "layouts.tsv"), "demo	帳票		["
+                // a set of the GOLD board, the GOLD daily chart, a market text and the PLAT weekly chart
+                File.WriteAllText(Path.Combine(srv.DataDir, "master", "layouts.tsv"), "demo\t帳票\t\t["
+                    + "{\"__type\":\"SoubaSetting:#zenlezo\",\"printLabel\":\"金標準先物\",\"printType\":0,\"refcd\":\"GOLD\"},"
                     + "{\"__type\":\"ChartSetting:#zenlezo\",\"printLabel\":\"金\",\"printType\":1,\"ashiType\":\"D\",\"dlvm\":\"TUNAGI\",\"refcd\":\"GOLD\"},"
                     + "{\"__type\":\"LiteralSetting:#zenlezo\",\"printLabel\":\"貴金属市況\",\"printType\":2,\"refcd\":\"1002\"},"
                     + "{\"__type\":\"ChartSetting:#zenlezo\",\"printLabel\":\"白金\",\"printType\":1,\"ashiType\":\"W\",\"dlvm\":\"TUNAGI\",\"refcd\":\"PLAT\"}]\t0\n");
             });
-            // a chart fills a page, and a text starts and ends a page: 3 pages
-            Assert.Equal(3, pages.Count);
+            // the board fits on page 1, a chart fills a page, a text starts a page: 4 pages
+            Assert.Equal(4, pages.Count);
             foreach (var page in pages)
             {
                 // margins 40/40/60/60 (1/100 inch, one pixel each): nothing drawn outside them,
