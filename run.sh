@@ -32,4 +32,5 @@ for _ in $(seq 100); do
 done
 
 cd "$RUN"
+export FONTCONFIG_FILE="$ROOT/stubs/fontconfig/fonts.conf"
 MONO_IOMAP=all mono zenlezo.exe "$@"

@@ -3,4 +3,5 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+export FONTCONFIG_FILE="$PWD/stubs/fontconfig/fonts.conf"
 dotnet test tests/zenlezo.Tests
