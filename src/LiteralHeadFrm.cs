@@ -41,8 +41,23 @@ namespace zenlezo
         /// <summary>種別（N:ニュース それ以外:市況）</summary>
         private string Kind { get { return menuitem.menutyp == "N" ? "N" : "H"; } }
 
-        /// <summary>見出し項目の条件（メニューの hlitemno。無ければ条件なし）</summary>
-        private string HlItem { get { return string.IsNullOrEmpty(menuitem.hlitemno) ? "" : "hlitem" + menuitem.hlitemno + "='1'"; } }
+        /// <summary>
+        /// 見出し項目の条件（メニューの hlitemno。相場表の市況のようにメニュー行でない時は、復元と同じく
+        /// filelink・gccd1 の一致するメニュー行のもの。無ければ条件なし）
+        /// </summary>
+        private string HlItem
+        {
+            get
+            {
+                string no = menuitem.hlitemno;
+                if (string.IsNullOrEmpty(no) && parentForm != null)
+                {
+                    no = parentForm.menuCtrl.dicMenuItem.Values.Where(x => x.filelink == menuitem.filelink && x.gccd1 == menuitem.gccd1)
+                        .Select(x => x.hlitemno).FirstOrDefault();
+                }
+                return string.IsNullOrEmpty(no) ? "" : "hlitem" + no + "='1'";
+            }
+        }
 
         /// <summary>見出しの条件：メニューの filelink かつ hlitemno の見出し項目</summary>
         public string GetWhere()
