@@ -18,6 +18,8 @@ namespace zenlezo.Tests
     {
         private static StandInServer Connect()
         {
+            // 前のテストの接続が切断を知らせてこないように止めておく
+            Program.commManage?.Destruction();
             var srv = StandInServer.Start();
             srv.SignIn();
             Program.mctrl = new MainCtrl();
