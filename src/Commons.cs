@@ -560,7 +560,7 @@ namespace zenlezo
                 string url = Program.masterStorage.serverInfo.QUOTES10 + query;
                 string folder = Path.Combine(Environment.CurrentDirectory, "Edge");
                 string driver = Directory.Exists(folder)
-                    ? Directory.GetFiles(folder, "msedgedriver.exe", SearchOption.AllDirectories).OrderBy(x => x).LastOrDefault()
+                    ? Directory.GetFiles(folder, "msedgedriver.exe", SearchOption.AllDirectories).OrderBy(x => EdgeVersion(x)).LastOrDefault()
                     : null;
                 service = EdgeDriverService.CreateDefaultService(driver == null ? folder : Path.GetDirectoryName(driver), "msedgedriver.exe");
                 service.HideCommandPromptWindow = true;
@@ -582,6 +582,13 @@ namespace zenlezo
                 MessageBox.Show(owner, "Microsoft Edge を起動できませんでした。", GetAppTitle(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return null;
             }
+        }
+
+        /// <summary>ドライバーのフォルダ名のバージョン（.\Edge\&lt;バージョン&gt;\msedgedriver.exe）</summary>
+        private static Version EdgeVersion(string file)
+        {
+            Version v;
+            return Version.TryParse(Path.GetFileName(Path.GetDirectoryName(file)), out v) ? v : new Version();
         }
 
         /// <summary>quoteViewKey が key の子フォームを探す</summary>
