@@ -442,7 +442,8 @@ namespace zenlezo
                                     Commons.GetAppTitle(), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2)
                                     != DialogResult.Yes)
                 {
-                    // btnOk has DialogResult OK. Resetting it to None keeps the dialog open.
+                    // btnOk carries no DialogResult: OK is set once the settings are taken (Mono closes
+                    // a modal form as soon as OK is set, so a later reset to None would not keep it open).
                     this.DialogResult = DialogResult.None;
                     return;
                 }
@@ -469,6 +470,7 @@ namespace zenlezo
                 {
                     this.Tc.NewsType = TickerConfig.NewsTypes.None;
                 }
+                this.DialogResult = DialogResult.OK;
             }
             catch (Exception ex)
             {
@@ -863,7 +865,6 @@ namespace zenlezo
             // 
             // btnOk
             // 
-            this.btnOk.DialogResult = DialogResult.OK;
             this.btnOk.Location = new Point(481, 267);
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new Size(100, 40);

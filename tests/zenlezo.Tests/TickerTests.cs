@@ -270,6 +270,12 @@ namespace zenlezo.Tests
                     Ui.Click(f, "btnAdd");
                     // headlines: market
                     Ui.Find<RadioButton>(f, "optMarket").Checked = true;
+                    // "No" to the confirmation keeps the dialog open
+                    var closed = false;
+                    f.FormClosing += (s, e) => closed = true;
+                    ui.Answer(DialogResult.No);
+                    Ui.Click(f, "btnOk");
+                    Assert.False(closed);
                     ui.Answer(DialogResult.Yes);
                     Ui.Click(f, "btnOk");
                 });
