@@ -132,6 +132,23 @@ namespace zenlezo
 
         protected abstract List<double?[]> Compute(List<CHART_DATA> data);
 
+        /// <summary>
+        /// 元のシリーズ（主シリーズ）が変わるたびに計算しなおす（1本目のラインの関数として）
+        /// </summary>
+        public void Follow(Series source, Func<List<CHART_DATA>> data)
+        {
+            lines[0].Function = new CalcFunction { calc = this, data = data };
+            // ここで計算される
+            lines[0].DataSource = source;
+        }
+
+        private class CalcFunction : Steema.TeeChart.Functions.Function
+        {
+            public ChartCalc calc;
+            public Func<List<CHART_DATA>> data;
+            public override void AddPoints(Array source) { calc.Calc(data()); }
+        }
+
         /// <summary>k本目のラインを何本先（負は前）にずらすか</summary>
         protected virtual int Shift(int k) { return 0; }
 

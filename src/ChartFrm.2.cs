@@ -734,6 +734,8 @@ namespace zenlezo
             finally
             {
                 waitFlg = false;
+                // 読込中の描画は見出し等を省くので描き直す
+                chartPnl.Invalidate();
             }
         }
 

@@ -612,6 +612,10 @@ namespace zenlezo
                     {
                         ((Dekidaka)indicator1).DataUpdate(this, dataidx, rt.dlvm);
                     }
+                    else if (indParam1.rbName == "rbRCIUp")
+                    {
+                        ((RCI)indicator1).DataUpdate(this, dataidx);
+                    }
                 }
                 if (indParam2.dispChk)
                 {
@@ -626,6 +630,10 @@ namespace zenlezo
                     else if (indParam2.rbName == "rbVolDn")
                     {
                         ((Dekidaka)indicator2).DataUpdate(this, dataidx, rt.dlvm);
+                    }
+                    else if (indParam2.rbName == "rbRCIDn")
+                    {
+                        ((RCI)indicator2).DataUpdate(this, dataidx);
                     }
                 }
                 SetYrangeView();

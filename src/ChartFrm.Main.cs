@@ -795,7 +795,12 @@ namespace zenlezo
             SetNonTimeSeries();
 
             Candle candle = mainSeries as Candle;
-            if (candle == null) return;
+            if (candle == null)
+            {
+                // P&F・練行足・カギ足の上げ・下げの色
+                SetSeriesColor(mainSeries, title);
+                return;
+            }
             // サヤチャートのラインはローソク足の線表示
             bool saya = frmInf.FunctionInfo.ChartTypeNm == "サヤチャート" || frmInf.FunctionInfo.ChartTypeNm == "非時系列";
             candle.Style = asi == Chartinf.AsiType.candleBar || (saya && asi == Chartinf.AsiType.line) ? (CandleStyles)asi : CandleStyles.CandleStick;
@@ -875,13 +880,44 @@ namespace zenlezo
         private void SetSeriesColor(Series s, MasterStorage.UserRgb rgb)
         {
             if (rgb.userid == null || rgb.rgb == null) return;
-            if (s is Candle candle)
+            if (s is Candle candle && (s.Title == "rbStyleCombo" || s.Title == "rbStyleComboSaya" || s.Title == "rbStyleUpDn" || s.Title.StartsWith("rbStyle") && s.Title.EndsWith("Sub")))
             {
+                // ２銘柄表示は銘柄ごとに１色（基準銘柄・比較銘柄）、陽線は白抜き
+                Color one = Color.FromArgb(rgb.rgb[s.Title.EndsWith("Sub") ? 1 : 0]);
+                candle.UpCloseColor = Color.White;
+                candle.DownCloseColor = one;
+                candle.Pointer.Pen.Color = one;
+                candle.Color = one;
+                if (s == mainSeries) mainUpCloseColor = candle.UpCloseColor;
+                return;
+            }
+            if (s is Candle)
+            {
+                candle = (Candle)s;
                 candle.UpCloseColor = Color.FromArgb(rgb.rgb[0]);
                 candle.DownCloseColor = Color.FromArgb(rgb.rgb[1]);
                 candle.Pointer.Pen.Color = Color.FromArgb(rgb.rgb[2]);
                 candle.Color = candle.Pointer.Pen.Color;
                 if (s == mainSeries) mainUpCloseColor = candle.UpCloseColor;
+                return;
+            }
+            if (s is PointFigure pf)
+            {
+                pf.UpSymbol.Color = Color.FromArgb(rgb.rgb[0]);
+                pf.DownSymbol.Color = Color.FromArgb(rgb.rgb[1]);
+                return;
+            }
+            if (s is Renko renko)
+            {
+                // 凡例の上げの色は mainUpCloseColor
+                renko.UpSwingColor = mainUpCloseColor = Color.FromArgb(rgb.rgb[0]);
+                renko.DownSwingColor = Color.FromArgb(rgb.rgb[1]);
+                return;
+            }
+            if (s is Kagi kagi)
+            {
+                kagi.UpSwing.Color = Color.FromArgb(rgb.rgb[0]);
+                kagi.DownSwing.Color = Color.FromArgb(rgb.rgb[1]);
                 return;
             }
             int no = s.Tag is Master.RGBNo tag ? (int)tag - (int)RGBNo.RGB01 : 0;

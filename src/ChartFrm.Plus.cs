@@ -80,7 +80,9 @@ namespace zenlezo
                 group.Add(s);
                 calc.lines.Add(s);
             }
-            calc.Calc(CalcData);
+            // 一目・パラボリックはリアルタイム更新で計算しなおす。移動平均系は主シリーズに従う
+            if (calc is MovingAverage) calc.Follow(mainSeries, () => CalcData);
+            else calc.Calc(CalcData);
             CPInf = calc;
         }
 
@@ -242,7 +244,9 @@ namespace zenlezo
                 group.Add(s);
                 calc.lines.Add(s);
             }
-            calc.Calc(CalcData);
+            // 出来高・OBV・VR・RCI はリアルタイム更新で計算しなおす。オシレーター系は主シリーズに従う
+            if (calc is Oscillator) calc.Follow(mainSeries, () => CalcData);
+            else calc.Calc(CalcData);
             return calc;
         }
 
@@ -380,7 +384,9 @@ namespace zenlezo
             {
                 if (chartPnl.Series[i].Title == "rbStyleComboSayabo") chartPnl.Series.RemoveAt(i);
             }
-            foreach (Axis a in chartPnl.Axes.Custom.Where(x => x.Title.Text == "rbStyleUpDnSub" || x.Title.Text == "rbStyleComboSayabo").ToList())
+            // 使わない軸は外す（使う軸は位置を保ったまま使い続ける）
+            string axisName = dispStyle == "rbStyleUpDn" ? "rbStyleUpDnSub" : dispStyle == "rbStyleComboSaya" ? "rbStyleComboSayabo" : "";
+            foreach (Axis a in chartPnl.Axes.Custom.Where(x => (x.Title.Text == "rbStyleUpDnSub" || x.Title.Text == "rbStyleComboSayabo") && x.Title.Text != axisName).ToList())
             {
                 chartPnl.Axes.Custom.Remove(a);
             }
@@ -408,26 +414,20 @@ namespace zenlezo
             main.Style = (CandleStyles)frmInf.Asi;
             if (dispStyle == "rbStyleUpDn")
             {
-                Axis axis = new Axis(false, false, chartPnl.Chart) { PositionUnits = PositionUnits.Pixels };
-                axis.Title.Text = "rbStyleUpDnSub";
-                axis.Title.Visible = false;
-                chartPnl.Axes.Custom.Add(axis);
-                sub.CustomVertAxis = axis;
+                sub.CustomVertAxis = GetSayaAxis(axisName);
             }
             else
             {
+                // 右軸の高さは表示中なら主の価格軸に合わせられる（SetCustomAxis）
                 sub.VertAxis = VerticalAxis.Right;
+                chartPnl.Axes.Right.Visible = true;
             }
             Volume bo = null;
             if (dispStyle == "rbStyleComboSaya")
             {
                 // サヤを棒で下段に
-                Axis axis = new Axis(false, false, chartPnl.Chart) { PositionUnits = PositionUnits.Pixels };
-                axis.Title.Text = "rbStyleComboSayabo";
-                axis.Title.Visible = false;
-                chartPnl.Axes.Custom.Add(axis);
                 bo = new Volume() { Title = "rbStyleComboSayabo", Tag = RGBNo.RGB01, UseOrigin = true };
-                bo.CustomVertAxis = axis;
+                bo.CustomVertAxis = GetSayaAxis(axisName);
                 chartPnl.Series.Add(bo);
             }
             int idx = 0;
@@ -444,6 +444,22 @@ namespace zenlezo
             main.EndUpdate();
             chartPnl.Series.Add(sub);
             SAYAInf.candle = sub;
+            // 比較銘柄・サヤの色（２銘柄の色設定の２色目・３色目）
+            MasterStorage.UserRgb rgb = Program.masterStorage.GetUserRgbTrgDetail(Program.masterStorage.mstUsrId.colorid, "C", Master.ColorControlList[dispStyle]);
+            SetSeriesColor(sub, rgb);
+            if (bo != null && rgb.rgb != null && rgb.rgb.Length > 2) bo.Color = bo.LinePen.Color = Color.FromArgb(rgb.rgb[2]);
+        }
+
+        /// <summary>下段の軸（あればそのまま）</summary>
+        private Axis GetSayaAxis(string name)
+        {
+            Axis axis = GetCustomAxis(name);
+            if (axis != null) return axis;
+            axis = new Axis(false, false, chartPnl.Chart) { PositionUnits = PositionUnits.Pixels };
+            axis.Title.Text = name;
+            axis.Title.Visible = false;
+            chartPnl.Axes.Custom.Add(axis);
+            return axis;
         }
 
         /// <summary>

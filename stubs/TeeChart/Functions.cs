@@ -1,4 +1,4 @@
-// Stand-in of the TeeChart chart library for this project: functions that compute a series from another (Bollinger bands).
+// Stand-in of the TeeChart chart library for this project: functions that compute a series from another (Bollinger bands, or the user's own through AddPoints).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,9 @@ namespace Steema.TeeChart.Functions
         public Chart Chart { get; set; }
         public Series Series { get; internal set; }
         public int Period { get; set; } = 10;
-        internal abstract void Calculate(Series source);
+        internal virtual void Calculate(Series source) { AddPoints(new[] { source }); }
+        /// <summary>A function written by the user of the library fills Series from the source series here.</summary>
+        public virtual void AddPoints(Array source) { }
 
         /// <summary>The values the function reads from the source: Close of an OHLC series, else Y.</summary>
         protected static ValueList SourceValues(Series s) { return s is OHLC o ? o.CloseValues : s.YValues; }
