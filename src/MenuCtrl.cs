@@ -1304,6 +1304,7 @@ namespace zenlezo
 
             Program.mctrl.msgEventLthdHandler -= frm.OnMsgEventLthd;
             Program.mctrl.setColorHandler -= frm.SetEventColor;
+            Program.mctrl.setChartAlertHandler -= frm.SetEventChartAlert;
 
 
             if (!frmTarget.blnExitFlag && frmTarget.blnWindowAutoAlignment && !frmTarget.ForceCloseFlg)
