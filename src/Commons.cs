@@ -49,13 +49,14 @@ namespace zenlezo
         /// <summary>
         /// 相場表(その他)のコンテキストメニュー位置。QuoteOtherForm の Q_CONTEXT
         /// (PREV, LATEST, NEXT, SP01, MARKET, CHART, VIEW_CHART, BRAND, SP02, QUOTE, DLVM, PRICE,
-        /// SAYA_BLOCK, VOLUME, OPENINT, SP03, COPY) と同じ番号。アラートの項目はメニューに無い。
+        /// SAYA_BLOCK, VOLUME, OPENINT, SP03, COPY) と同じ番号。アラートの項目はメニューに無く、IDX_ALERT は
+        /// QuoteForm の "CM" の分岐が隠す Items[4]（市況）と同じ位置。
         /// </summary>
         public enum ContextMenuIndex
         {
             IDX_LATEST = 1, IDX_NEXTDAY = 2, IDX_MARKET = 4, IDX_CHART = 5, IDX_CHARTVIEW = 6,
             IDX_QUOTE = 9, IDX_LMTPRI = 10, IDX_FPRI = 11, IDX_STOCK = 12, IDX_VOLUME = 13, IDX_OI = 14,
-            IDX_ALERT = 17
+            IDX_ALERT = 4
         }
 
         /// <summary>相場表の色領域（TDraw.CA と同じもの）</summary>

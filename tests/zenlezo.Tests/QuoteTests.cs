@@ -350,6 +350,25 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void OtherTableMenuOfACmUserHidesTheSameItemsAsTheBoard()
+        {
+            Run((main, ui) =>
+            {
+                var board = OpenBoard(main, "GOLD");
+                var four = OpenOther(main, board, "four_price");
+                Assert.True(Ui.Pump(() => Field<bool>(four, "blnPrepare")));
+                Program.masterStorage.userlevel = "CM";
+                foreach (Form f in new Form[] { board, four })
+                {
+                    f.GetType().GetMethod("cmsQuote_Opening", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(f, new object[] { null, new System.ComponentModel.CancelEventArgs() });
+                    // 市況, チャート, ビューチャート
+                    Assert.All(new[] { 4, 5, 6 }, i => Assert.False(f.ContextMenuStrip.Items[i].Available));
+                }
+            });
+        }
+
+        [Fact]
         public void PortfolioAndSnapshotWindowsListTheirInstrumentsLiveAndReloadOnAPortfolioChange()
         {
             Run((main, ui) =>
