@@ -378,6 +378,9 @@ namespace zenlezo
             for (int i = 1; i < d.Count; i++)
             {
                 sar = sar + af * (ep - sar);
+                // 停止値は直前２本の安値（下降中は高値）を越えない
+                sar = rising ? Math.Min(sar, Math.Min(d[i - 1].low, d[Math.Max(0, i - 2)].low))
+                             : Math.Max(sar, Math.Max(d[i - 1].high, d[Math.Max(0, i - 2)].high));
                 if (rising ? d[i].low < sar : d[i].high > sar)
                 {
                     // 転換

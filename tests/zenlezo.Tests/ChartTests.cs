@@ -16,7 +16,7 @@ namespace zenlezo.Tests
     /// </summary>
     public class ChartTests
     {
-        private static StandInServer Connect()
+        internal static StandInServer Connect()
         {
             // 前のテストの接続が切断を知らせてこないように止めておく
             Program.commManage?.Destruction();
@@ -29,7 +29,7 @@ namespace zenlezo.Tests
         }
 
         /// <summary>Menu "new_chart": the instrument dialog picks the first listed month of GOLD.</summary>
-        private static ChartFrm OpenChart(mdiParent main, Ui ui)
+        internal static ChartFrm OpenChart(mdiParent main, Ui ui)
         {
             ui.On<StockSelectFrm>(f =>
             {
@@ -45,28 +45,33 @@ namespace zenlezo.Tests
             return chart;
         }
 
-        private static TChart Panel(ChartFrm chart) { return Ui.Find<TChart>(chart, "chartPnl"); }
+        internal static TChart Panel(ChartFrm chart) { return Ui.Find<TChart>(chart, "chartPnl"); }
 
-        private static Candle Candles(ChartFrm chart) { return (Candle)Panel(chart).Series.WithTitle("candle"); }
+        internal static Candle Candles(ChartFrm chart) { return (Candle)Panel(chart).Series.WithTitle("candle"); }
 
         /// <summary>The month of the chart's history as DataStorage keeps it (refcd + month + bar kind).</summary>
-        private static string Month(string kind)
+        internal static string Month(string kind)
         {
             return Program.dataStorage.dicQtcht.Keys.Single(k => k.StartsWith("GOLD") && k.EndsWith(kind) && k.Length == 4 + 6 + kind.Length).Substring(4, 6);
         }
 
-        private static List<DataStorage.CHART_DATA> History(string kind)
+        internal static List<DataStorage.CHART_DATA> History(string kind)
         {
             return Program.dataStorage.dicQtcht["GOLD" + Month(kind) + kind];
         }
 
         /// <summary>Raises a private handler as the control would.</summary>
-        private static void Raise(ChartFrm chart, string handler, object sender)
+        internal static void Raise(ChartFrm chart, string handler, object sender)
         {
             typeof(ChartFrm).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(chart, new object[] { sender, EventArgs.Empty });
         }
 
-        private static void Run(Action<mdiParent, Ui> body)
+        internal static void Run(Action<mdiParent, Ui> body)
+        {
+            Run((srv, main, ui) => body(main, ui));
+        }
+
+        internal static void Run(Action<StandInServer, mdiParent, Ui> body)
         {
             using (var srv = Connect())
             {
@@ -76,7 +81,7 @@ namespace zenlezo.Tests
                     {
                         var main = new mdiParent();
                         main.Show();
-                        try { body(main, ui); }
+                        try { body(srv, main, ui); }
                         finally { main.blnExitFlag = true; main.Dispose(); Program.commManage.Destruction(); }
                         Assert.Empty(ui.Unexpected);
                     }
