@@ -108,7 +108,7 @@ namespace zenlezo.Tests
 
                 // quote rows of unknown symbols are left out; the "window" row lists the windows
                 var commodities = All(strip.Items).Single(i => i.Name == "quote_cm");
-                Assert.Equal(new[] { "金標準先物", "白金標準先物", "とうもろこし", "金現物" }, commodities.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "金標準先物", "白金標準先物", "とうもろこし", "金現物", "ドル建て金先物" }, commodities.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
                 Assert.Same(strip.Items["window"], strip.MdiWindowListItem);
             });
         }

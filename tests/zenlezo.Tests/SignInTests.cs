@@ -19,7 +19,7 @@ namespace zenlezo.Tests
                 Assert.Equal("http://127.0.0.1:" + srv.HttpPort, ms.serverInfo.UPGRSV);
                 Assert.Equal("00001001", ms.mstUsrId.colorid);
                 Assert.Equal(new[] { "TCE", "ODE", "IDX", "FXS" }, ms.lstMstExc.Select(e => e.exccd));
-                Assert.Equal(new[] { "GOLD", "PLAT", "CORN", "GSPOT", "JPIDX", "USDJPY" }, ms.GetRefMst().Select(r => r.refcd));
+                Assert.Equal(new[] { "GOLD", "PLAT", "CORN", "GSPOT", "JPIDX", "USDJPY", "GOLDUSD" }, ms.GetRefMst().Select(r => r.refcd));
                 var tdate = ms.GetTradeDate("GOLD");
                 Assert.True(ms.IsOpenDate("GOLD", tdate));
                 Assert.Equal(6, ms.OpenDlvm("GOLD", tdate).Count);
