@@ -182,14 +182,14 @@ namespace zenlezo
         }
 
         /// <summary>
-        /// ドル建ての参照元銘柄の値を円に換算する：参照元の表示値 × ドル円 × 単位換算率(unitrate) を
-        /// 自銘柄の小数桁の整数値にする（四捨五入）。
+        /// ドル建ての自銘柄の値を円に換算する：自銘柄の表示値(小数桁 decp) × ドル円 × 単位換算率(unitrate) を
+        /// 換算元銘柄(djerefcd)の小数桁 srcDecp の整数値にする（四捨五入。相場表はその小数桁で表示する）。
         /// </summary>
         public static long CalcExchangeValue(char reftyp, char decp, char srcDecp, long value, double usdjpy, double unitrate)
         {
-            decimal src = value * DecpRate(srcDecp);
+            decimal src = value * DecpRate(decp);
             decimal rate = Convert.ToDecimal(usdjpy) * (unitrate == 0 ? 1m : Convert.ToDecimal(unitrate));
-            return (long)Math.Round(src * rate / DecpRate(decp), MidpointRounding.AwayFromZero);
+            return (long)Math.Round(src * rate / DecpRate(srcDecp), MidpointRounding.AwayFromZero);
         }
         #endregion
 

@@ -151,9 +151,9 @@ namespace zenlezo.Tests
         public void CalcExchangeValueConvertsADollarPriceWithUsdJpy()
         {
             // 1,850.00 ドル/トロイオンス × 150.25 円 × 0.0321507 (オンス→グラム) = 8,936.69 円/g → 整数(小数桁 '0')
-            Assert.Equal(8937, Commons.CalcExchangeValue('1', '0', '2', 185000, 150.25f, 0.0321507));
-            // 換算率 0 は 1 とみなす。小数桁 '1' の銘柄には 0.1 単位で四捨五入
-            Assert.Equal(1503, Commons.CalcExchangeValue('1', '1', '0', 1, 150.25, 0));
+            Assert.Equal(8937, Commons.CalcExchangeValue('1', '2', '0', 185000, 150.25f, 0.0321507));
+            // 換算率 0 は 1 とみなす。換算元の小数桁 '1' には 0.1 単位で四捨五入
+            Assert.Equal(1503, Commons.CalcExchangeValue('1', '0', '1', 1, 150.25, 0));
         }
 
         [Fact]

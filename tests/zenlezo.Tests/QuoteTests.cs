@@ -350,6 +350,24 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void CurrencyToggleShowsADollarBoardInYenAtTheUsdJpyRate()
+        {
+            Run((main, ui) =>
+            {
+                // GOLDUSD: dollars per ounce (1 decimal), djerefcd GOLD (yen per gram, no decimals)
+                Assert.True(Program.dataStorage.requestForexInfo());    // as the program does at its start
+                var board = OpenBoard(main, "GOLDUSD");
+                var chk = Field<CheckBox>(board, "chkExchange");
+                Assert.True(chk.Visible);
+                chk.Checked = true;
+                int latest = Array.IndexOf(Csv(board)[1].Split(','), "最新値");
+                Func<string> yen = () => N((long)Math.Round(Months("GOLDUSD")[0].close * 0.1m
+                    * Convert.ToDecimal((double)Program.dataStorage.fltQuoteUsdJpy) * 0.0321507m, MidpointRounding.AwayFromZero));
+                Assert.True(Ui.Pump(() => Csv(board)[2].Split(',')[latest] == yen()), Csv(board)[2] + " / " + yen());
+            });
+        }
+
+        [Fact]
         public void OtherTableMenuOfACmUserHidesTheSameItemsAsTheBoard()
         {
             Run((main, ui) =>
