@@ -43,6 +43,12 @@ namespace zenlezo.Tests
             return i < 0 ? (double?)null : s.YValues[i];
         }
 
+        /// <summary>The daily bars held for an instrument (refcd + month + "D").</summary>
+        private static List<DataStorage.CHART_DATA> Hist(string refcd)
+        {
+            return Program.dataStorage.dicQtcht.Single(k => k.Key.Length == refcd.Length + 7 && k.Key.StartsWith(refcd) && k.Key.EndsWith("D")).Value;
+        }
+
         private static DataStorage.QUOTE_DATA Tick(string refcd, string dlvm, string tdate, long price)
         {
             return new DataStorage.QUOTE_DATA
@@ -284,7 +290,7 @@ namespace zenlezo.Tests
                 var chart = OpenNonTime(main, ui, style, box);
                 var main1 = ChartTests.Panel(chart).Series.Single(s => s.Title == style);
                 Assert.IsType(series, main1);
-                var bars = Program.dataStorage.dicQtcht.Single(k => k.Key.StartsWith("GOLD") && k.Key.EndsWith("D")).Value;
+                var bars = Hist("GOLD");
                 object set = Field<object>(chart, "NONTIMEInf");
                 if (set is PnfSet p) Assert.Equal(new PnfSet(bars, 100, 3).pnfList.Count, p.pnfList.Count);
                 if (set is RenkoSet r) Assert.Equal(new RenkoSet(bars, 100).bricks, r.bricks);
@@ -320,9 +326,8 @@ namespace zenlezo.Tests
             {
                 var chart = OpenSaya(main, ui, style);
                 var panel = ChartTests.Panel(chart);
-                Func<string, List<DataStorage.CHART_DATA>> hist = r => Program.dataStorage.dicQtcht.Single(k => k.Key.StartsWith(r) && k.Key.EndsWith("D")).Value;
-                var plat = hist("PLAT").ToDictionary(b => b.datedisp);
-                var both = hist("GOLD").Where(b => plat.ContainsKey(b.datedisp)).ToList();
+                var plat = Hist("PLAT").ToDictionary(b => b.datedisp);
+                var both = Hist("GOLD").Where(b => plat.ContainsKey(b.datedisp)).ToList();
                 var spread = both.Select(b => b.close - plat[b.datedisp].close).ToList();
                 Series s = style == "rbStyleSayaCandle" ? (Series)(Candle)panel.Series.WithTitle(style) : panel.Series.WithTitle("rbStyleComboSayabo");
                 var values = s is Candle c ? c.CloseValues.Value : s.YValues.Value;
@@ -336,7 +341,6 @@ namespace zenlezo.Tests
 
                 // 比較銘柄の相場でサヤが変わる
                 var lastPlat = plat[both.Last().datedisp];
-                string dlvm = chart.Text.Contains("つなぎ") ? Commons.GetActDlvm("PLAT", lastPlat.tdate, true) : "";
                 var req = Field<List<Master.StockSelectInfo>>(chart, "stockInfoList")[1].ReqSymbol;
                 chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick("PLAT", req.dlvm, lastPlat.tdate, (long)lastPlat.close - 50)));
                 Assert.True(Ui.Pump(() =>
