@@ -254,8 +254,9 @@ namespace zenlezo.Tests
                     var back = new ChartFrm(main, csi);
                     back.Show();
                     Assert.Equal(frm.Text, back.Text);
-                    var was = ChartTests.Panel(frm).Series.Where(s => s.Active && s.Count > 0).Select(s => s.Title + s.Tag + ":" + s.YValues.Last).ToList();
-                    Assert.Equal(was, ChartTests.Panel(back).Series.Where(s => s.Active && s.Count > 0).Select(s => s.Title + s.Tag + ":" + s.YValues.Last));
+                    // 当日の足は読み直すと動いていることがある
+                    Func<ChartFrm, List<string>> lines = c => ChartTests.Panel(c).Series.Where(s => s.Active && s.Count > 0).Select(s => s.Title + s.Tag + ":" + s.Count + ":" + s.YValues.First).ToList();
+                    Assert.Equal(lines(frm), lines(back));
                     back.Close();
                 }
                 Assert.Equal(2, Lines(chart, "rbBB").Count(s => s.Function is Steema.TeeChart.Functions.Bollinger));
