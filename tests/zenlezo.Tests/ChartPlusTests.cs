@@ -349,7 +349,45 @@ namespace zenlezo.Tests
                     var now = style == "rbStyleSayaCandle" ? (Series)(Candle)panel.Series.WithTitle(style) : panel.Series.WithTitle("rbStyleComboSayabo");
                     return (now is Candle nc ? nc.CloseValues.Last : now.YValues.Last) == spread.Last() + 50;
                 }));
-                if (style == "rbStyleComboSaya") Assert.True(panel.Series.WithTitle("rbStyleComboSayabo").CustomVertAxis.IStartPos > panel.Axes.Left.IEndPos);
+                if (style != "rbStyleComboSaya") return;
+                Assert.True(panel.Series.WithTitle("rbStyleComboSayabo").CustomVertAxis.IStartPos > panel.Axes.Left.IEndPos);
+                // ２軸の目盛設定：比較銘柄のタブでユーザー定義
+                ui.On<ScaleSayaSubFrm>(f =>
+                {
+                    Ui.Find<RadioButton>(f, "rbUserCnfSub").Checked = true;
+                    Ui.Find<TextBox>(f, "txtMaxSub").Text = "6000";
+                    Ui.Find<TextBox>(f, "txtMinSub").Text = "3000";
+                    Ui.Click(f, "btnOk");
+                });
+                Ui.Click(chart, "btnScale");
+                Assert.Equal(3000, panel.Axes.Right.Minimum);
+                Assert.Equal(6000, panel.Axes.Right.Maximum);
+            });
+        }
+
+        [Theory]
+        [InlineData("not_time_series")]
+        [InlineData("saya_chart")]
+        public void NonTimeAndSpreadDialogsRefuseABadAmount(string menu)
+        {
+            ChartTests.Run((main, ui) =>
+            {
+                string refused = null;
+                ui.On<Form>(f => f is StockSelectNonTimeFrm || f is StockSelectSayaFrm, f =>
+                {
+                    if (f is StockSelectNonTimeFrm)
+                    {
+                        Ui.Find<RadioButton>(f, "rbNonTimeRenko").Checked = true;
+                        Ui.Find<TextBox>(f, "txtRenkoAmt").Text = "0";
+                    }
+                    else Ui.Find<TextBox>(f, "txtMagSub").Text = "0";
+                    Ui.Click(f, "btnOk");
+                });
+                ui.On<Form>(f => f.GetType().Name == "MessageBoxForm", f => { refused = f.Text; f.DialogResult = DialogResult.OK; });
+                ui.On<Form>(f => f is StockSelectNonTimeFrm || f is StockSelectSayaFrm, f => Ui.Click(f, "btnCancel"));
+                main.menuCtrl.GetMenuItem(menu).PerformClick();
+                Assert.NotNull(refused);
+                Assert.Empty(main.MdiChildren.OfType<ChartFrm>());
             });
         }
         #endregion
