@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Steema.TeeChart;
 using Steema.TeeChart.Drawing;
@@ -11,6 +10,7 @@ using Steema.TeeChart.Styles;
 using Steema.TeeChart.Tools;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
@@ -21,16 +21,6 @@ namespace zenlezo.Tests
     /// </summary>
     public class ChartPlusTests
     {
-        private static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-        }
-
-        private static void Call(ChartFrm chart, string method, params object[] args)
-        {
-            typeof(ChartFrm).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(chart, args);
-        }
-
         /// <summary>The series of a chart-plus or indicator, in line order (series title = control name, Tag = line).</summary>
         private static List<Series> Lines(ChartFrm chart, string rbName)
         {
@@ -47,16 +37,6 @@ namespace zenlezo.Tests
         private static List<DataStorage.CHART_DATA> Hist(string refcd)
         {
             return Program.dataStorage.dicQtcht.Single(k => k.Key.Length == refcd.Length + 7 && k.Key.StartsWith(refcd) && k.Key.EndsWith("D")).Value;
-        }
-
-        private static DataStorage.QUOTE_DATA Tick(string refcd, string dlvm, string tdate, long price)
-        {
-            return new DataStorage.QUOTE_DATA
-            {
-                refcd = refcd, dlvm = dlvm, qflag = "T", tdate = tdate, ddate = tdate, dtime = "100000", excseq = 1,
-                close = price, sett = price, open = Commons.VALUE_7F, high = Commons.VALUE_7F, low = Commons.VALUE_7F,
-                volume = Commons.VALUE_7F, openint = Commons.VALUE_7F,
-            };
         }
 
         #region calculations on known bars
@@ -159,7 +139,7 @@ namespace zenlezo.Tests
         [Fact]
         public void ChartPlusAndIndicatorDialogsSetTheLinesAndRefuseBadPeriods()
         {
-            ChartTests.Run((main, ui) =>
+            Run((main, ui) =>
             {
                 var chart = ChartTests.OpenChart(main, ui);
                 var closes = ChartTests.History("D").Select(b => b.close).ToList();
@@ -211,14 +191,14 @@ namespace zenlezo.Tests
         [Fact]
         public void MovingAverageRsiAndRciFollowLiveTicks()
         {
-            ChartTests.Run((main, ui) =>
+            Run((main, ui) =>
             {
                 var chart = ChartTests.OpenChart(main, ui);
                 chart.SetIndicatorParam(new Master.IndicatorParam(true, "rbRSIUp", "14", "", ""), new Master.IndicatorParam(true, "rbRCIDn", "9", "26", ""));
                 var candle = ChartTests.Candles(chart);
                 var last = ChartTests.History("D").Last();
                 double up = last.close + 300;
-                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick("GOLD", ChartTests.Month("D"), last.tdate, (long)up)));
+                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(ChartTests.Tick("GOLD", ChartTests.Month("D"), last.tdate, (long)up)));
                 Assert.True(Ui.Pump(() => candle.CloseValues.Last == up));
                 ChartTests.Panel(chart).Draw();
                 var closes = candle.CloseValues.Value.ToList();
@@ -229,7 +209,7 @@ namespace zenlezo.Tests
 
                 // 翌取引日の足が増えると線も１点増える
                 string next = Commons.StrToDateTime(last.tdate).AddDays(1).ToString("yyyyMMdd");
-                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick("GOLD", ChartTests.Month("D"), next, (long)up - 100)));
+                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(ChartTests.Tick("GOLD", ChartTests.Month("D"), next, (long)up - 100)));
                 Assert.True(Ui.Pump(() => candle.Count == n + 1));
                 ChartTests.Panel(chart).Draw();
                 Assert.Equal(n, Lines(chart, "rbSMA")[0].XValues.Last);
@@ -240,7 +220,7 @@ namespace zenlezo.Tests
         [Fact]
         public void WorkspaceRestoresOverlayIndicatorsAndStyles()
         {
-            ChartTests.Run((main, ui) =>
+            Run((main, ui) =>
             {
                 var chart = ChartTests.OpenChart(main, ui);
                 chart.SetChartPlus(new Master.ChartPlusParam("rbBB", "20", "1", "2", "", ""));
@@ -286,7 +266,7 @@ namespace zenlezo.Tests
         [InlineData("rbNonTimeShin", "3", typeof(Candle))]
         public void NonTimeChartFromTheMenu(string style, string box, Type series)
         {
-            ChartTests.Run((main, ui) =>
+            Run((main, ui) =>
             {
                 var chart = OpenNonTime(main, ui, style, box);
                 var main1 = ChartTests.Panel(chart).Series.Single(s => s.Title == style);
@@ -323,7 +303,7 @@ namespace zenlezo.Tests
         [InlineData("rbStyleComboSaya")]
         public void SpreadChartShowsTheDifferenceAndFollowsTicks(string style)
         {
-            ChartTests.Run((main, ui) =>
+            Run((main, ui) =>
             {
                 var chart = OpenSaya(main, ui, style);
                 var panel = ChartTests.Panel(chart);
@@ -343,7 +323,7 @@ namespace zenlezo.Tests
                 // 比較銘柄の相場でサヤが変わる
                 var lastPlat = plat[both.Last().datedisp];
                 var req = Field<List<Master.StockSelectInfo>>(chart, "stockInfoList")[1].ReqSymbol;
-                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick("PLAT", req.dlvm, lastPlat.tdate, (long)lastPlat.close - 50)));
+                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(ChartTests.Tick("PLAT", req.dlvm, lastPlat.tdate, (long)lastPlat.close - 50)));
                 Assert.True(Ui.Pump(() =>
                 {
                     var now = style == "rbStyleSayaCandle" ? (Series)(Candle)panel.Series.WithTitle(style) : panel.Series.WithTitle("rbStyleComboSayabo");
@@ -370,7 +350,7 @@ namespace zenlezo.Tests
         [InlineData("saya_chart")]
         public void NonTimeAndSpreadDialogsRefuseABadAmount(string menu)
         {
-            ChartTests.Run((main, ui) =>
+            Run((main, ui) =>
             {
                 string refused = null;
                 ui.On<Form>(f => f is StockSelectNonTimeFrm || f is StockSelectSayaFrm, f =>
@@ -398,7 +378,7 @@ namespace zenlezo.Tests
         [InlineData("到達で点滅", "D")]
         public void AlertSetFromTheChartFiresOnACrossingTick(string disp, string code)
         {
-            ChartTests.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
                 var chart = ChartTests.OpenChart(main, ui);
                 string month = ChartTests.Month("D");
@@ -442,7 +422,7 @@ namespace zenlezo.Tests
                 Assert.Equal(code == "D", line.Active);
                 Color normal = line.Pen.Color;
 
-                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick("GOLD", month, last.tdate, (long)target + 10)));
+                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(ChartTests.Tick("GOLD", month, last.tdate, (long)target + 10)));
                 if (code == "C") Assert.True(Ui.Pump(() => line.Active));
                 // 点滅：線の色が反転する
                 else Assert.True(Ui.Pump(() => line.Pen.Color.ToArgb() == Color.FromArgb(normal.A, 255 - normal.R, 255 - normal.G, 255 - normal.B).ToArgb(), 5));
@@ -454,7 +434,7 @@ namespace zenlezo.Tests
         [Fact]
         public void TrendLineCopyPasteDeleteAndCommentAddEdit()
         {
-            ChartTests.Run((main, ui) =>
+            Run((main, ui) =>
             {
                 var chart = ChartTests.OpenChart(main, ui);
                 var panel = ChartTests.Panel(chart);
@@ -516,7 +496,7 @@ namespace zenlezo.Tests
         [Fact]
         public void ClickedDayOpensItsCommentary()
         {
-            ChartTests.Run((main, ui) =>
+            Run((main, ui) =>
             {
                 var chart = ChartTests.OpenChart(main, ui);
                 var panel = ChartTests.Panel(chart);

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Steema.TeeChart;
 using Steema.TeeChart.Styles;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
@@ -16,18 +16,6 @@ namespace zenlezo.Tests
     /// </summary>
     public class ChartTests
     {
-        internal static StandInServer Connect()
-        {
-            // 前のテストの接続が切断を知らせてこないように止めておく
-            Program.commManage?.Destruction();
-            var srv = StandInServer.Start();
-            srv.SignIn();
-            Program.mctrl = new MainCtrl();
-            Program.dataStorage = new DataStorage();
-            Program.commManage = new CommManage("CON");
-            return srv;
-        }
-
         /// <summary>Menu "new_chart": the instrument dialog picks the first listed month of GOLD.</summary>
         internal static ChartFrm OpenChart(mdiParent main, Ui ui)
         {
@@ -60,33 +48,15 @@ namespace zenlezo.Tests
             return Program.dataStorage.dicQtcht["GOLD" + Month(kind) + kind];
         }
 
-        /// <summary>Raises a private handler as the control would.</summary>
-        internal static void Raise(ChartFrm chart, string handler, object sender)
+        /// <summary>A tick of an instrument's month as the data server sends it: only the price.</summary>
+        internal static DataStorage.QUOTE_DATA Tick(string refcd, string dlvm, string tdate, long price)
         {
-            typeof(ChartFrm).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(chart, new object[] { sender, EventArgs.Empty });
-        }
-
-        internal static void Run(Action<mdiParent, Ui> body)
-        {
-            Run((srv, main, ui) => body(main, ui));
-        }
-
-        internal static void Run(Action<StandInServer, mdiParent, Ui> body)
-        {
-            using (var srv = Connect())
+            return new DataStorage.QUOTE_DATA
             {
-                Ui.Run(() =>
-                {
-                    using (var ui = new Ui())
-                    {
-                        var main = new mdiParent();
-                        main.Show();
-                        try { body(srv, main, ui); }
-                        finally { main.blnExitFlag = true; main.Dispose(); Program.commManage.Destruction(); }
-                        Assert.Empty(ui.Unexpected);
-                    }
-                });
-            }
+                refcd = refcd, dlvm = dlvm, qflag = "T", tdate = tdate, ddate = tdate, dtime = "100000", excseq = 1,
+                close = price, sett = price, open = Commons.VALUE_7F, high = Commons.VALUE_7F, low = Commons.VALUE_7F,
+                volume = Commons.VALUE_7F, openint = Commons.VALUE_7F,
+            };
         }
 
         [Fact]
@@ -138,15 +108,9 @@ namespace zenlezo.Tests
                 var candle = Candles(chart);
                 int count = candle.Count;
                 var last = History("D").Last();
-                DataStorage.QUOTE_DATA Tick(string tdate, long price) => new DataStorage.QUOTE_DATA
-                {
-                    refcd = "GOLD", dlvm = Month("D"), qflag = "T", tdate = tdate, ddate = tdate, dtime = "100000", excseq = 1,
-                    close = price, sett = price, open = Commons.VALUE_7F, high = Commons.VALUE_7F, low = Commons.VALUE_7F,
-                    volume = Commons.VALUE_7F, openint = Commons.VALUE_7F,
-                };
 
                 long up = (long)last.high + 100;
-                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick(last.tdate, up)));
+                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick("GOLD", Month("D"), last.tdate, up)));
                 Assert.True(Ui.Pump(() => candle.CloseValues.Last == up));
                 Assert.Equal(count, candle.Count);
                 Assert.Equal(up, candle.HighValues.Last);
@@ -156,14 +120,14 @@ namespace zenlezo.Tests
                 Assert.Equal("高 " + up, grid.Rows[0].Cells[3].Value);
 
                 string next = Commons.StrToDateTime(last.tdate).AddDays(1).ToString("yyyyMMdd");
-                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick(next, up - 50)));
+                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick("GOLD", Month("D"), next, up - 50)));
                 Assert.True(Ui.Pump(() => candle.Count == count + 1));
                 Assert.Equal(up - 50, candle.CloseValues.Last);
                 Assert.Equal(up - 50, candle.OpenValues.Last);
                 Assert.Equal("終 " + (up - 50), grid.Rows[0].Cells[5].Value);
 
                 // 過去の取引日の相場は足にしない
-                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick(last.tdate, up + 500)));
+                chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(Tick("GOLD", Month("D"), last.tdate, up + 500)));
                 Ui.Pump(() => false, 1);
                 Assert.Equal(count + 1, candle.Count);
                 Assert.Equal(up - 50, candle.CloseValues.Last);
@@ -178,7 +142,7 @@ namespace zenlezo.Tests
                 var chart = OpenChart(main, ui);
                 var dist = Ui.Find<ComboBox>(chart, "cbChartDist");
                 dist.SelectedValue = "W";
-                Raise(chart, "CbChartDist_SelectionChangeCommitted", dist);
+                Call(chart, "CbChartDist_SelectionChangeCommitted", dist, EventArgs.Empty);
                 Assert.True(Ui.Pump(() => chart.Text.EndsWith("[週足]")));
                 var weeks = History("W");
                 var candle = Candles(chart);

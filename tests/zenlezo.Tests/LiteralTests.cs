@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
@@ -30,16 +30,16 @@ namespace zenlezo.Tests
         private static void DoubleClick(Form head, int row)
         {
             List(head).Items[row].Selected = true;
-            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(List(head), new object[] { EventArgs.Empty });
+            Call(List(head), "OnDoubleClick", EventArgs.Empty);
         }
 
         [Fact]
         public void EachMenuRowListsItsOwnHeadlinesNewestFirst()
         {
-            MainUi.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
                 var lits = Program.masterStorage.dicMstLtrl;
-                MainUi.Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
+                Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
                 var head = main.MdiChildren.OfType<LiteralHeadFrm>().Single();
                 Assert.True(Ui.Pump(() => List(head).Items.Count > 0));
                 var loaded = Loaded();
@@ -47,14 +47,14 @@ namespace zenlezo.Tests
                 Assert.Equal(loaded.Select(h => h.lthead), Heads(head));
 
                 // another market row reuses the window of this workspace
-                MainUi.Menu(main, m => m.menutyp == "H" && m.gccd1 == "FX");
+                Menu(main, m => m.menutyp == "H" && m.gccd1 == "FX");
                 Assert.Same(head, main.MdiChildren.OfType<LiteralHeadFrm>().Single());
                 Assert.Equal("為替市況", head.Text);
                 Assert.All(Loaded(), h => Assert.Equal("2001", h.refcd));
                 Assert.Equal(Loaded().Select(h => h.lthead), Heads(head));
 
                 // news opens its own window
-                MainUi.Menu(main, m => m.menutyp == "N");
+                Menu(main, m => m.menutyp == "N");
                 var news = main.MdiChildren.OfType<LiteralHeadFrm>().Single(f => f.formIdent == mdiParent.FORM_IDENT.NEWS_HEADLINE);
                 Assert.Equal(new[] { "金・白金、海外市場の流れを受けて始まる見込み", "とうもろこし、天候懸念から買い優勢", "貴金属、手仕舞い売りに押される" }, Heads(news));
             });
@@ -63,9 +63,9 @@ namespace zenlezo.Tests
         [Fact]
         public void PushedHeadlinesGoOnTopReplaceTheirArticleAndDeletedOnesGo()
         {
-            MainUi.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
-                MainUi.Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
+                Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
                 var head = main.MdiChildren.OfType<LiteralHeadFrm>().Single();
                 Assert.True(Ui.Pump(() => List(head).Items.Count > 0));
                 var before = Loaded();
@@ -93,9 +93,9 @@ namespace zenlezo.Tests
         [Fact]
         public void ChosenHeadlineOpensItsTextInOneOwnedWindow()
         {
-            MainUi.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
-                MainUi.Menu(main, m => m.menutyp == "N");
+                Menu(main, m => m.menutyp == "N");
                 var news = main.MdiChildren.OfType<LiteralHeadFrm>().Single();
                 Assert.True(Ui.Pump(() => List(news).Items.Count == 3));
 

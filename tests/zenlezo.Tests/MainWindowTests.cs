@@ -1,12 +1,10 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
@@ -16,57 +14,6 @@ namespace zenlezo.Tests
     /// </summary>
     public class MainWindowTests
     {
-        private static void Run(Action<StandInServer> prepare, Action<mdiParent, Ui> body)
-        {
-            using (var srv = StandInServer.Start())
-            {
-                srv.SignIn();
-                prepare?.Invoke(srv);
-                Program.mctrl = new MainCtrl();
-                Program.dataStorage = new DataStorage();
-                Program.commManage = new CommManage("CON");
-                Ui.Run(() =>
-                {
-                    using (var ui = new Ui())
-                    {
-                        var main = new mdiParent();
-                        main.Show();
-                        // as under Application.Run, the window's awaits come back to this thread (Mono
-                        // posts them to the thread that made the first control, here the sign-in's)
-                        WindowsFormsSynchronizationContext.AutoInstall = false;
-                        SynchronizationContext.SetSynchronizationContext(new FormContext(main));
-                        try { body(main, ui); }
-                        finally { main.blnExitFlag = true; main.Dispose(); }
-                        Assert.Empty(ui.Unexpected);
-                    }
-                });
-                // the next test must not get this link's disconnect
-                Program.commManage.Destruction();
-            }
-        }
-
-        private sealed class FormContext : SynchronizationContext
-        {
-            private readonly Control control;
-            public FormContext(Control control) { this.control = control; }
-            public override void Post(SendOrPostCallback d, object state) { control.BeginInvoke(d, state); }
-            public override void Send(SendOrPostCallback d, object state) { control.Invoke(d, state); }
-        }
-
-        private static IEnumerable<ToolStripMenuItem> All(ToolStripItemCollection items)
-        {
-            return items.OfType<ToolStripMenuItem>().SelectMany(i => new[] { i }.Concat(All(i.DropDownItems)));
-        }
-
-        /// <summary>Clicks the main menu row of this filelink (or of the first row picked).</summary>
-        private static void Menu(mdiParent main, Func<MenuCtrl.MenuItem, bool> pick)
-        {
-            string seq = main.menuCtrl.dicMenuItem.Values.OrderBy(m => m.menuseq).First(pick).menuseq.ToString();
-            All(main.menuCtrl.mspMainMenu.Items).First(i => (string)i.Tag == seq).PerformClick();
-        }
-
-        private static void Menu(mdiParent main, string filelink) { Menu(main, m => m.filelink == filelink); }
-
         private static string[] TabTexts(mdiParent main)
         {
             return main.tabWorkSpace.TabPages.Cast<TabPage>().Select(p => p.Text.Trim()).ToArray();
@@ -78,13 +25,7 @@ namespace zenlezo.Tests
         [InlineData("FX", true)]
         public void MenuIsBuiltFromTheServerRowsWithTheComplianceRowsOnlyForOtherLevels(string level, bool compliance)
         {
-            Run(srv =>
-            {
-                var account = Path.Combine(srv.DataDir, "master", "account.json");
-                File.WriteAllText(account, File.ReadAllText(account).Replace("\"userlevel\": \"AA\"", "\"userlevel\": \"" + level + "\""));
-                // a quote row whose symbol the master does not know
-                File.AppendAllText(Path.Combine(srv.DataDir, "master", "menu.csv"), "30150,ZZ,Q,3,未登録銘柄,NOSUCH,,CM,GLD,,,,,\n");
-            }, (main, ui) =>
+            Run((srv, main, ui) =>
             {
                 var strip = main.menuCtrl.mspMainMenu;
                 Assert.Equal(level, Program.masterStorage.userlevel);
@@ -107,9 +48,15 @@ namespace zenlezo.Tests
                 Assert.Equal(Keys.None, main.menuCtrl.GetMenuItem("ws_close").ShortcutKeys);
 
                 // quote rows of unknown symbols are left out; the "window" row lists the windows
-                var commodities = All(strip.Items).Single(i => i.Name == "quote_cm");
+                var commodities = AllItems(strip.Items).Single(i => i.Name == "quote_cm");
                 Assert.Equal(new[] { "金標準先物", "白金標準先物", "とうもろこし", "金現物", "ドル建て金先物" }, commodities.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
                 Assert.Same(strip.Items["window"], strip.MdiWindowListItem);
+            }, srv =>
+            {
+                var account = Path.Combine(srv.DataDir, "master", "account.json");
+                File.WriteAllText(account, File.ReadAllText(account).Replace("\"userlevel\": \"AA\"", "\"userlevel\": \"" + level + "\""));
+                // a quote row whose symbol the master does not know
+                File.AppendAllText(Path.Combine(srv.DataDir, "master", "menu.csv"), "30150,ZZ,Q,3,未登録銘柄,NOSUCH,,CM,GLD,,,,,\n");
             });
         }
 
@@ -122,7 +69,7 @@ namespace zenlezo.Tests
         [Fact]
         public void EndOfSessionLayoutIsSavedAtExitAndRestoredFromTheMenu()
         {
-            Run(null, (main, ui) =>
+            Run((main, ui) =>
             {
                 Menu(main, m => m.menutyp == "Q" && m.refcd == "JPIDX");
                 Menu(main, m => m.menutyp == "H");
@@ -162,7 +109,7 @@ namespace zenlezo.Tests
         [Fact]
         public void DraggingATabSwapsTheWorkspacesWithTheirWindows()
         {
-            Run(null, (main, ui) =>
+            Run((main, ui) =>
             {
                 Menu(main, m => m.menutyp == "Q" && m.refcd == "JPIDX");
                 Menu(main, "ws_new");
@@ -176,8 +123,7 @@ namespace zenlezo.Tests
                 var tab = main.tabWorkSpace;
                 var page = tab.TabPages[2];
                 var over = tab.PointToScreen(Center(tab.GetTabRect(0)));
-                typeof(TabControlEx).GetMethod("OnDragOver", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab,
-                    new object[] { new DragEventArgs(new DataObject(page), 0, over.X, over.Y, DragDropEffects.All, DragDropEffects.None) });
+                Call(tab, "OnDragOver", new DragEventArgs(new DataObject(page), 0, over.X, over.Y, DragDropEffects.All, DragDropEffects.None));
 
                 Assert.Equal(new[] { "ワークスペース : 3", "ワークスペース : 2", "ワークスペース : 1" }, TabTexts(main));
                 Assert.Equal(TabTexts(main), main.lstWorkSpaceInfo.Select(w => w.wsname));
@@ -202,7 +148,7 @@ namespace zenlezo.Tests
         [InlineData("X999", true, true)]     // unknown codes end the program too
         public void ServerNotificationsShowTheirMessageAndTheExitCodesCloseTheProgram(string code, bool message, bool exit)
         {
-            Run(null, (main, ui) =>
+            Run((main, ui) =>
             {
                 Menu(main, m => m.menutyp == "Q" && m.refcd == "JPIDX");
                 var board = main.MdiChildren.Single();
@@ -221,7 +167,7 @@ namespace zenlezo.Tests
         [Fact]
         public void ReconnectFromTheMenuReplacesTheLinkAndReopensTheWindows()
         {
-            Run(null, (main, ui) =>
+            Run((main, ui) =>
             {
                 Menu(main, m => m.menutyp == "Q" && m.refcd == "JPIDX");
                 var old = Program.commManage;
@@ -239,7 +185,7 @@ namespace zenlezo.Tests
         [Fact]
         public void AutoAdjustSnapsAMovedWindowToItsNeighbourAndDrawsTheGuideLine()
         {
-            Run(null, (main, ui) =>
+            Run((main, ui) =>
             {
                 Menu(main, m => m.menutyp == "Q" && m.refcd == "JPIDX");
                 Menu(main, m => m.menutyp == "Q" && m.refcd == "USDJPY");

@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
@@ -18,17 +19,6 @@ namespace zenlezo.Tests
     {
         // The stand-in's walk moves every step_seconds (5, data/market/market.json).
         private static readonly TimeSpan TickWait = TimeSpan.FromSeconds(12);
-
-        /// <summary>Signs in and connects as Program.Main does.</summary>
-        private static StandInServer Connect()
-        {
-            var srv = StandInServer.Start();
-            srv.SignIn();
-            Program.mctrl = new MainCtrl();
-            Program.dataStorage = new DataStorage();
-            Program.commManage = new CommManage("CON");
-            return srv;
-        }
 
         private static bool WaitFor(Func<bool> done, TimeSpan limit)
         {

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -8,6 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
@@ -29,7 +29,7 @@ namespace zenlezo.Tests
         [Fact]
         public void PageSetupIsSavedAndReadBackAtTheNextStart()
         {
-            TickerTests.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
                 ui.On<EpPageSetupDialog>(d =>
                 {
@@ -41,7 +41,7 @@ namespace zenlezo.Tests
                     Ui.Find<ComboBox>(d, "f_align_combo").SelectedIndex = 0;
                     Ui.Click(d, "ok_btn");
                 });
-                TickerTests.Menu(main, "page_setting");
+                Menu(main, "page_setting");
                 Assert.Equal(0, ui.Pending);
 
                 var saved = SavedPageSetup();
@@ -65,7 +65,7 @@ namespace zenlezo.Tests
                     shown.Add(Ui.Find<ComboBox>(d, "f_align_combo").SelectedIndex);
                     Ui.Click(d, "cancel_btn");
                 });
-                TickerTests.Menu(main, "page_setting");
+                Menu(main, "page_setting");
                 Assert.Equal(new object[] { "朝の相場\r\n2行目", true, 20.1m, false, 0 }, shown);
             });
         }
@@ -73,7 +73,7 @@ namespace zenlezo.Tests
         [Fact]
         public void RegisteredSetsAreSavedToTheServerAndListedAgain()
         {
-            TickerTests.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
                 var layouts = Path.Combine(srv.DataDir, "master", "layouts.tsv");
                 ui.On<RegistPrintListDlg>(d =>
@@ -103,7 +103,7 @@ namespace zenlezo.Tests
                     ui.Answer(DialogResult.OK);
                     Ui.Click(d, "ok_btn");
                 });
-                TickerTests.Menu(main, "regist_print");
+                Menu(main, "regist_print");
                 Assert.Equal(0, ui.Pending);
 
                 // saved with the data contract names, and listed again
@@ -122,7 +122,7 @@ namespace zenlezo.Tests
                     ui.Answer(DialogResult.OK);
                     Ui.Click(d, "ok_btn");
                 });
-                TickerTests.Menu(main, "regist_print");
+                Menu(main, "regist_print");
                 Assert.Equal(new[] { PRINT_TYPE.SOUBA, PRINT_TYPE.CHART }, listed.Select(i => i.printType).ToArray());
                 Assert.Equal(new[] { "相場表", "チャート" }, listed.Select(i => i.printTypeName()));
                 Assert.Empty(File.ReadAllLines(layouts));
@@ -133,7 +133,7 @@ namespace zenlezo.Tests
         public void PreviewOfARegisteredSetPagesTheFormsInsideTheMargins()
         {
             List<Bitmap> pages = null;
-            TickerTests.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
                 ui.On<RegistPrintListDlg>(d =>
                 {
@@ -149,7 +149,7 @@ namespace zenlezo.Tests
                     Ui.Click(d, "preview_btn");
                     Ui.Click(d, "cancel_btn");
                 });
-                TickerTests.Menu(main, "regist_print");
+                Menu(main, "regist_print");
                 Assert.Equal(0, ui.Pending);
             }, srv =>
             {

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
@@ -16,67 +15,16 @@ namespace zenlezo.Tests
     /// </summary>
     public class QuoteTests
     {
-        private static void Run(Action<mdiParent, Ui> body)
-        {
-            using (var srv = StandInServer.Start())
-            {
-                srv.SignIn();
-                Program.mctrl = new MainCtrl();
-                Program.dataStorage = new DataStorage();
-                Program.commManage = new CommManage("CON");
-                Ui.Run(() =>
-                {
-                    using (var ui = new Ui())
-                    {
-                        var main = new mdiParent();
-                        main.Show();
-                        // the boards' awaits come back to this thread, as under Application.Run
-                        WindowsFormsSynchronizationContext.AutoInstall = false;
-                        SynchronizationContext.SetSynchronizationContext(new FormContext(main));
-                        try { body(main, ui); }
-                        finally { main.blnExitFlag = true; main.Dispose(); }
-                        Assert.Empty(ui.Unexpected);
-                    }
-                });
-                Program.commManage.Destruction();
-            }
-        }
-
-        private sealed class FormContext : SynchronizationContext
-        {
-            private readonly Control control;
-            public FormContext(Control control) { this.control = control; }
-            public override void Post(SendOrPostCallback d, object state) { control.BeginInvoke(d, state); }
-            public override void Send(SendOrPostCallback d, object state) { control.Invoke(d, state); }
-        }
-
-        private static IEnumerable<ToolStripMenuItem> All(ToolStripItemCollection items)
-        {
-            return items.OfType<ToolStripMenuItem>().SelectMany(i => new[] { i }.Concat(All(i.DropDownItems)));
-        }
-
-        /// <summary>Clicks the main menu row picked from the menu master.</summary>
-        private static void MainMenu(mdiParent main, Func<MenuCtrl.MenuItem, bool> pick)
-        {
-            string seq = main.menuCtrl.dicMenuItem.Values.First(pick).menuseq.ToString();
-            All(main.menuCtrl.mspMainMenu.Items).First(i => (string)i.Tag == seq).PerformClick();
-        }
-
         private static QuoteForm OpenBoard(mdiParent main, string refcd)
         {
-            MainMenu(main, m => m.menutyp == "Q" && m.refcd == refcd);
+            Menu(main, m => m.menutyp == "Q" && m.refcd == refcd);
             return main.MdiChildren.OfType<QuoteForm>().Last();
         }
 
         /// <summary>Clicks an entry of the window's context menu by its name.</summary>
         private static void Context(Form f, string name)
         {
-            All(f.ContextMenuStrip.Items).First(i => i.Name == name).PerformClick();
-        }
-
-        private static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+            AllItems(f.ContextMenuStrip.Items).First(i => i.Name == name).PerformClick();
         }
 
         /// <summary>Edit → copy of the window: the CSV lines put on the clipboard.</summary>
@@ -236,7 +184,7 @@ namespace zenlezo.Tests
                     Ui.Find<ListBox>(f, "lstBrand").SelectedValue = "PLAT";
                     Ui.Click(f, "btnOk");
                 });
-                typeof(QuoteForm).GetMethod("lblRefname_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(board, new object[] { null, EventArgs.Empty });
+                Call(board, "lblRefname_Click", null, EventArgs.Empty);
                 Assert.Equal("PLAT", board.mstRefcd.refcd);
                 Assert.DoesNotContain(Program.commManage.listNeedRequest, s => s.refcd == "GOLD");
 
@@ -285,8 +233,9 @@ namespace zenlezo.Tests
                 // spread block: each month against the nearer ones
                 var saya = OpenOther(main, board, "saya_block");
                 Assert.True(Ui.Pump(() => Field<bool>(saya, "blnPrepare")));
-                csv = Csv(saya);
-                Assert.Contains(csv.Skip(2).SelectMany(l => l.Split(',')), c => c == "+" + N(rows[1].close - rows[0].close));
+                // the walk may move on while the windows open: a table shows the months as the data holds them then
+                Assert.True(Ui.Pump(() => Csv(saya).Skip(2).SelectMany(l => l.Split(',')).Contains("+" + N(Months("GOLD")[1].close - Months("GOLD")[0].close))),
+                    string.Join(";", Csv(saya)));
 
                 // per-month information of the 2nd month (from the other table): its values in the 6×10 grid
                 var dlvm = OpenOther(main, four, "dlvm_" + rows[1].dlvm);
@@ -294,7 +243,8 @@ namespace zenlezo.Tests
                 csv = Csv(dlvm);
                 Assert.Equal(1 + 6, csv.Length);
                 Assert.All(csv.Skip(1), l => Assert.Equal(11, l.Split(',').Length));
-                Assert.Equal(new[] { "始値", N(rows[1].open), "売気配", N(rows[1].ask) }, csv[1].Split(',').Take(4));
+                Assert.True(Ui.Pump(() => Csv(dlvm)[1].Split(',').Take(4).SequenceEqual(new[] { "始値", N(rows[1].open), "売気配", N(Months("GOLD")[1].ask) })),
+                    Csv(dlvm)[1]);
                 Assert.Equal(N(rows[1].openint), csv[1].Split(',')[9]);
                 // opened once: one subscription of each board to the ticks
                 Assert.Single(Program.mctrl.msgEventRealTickHandler.GetInvocationList(), d => d.Target == dlvm);
@@ -378,8 +328,7 @@ namespace zenlezo.Tests
                 Program.masterStorage.userlevel = "CM";
                 foreach (Form f in new Form[] { board, four })
                 {
-                    f.GetType().GetMethod("cmsQuote_Opening", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(f, new object[] { null, new System.ComponentModel.CancelEventArgs() });
+                    Call(f, "cmsQuote_Opening", null, new System.ComponentModel.CancelEventArgs());
                     // 市況, チャート, ビューチャート
                     Assert.All(new[] { 4, 5, 6 }, i => Assert.False(f.ContextMenuStrip.Items[i].Available));
                 }
@@ -415,7 +364,7 @@ namespace zenlezo.Tests
                 Assert.Equal(Program.masterStorage.GetRefMst("GSPOT").refshort.Trim(), Csv(pf)[2].Split(',')[0]);
 
                 // the snapshot list of the menu row "S", with asks and bids for portfolio 2
-                MainMenu(main, m => m.menutyp == "S");
+                Menu(main, m => m.menutyp == "S");
                 var snap = main.MdiChildren.OfType<SnapshotForm>().Last();
                 var list = Program.dataStorage.dicSnapshotList[snap.snapshotCode];
                 Assert.Equal(2 + list.Count, Csv(snap).Length);

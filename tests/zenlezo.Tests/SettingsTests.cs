@@ -1,66 +1,12 @@
-using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
-    /// <summary>The main window signed in against the stand-in, its menu rows clicked as a user does.</summary>
-    internal static class MainUi
-    {
-        public static void Run(Action<StandInServer, mdiParent, Ui> body)
-        {
-            using (var srv = StandInServer.Start())
-            {
-                srv.SignIn();
-                Program.mctrl = new MainCtrl();
-                Program.dataStorage = new DataStorage();
-                Program.commManage = new CommManage("CON");
-                Ui.Run(() =>
-                {
-                    using (var ui = new Ui())
-                    {
-                        var main = new mdiParent();
-                        main.Show();
-                        // the window's awaits come back to this thread (as in MainWindowTests)
-                        WindowsFormsSynchronizationContext.AutoInstall = false;
-                        SynchronizationContext.SetSynchronizationContext(new FormContext(main));
-                        try { body(srv, main, ui); }
-                        finally { main.blnExitFlag = true; main.Dispose(); }
-                        Assert.Empty(ui.Unexpected);
-                    }
-                });
-                // the next test must not get this link's disconnect
-                Program.commManage.Destruction();
-            }
-        }
-
-        private sealed class FormContext : SynchronizationContext
-        {
-            private readonly Control control;
-            public FormContext(Control control) { this.control = control; }
-            public override void Post(SendOrPostCallback d, object state) { control.BeginInvoke(d, state); }
-            public override void Send(SendOrPostCallback d, object state) { control.Invoke(d, state); }
-        }
-
-        private static IEnumerable<ToolStripMenuItem> All(ToolStripItemCollection items)
-        {
-            return items.OfType<ToolStripMenuItem>().SelectMany(i => new[] { i }.Concat(All(i.DropDownItems)));
-        }
-
-        public static ToolStripMenuItem Item(mdiParent main, Func<MenuCtrl.MenuItem, bool> pick)
-        {
-            string seq = main.menuCtrl.dicMenuItem.Values.OrderBy(m => m.menuseq).First(pick).menuseq.ToString();
-            return All(main.menuCtrl.mspMainMenu.Items).First(i => (string)i.Tag == seq);
-        }
-
-        public static void Menu(mdiParent main, Func<MenuCtrl.MenuItem, bool> pick) { Item(main, pick).PerformClick(); }
-    }
-
     /// <summary>
     /// The settings dialogs of the 設定 and 相場 menus (ColorCnfFrm, VariousSettingForm, PfSettingForm
     /// with PfBrandForm): what OK saves through MasterStorage, what the open windows do with it, and
@@ -70,7 +16,7 @@ namespace zenlezo.Tests
     {
         private static LiteralHeadFrm OpenMarketHeadlines(mdiParent main)
         {
-            MainUi.Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
+            Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
             var head = main.MdiChildren.OfType<LiteralHeadFrm>().Single();
             Assert.True(Ui.Pump(() => Ui.Find<ListView>(head, "lvHead").Items.Count > 0));
             return head;
@@ -81,7 +27,7 @@ namespace zenlezo.Tests
         [InlineData(false)]
         public void ColourEditedInTheDialogIsSavedAndRecoloursTheOpenWindowsOnlyOnOk(bool ok)
         {
-            MainUi.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
                 var ms = Program.masterStorage;
                 var head = OpenMarketHeadlines(main);
@@ -98,7 +44,7 @@ namespace zenlezo.Tests
                     row.Cells[1].Style.BackColor = Color.Red;
                     Ui.Click(f, ok ? "btnOk" : "btnCancel");
                 });
-                MainUi.Menu(main, m => m.filelink == "color");
+                Menu(main, m => m.filelink == "color");
                 Assert.Equal(0, ui.Pending);
 
                 int expected = ok ? Color.Red.ToArgb() : before;
@@ -115,10 +61,10 @@ namespace zenlezo.Tests
         [Fact]
         public void VariousSettingsRefuseABadMonthCountThenSaveAndApply()
         {
-            MainUi.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
                 var ms = Program.masterStorage;
-                Assert.True(MainUi.Item(main, m => m.filelink == "ws_server").Available);
+                Assert.True(MenuItem(main, m => m.filelink == "ws_server").Available);
                 var head = OpenMarketHeadlines(main);
                 bool stayed = false;
                 ui.On<VariousSettingForm>(f =>
@@ -133,7 +79,7 @@ namespace zenlezo.Tests
                     Ui.Find<TextBox>(f, "txtDlvmumax").Text = "6";
                     Ui.Click(f, "btnOk");
                 });
-                MainUi.Menu(main, m => m.filelink == "setting");
+                Menu(main, m => m.filelink == "setting");
                 Assert.Equal(0, ui.Pending);
                 Assert.True(stayed);
 
@@ -141,7 +87,7 @@ namespace zenlezo.Tests
                 Assert.False(ms.mstUsrId.wspace);
                 Assert.False(ms.mstUsrId.autonet);
                 // the server workspace menu goes; the month count rebuilt the windows (ReconnectProc)
-                Assert.False(MainUi.Item(main, m => m.filelink == "ws_server").Available);
+                Assert.False(MenuItem(main, m => m.filelink == "ws_server").Available);
                 var again = main.MdiChildren.OfType<LiteralHeadFrm>().Single();
                 Assert.NotSame(head, again);
                 Assert.Equal("商品市況", again.Text);
@@ -171,9 +117,9 @@ namespace zenlezo.Tests
         [Fact]
         public void PortfolioEditedAndSavedReloadsTheOpenPortfolioWindow()
         {
-            MainUi.Run((srv, main, ui) =>
+            Run((srv, main, ui) =>
             {
-                MainUi.Menu(main, m => m.menutyp == "1");
+                Menu(main, m => m.menutyp == "1");
                 var snap = main.MdiChildren.OfType<SnapshotForm>().Single();
                 Assert.Equal("スナップショット - マイポートフォリオ1", snap.Text);
                 bool refused = false;
@@ -200,7 +146,7 @@ namespace zenlezo.Tests
                     Ui.Find<TextBox>(f, "txtName").Text = "主力";
                     Ui.Click(f, "btnOk");
                 });
-                MainUi.Menu(main, m => m.menutyp == "U");
+                Menu(main, m => m.menutyp == "U");
                 Assert.Equal(0, ui.Pending);
                 Assert.True(refused);
 

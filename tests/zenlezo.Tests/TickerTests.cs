@@ -1,120 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
-    /// <summary>
-    /// Test helper: runs a window scenario on its own STA thread and answers the modal windows it
-    /// opens, in order, from a timer on that thread (as a user would click them).
-    /// </summary>
-    internal sealed class Ui : IDisposable
-    {
-        private readonly Queue<KeyValuePair<Func<Form, bool>, Action<Form>>> steps = new Queue<KeyValuePair<Func<Form, bool>, Action<Form>>>();
-        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-        private readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
-        private readonly List<Exception> errors = new List<Exception>();
-        /// <summary>Captions of message boxes that no step expected (closed after 3 s).</summary>
-        public readonly List<string> Unexpected = new List<string>();
-        public int Pending { get { return steps.Count; } }
-
-        public static void Run(Action body, int minutes = 3)
-        {
-            Exception err = null;
-            var t = new Thread(() => { try { body(); } catch (Exception e) { err = e; } });
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
-            if (!t.Join(TimeSpan.FromMinutes(minutes))) throw new TimeoutException("window scenario did not end");
-            if (err != null) throw new Exception("window scenario failed: " + err.Message, err);
-        }
-
-        public Ui()
-        {
-            timer.Tick += (s, e) => Step();
-            timer.Start();
-        }
-
-        public Ui On<T>(Action<T> act) where T : Form
-        {
-            steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f is T, f => act((T)f)));
-            return this;
-        }
-
-        public Ui On<T>(Func<T, bool> match, Action<T> act) where T : Form
-        {
-            steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f is T && match((T)f), f => act((T)f)));
-            return this;
-        }
-
-        /// <summary>Answers the next message box.</summary>
-        public Ui Answer(DialogResult answer)
-        {
-            steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(IsMessageBox, f => f.DialogResult = answer));
-            return this;
-        }
-
-        private static bool IsMessageBox(Form f) { return f.GetType().Name == "MessageBoxForm"; }
-
-        private void Step()
-        {
-            var forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.IsHandleCreated).ToList();
-            if (steps.Count > 0)
-            {
-                var s = steps.Peek();
-                var f = forms.LastOrDefault(s.Key);
-                if (f != null)
-                {
-                    // run outside the tick, so that the timer keeps answering the windows the step opens
-                    steps.Dequeue();
-                    f.BeginInvoke((Action)(() => { try { s.Value(f); } catch (Exception e) { errors.Add(e); } }));
-                    return;
-                }
-            }
-            foreach (var mb in forms.Where(IsMessageBox))
-            {
-                if (!seen.ContainsKey(mb)) seen[mb] = DateTime.Now;
-                else if (DateTime.Now - seen[mb] > TimeSpan.FromSeconds(3))
-                {
-                    Unexpected.Add(mb.Text);
-                    mb.DialogResult = DialogResult.Cancel;
-                }
-            }
-        }
-
-        /// <summary>Runs the message loop until done() or the limit.</summary>
-        public static bool Pump(Func<bool> done, double seconds = 20)
-        {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (!done())
-            {
-                if (DateTime.Now > end) return false;
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return true;
-        }
-
-        public static T Find<T>(Control root, string name) where T : Control
-        {
-            return (T)root.Controls.Find(name, true).Single();
-        }
-
-        public static void Click(Control root, string name) { Find<Button>(root, name).PerformClick(); }
-
-        public void Dispose()
-        {
-            timer.Stop();
-            timer.Dispose();
-            if (errors.Count > 0) throw new AggregateException("a window step failed", errors);
-        }
-    }
-
     /// <summary>
     /// The ticker (menu "ticker"): TickerForm with its settings dialogs, against the stand-in
     /// server (stubs/server/data/master/tickerset.tsv: GOLD 1st month, GOLD 6th month with an
@@ -122,40 +16,6 @@ namespace zenlezo.Tests
     /// </summary>
     public class TickerTests
     {
-        /// <summary>Signs in, connects and opens the main window as Program.Main does, then runs the scenario.</summary>
-        internal static void Run(Action<StandInServer, mdiParent, Ui> body, Action<StandInServer> prepare = null)
-        {
-            using (var srv = StandInServer.Start())
-            {
-                prepare?.Invoke(srv);
-                srv.SignIn();
-                Program.mctrl = new MainCtrl();
-                Program.dataStorage = new DataStorage();
-                Program.commManage = new CommManage("CON");
-                Ui.Run(() =>
-                {
-                    using (var ui = new Ui())
-                    {
-                        var main = new mdiParent();
-                        main.Show();
-                        try { body(srv, main, ui); }
-                        finally { main.blnExitFlag = true; main.Dispose(); }
-                        Assert.Empty(ui.Unexpected);
-                    }
-                });
-                Program.commManage.Destruction();
-            }
-        }
-
-        /// <summary>Clicks the main menu row of this filelink.</summary>
-        internal static void Menu(mdiParent main, string filelink)
-        {
-            var seq = main.menuCtrl.dicMenuItem.Values.First(m => m.filelink == filelink).menuseq.ToString();
-            Func<ToolStripItemCollection, IEnumerable<ToolStripMenuItem>> all = null;
-            all = items => items.OfType<ToolStripMenuItem>().SelectMany(i => new[] { i }.Concat(all(i.DropDownItems)));
-            all(main.menuCtrl.mspMainMenu.Items).First(i => (string)i.Tag == seq).PerformClick();
-        }
-
         /// <summary>Opens the ticker from the menu and waits for the band and the headlines.</summary>
         private static TickerForm Open(mdiParent main)
         {

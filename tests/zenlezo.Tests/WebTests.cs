@@ -1,9 +1,9 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using zenlezo;
+using static zenlezo.Tests.WindowScenario;
 
 namespace zenlezo.Tests
 {
@@ -13,37 +13,6 @@ namespace zenlezo.Tests
     /// </summary>
     public class WebTests
     {
-        private static void Run(Action<StandInServer, mdiParent, Ui> body)
-        {
-            using (var srv = StandInServer.Start())
-            {
-                srv.SignIn();
-                Program.mctrl = new MainCtrl();
-                Program.dataStorage = new DataStorage();
-                Program.commManage = new CommManage("CON");
-                Ui.Run(() =>
-                {
-                    using (var ui = new Ui())
-                    {
-                        var main = new mdiParent();
-                        main.Show();
-                        try { body(srv, main, ui); }
-                        finally { main.blnExitFlag = true; main.Dispose(); }
-                        Assert.Empty(ui.Unexpected);
-                    }
-                });
-                Program.commManage.Destruction();
-            }
-        }
-
-        private static void Menu(mdiParent main, Func<string, bool> filelink)
-        {
-            string seq = main.menuCtrl.dicMenuItem.Values.OrderBy(m => m.menuseq).First(m => filelink(m.filelink)).menuseq.ToString();
-            Func<ToolStripItemCollection, ToolStripMenuItem> find = null;
-            find = items => items.OfType<ToolStripMenuItem>().Select(i => (string)i.Tag == seq ? i : find(i.DropDownItems)).FirstOrDefault(i => i != null);
-            find(main.menuCtrl.mspMainMenu.Items).PerformClick();
-        }
-
         [Fact]
         public void LinkRowOpensTheLinkWindowAndOffersTheMissingRuntime()
         {
@@ -51,7 +20,7 @@ namespace zenlezo.Tests
             {
                 // no browser: the page fails, the runtime is offered, its download is not served
                 ui.Answer(DialogResult.OK).Answer(DialogResult.Yes).Answer(DialogResult.OK);
-                Menu(main, f => f.EndsWith("/link/guide.html"));
+                Menu(main, m => m.filelink.EndsWith("/link/guide.html"));
                 Assert.Equal(0, ui.Pending);
 
                 var web = main.MdiChildren.OfType<WebForm>().Single();
@@ -92,7 +61,7 @@ namespace zenlezo.Tests
             Run((srv, main, ui) =>
             {
                 ui.Answer(DialogResult.OK);
-                Menu(main, f => f == filelink);
+                Menu(main, filelink);
                 Assert.Equal(0, ui.Pending);
                 Assert.Null(MenuCtrl.oseInidicative ?? MenuCtrl.tceInidicative ?? MenuCtrl.odeInidicative);
                 Assert.False(main.IsDisposed);
