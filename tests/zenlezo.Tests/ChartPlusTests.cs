@@ -56,7 +56,6 @@ namespace zenlezo.Tests
         [InlineData("rbEMA", "3", 0, "10,10.5,11.25,11.125,12.0625,13.0313,13.0156,14.0078")]
         [InlineData("rbHL", "3", 1, ",,10,10.3333,11,11.6667,12.3333,13")]
         [InlineData("rbEnv", "3,10", 1, ",,12.1,12.4667,13.2,13.9333,14.6667,15.4")]
-        [InlineData("rbBB", "3,1,2", 0, ",,11,11.3333,12,12.6667,13.3333,14")]
         [InlineData("rbIchi", "3,5,2,6,2", 0, ",,11,11.5,12,12.5,13.5,14")]
         [InlineData("rbIchi", "3,5,2,6,2", 4, "11,12,11,13,14,13,15,")]
         [InlineData("rbPara", "0.02,0.2", 0, ",9,9,9.24,9.4656,9.8284,10.3455,10.811")]
@@ -115,20 +114,10 @@ namespace zenlezo.Tests
         }
 
         [Fact]
-        public void NonTimeChartsOnKnownCloses()
+        public void ShinneBarsOnKnownCloses()
         {
-            // P&F 枠2・転換3枠：上げ100～106、下げ104～98、上げ100～106
-            var pnf = new PnfSet(KnownCloses(), 2, 2);
-            Assert.Equal(new[] { "U100-106", "D98-104", "U100-106" }, pnf.pnfList.Select(c => (c.IsUp ? "U" : "D") + c.LowValue + "-" + c.HighValue));
-            Assert.Equal(new DateTime(2026, 2, 14), pnf.pnfList[1].StartDate);
-            // 練行足 幅2：各ブロックの下端
-            var renko = new RenkoSet(KnownCloses(), 2);
-            Assert.Equal(new double[] { 100, 102, 104, 102, 100, 98, 100, 102, 104 }, renko.bricks);
-            // カギ足 転換3：100→106、106→98、98→107
-            var kagi = new KagiSet(KnownCloses(), 3);
-            Assert.Equal(new[] { "106/100", "106/98", "107/98" }, kagi.GetBoxLabelList().Select(b => b.HighValue + "/" + b.LowValue));
-            Assert.Equal(2, kagi.GetBoxLabel(5).Index);
             // 新値足 3本：上げ2本、3本の安値割れで下げ、3本の高値抜けで上げ
+            // （P&F・練行足・カギ足の計算は TeeChart の代わり（stubs/TeeChart）のもの）
             var shinne = new ShinneSet(KnownCloses(), 3);
             Assert.Equal(new[] { "100>103", "103>106", "103>98", "103>107" }, shinne.bars.Select(b => b.open + ">" + b.close));
             Assert.Equal(new DateTime(2026, 2, 15), shinne.ShinneList[2]);

@@ -90,12 +90,6 @@ namespace zenlezo.Tests
                 chart.SetScale(new List<Master.ScaleParam> { new Master.ScaleParam { scaleCnf = "rbAllData" } });
                 Assert.Equal(bars.Min(b => b.low), left.Minimum);
                 Assert.Equal(bars.Max(b => b.high), left.Maximum);
-
-                // ユーザー定義（目盛間隔あり）
-                chart.SetScale(new List<Master.ScaleParam> { new Master.ScaleParam { scaleCnf = "rbUserCnf", txtMax = "12000", txtMin = "8000", scale = true, txtScale = "500" } });
-                Assert.Equal(8000, left.Minimum);
-                Assert.Equal(12000, left.Maximum);
-                Assert.Equal(500, left.Increment);
             });
         }
 

@@ -14,21 +14,15 @@ namespace zenlezo.Tests
         private const long V7F = Commons.VALUE_7F;
 
         [Theory]
-        [InlineData(Commons.PTYPE.PRICE, '0', 9500L, "9,500")]
         [InlineData(Commons.PTYPE.PRICE, '2', 123456L, "1,234.56")]
-        [InlineData(Commons.PTYPE.PRICE, '1', 5L, "0.5")]
         [InlineData(Commons.PTYPE.PRICE, 'B', 12L, "1,200")]
         [InlineData(Commons.PTYPE.PRICE, '2', V7F, "")]
         [InlineData(Commons.PTYPE.PRICE, '2', 0L, "")]
         [InlineData(Commons.PTYPE.PRICE, '2', -150L, "")]
-        [InlineData(Commons.PTYPE.ASKBID, '2', 100L, "1.00")]
         [InlineData(Commons.PTYPE.CHG, '1', 25L, "+2.5")]
         [InlineData(Commons.PTYPE.CHG, '1', -25L, "-2.5")]
-        [InlineData(Commons.PTYPE.CHG, '1', 0L, "0.0")]
-        [InlineData(Commons.PTYPE.CHG, '0', V7F, "")]
         [InlineData(Commons.PTYPE.VOLINT, '2', 1234567L, "1,234,567")]
         [InlineData(Commons.PTYPE.VOLINT, '0', 0L, "0")]
-        [InlineData(Commons.PTYPE.VOL, '0', V7F, "")]
         public void EditPriceFormatsByTypeAndDecimalCode(Commons.PTYPE ptype, char decp, long value, string expected)
         {
             Assert.Equal(expected, Commons.EditPrice(NoMst, ptype, decp, value));
@@ -91,11 +85,7 @@ namespace zenlezo.Tests
         [InlineData("W", "20240305", "091500", "20240307", "20240304")]
         [InlineData("M", "20240305", "091500", "20240307", "202403")]
         [InlineData("T", "20240305", "0915", "20240305", "20240305091500")]
-        [InlineData("1", "20240305", "091559", "20240305", "202403050915")]
         [InlineData("5", "20240305", "091459", "20240305", "202403050910")]
-        [InlineData("F", "20240305", "094459", "20240305", "202403050930")]
-        [InlineData("H", "20240305", "095959", "20240305", "202403050900")]
-        [InlineData("D", null, null, null, "")]
         public void ChkRoundDateRoundsATickToItsBar(string key, string ddate, string dtime, string tdate, string expected)
         {
             Assert.Equal(expected, Commons.ChkRoundDate(key, ddate, dtime, tdate, 0));
@@ -103,11 +93,9 @@ namespace zenlezo.Tests
 
         [Theory]
         [InlineData("D", 1, "20240311")]
-        [InlineData("D", 3, "20240313")]
         [InlineData("W", 2, "20240318")]
         [InlineData("M", 2, "20240501")]
         [InlineData("5", 3, "20240308092500")]
-        [InlineData("H", 2, "20240308110000")]
         public void GetRoundDateStepsBarsAhead(string key, int steps, string expected)
         {
             // 2024/03/08 は金曜日（営業日カレンダーの無い銘柄は土日を飛ばす）

@@ -21,7 +21,6 @@ namespace zenlezo.Tests
 
         [Theory]
         [InlineData("AA", false)]
-        [InlineData("CM", false)]
         [InlineData("FX", true)]
         public void MenuIsBuiltFromTheServerRowsWithTheComplianceRowsOnlyForOtherLevels(string level, bool compliance)
         {

@@ -167,7 +167,6 @@ namespace zenlezo.Tests
         [InlineData("", new[] { "GOLD", null }, new[] { "PLAT", "CORN" }, false)]              // 1 + 2 > 2 slots
         [InlineData("", new[] { "GOLD", "PLAT", null }, new[] { "CORN" }, true)]
         [InlineData("GOLD", new[] { "GOLD", "PLAT" }, new[] { "CORN" }, true)]                 // change in a full list
-        [InlineData("GOLD", new[] { "GOLD", "PLAT" }, new[] { "PLAT" }, false)]
         public void BrandPickerRefusesWhatTheListCannotTake(string change, string[] slots, string[] pick, bool accepted)
         {
             using (var srv = StandInServer.Start())

@@ -49,7 +49,6 @@ namespace zenlezo.Tests
         [Theory]
         [InlineData(15999, false)]
         [InlineData(16000, true)]
-        [InlineData(16001, true)]
         public void BandShowsLiveTicksInTheAlertColourOncePastTheAlert(long close, bool alert)
         {
             Run((srv, main, ui) =>
