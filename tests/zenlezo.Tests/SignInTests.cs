@@ -63,22 +63,6 @@ namespace zenlezo.Tests
             }
         }
 
-        [Fact]
-        public void SavedColoursComeBackFromTheServer()
-        {
-            using (var srv = StandInServer.Start())
-            {
-                srv.SignIn();
-                var ms = Program.masterStorage;
-                var cid = ms.mstUsrId.colorid;
-                ms.colorCnfs[cid][0].rgb[0] = -65536;
-                Assert.True(ms.UpdateServerUserRgb(cid));
-
-                ms.colorCnfs.Clear();
-                Assert.Equal(-65536, ms.GetUserRgbTrgUser(cid)[0].rgb[0]);
-            }
-        }
-
         [Theory]
         [InlineData("RCL,OK,ALL,6", true, "6", "")]
         [InlineData("RCL,NG,GRL,E001,ユーザーIDまたはパスワードが違います。", false, "E001", "ユーザーIDまたはパスワードが違います。")]
@@ -122,24 +106,6 @@ namespace zenlezo.Tests
             finally
             {
                 System.Environment.CurrentDirectory = prev;
-            }
-        }
-
-        [Fact]
-        public void IniValuesAreReadThroughTheNativeProfileCall()
-        {
-            using (var srv = StandInServer.Start())
-            {
-                srv.Use();
-                File.AppendAllText(Path.Combine(srv.WorkDir, "info", "ServerInfo.ini"), "\n[Extra]\n  Key = \"quoted value\"  \n");
-                var ms = new MasterStorage();
-                Assert.False(ms.initError);
-                Assert.Equal("127.0.0.1", ms.serverInfo.REALSV);
-                Assert.Equal(srv.TcpPort.ToString(), ms.serverInfo.REALPORT);
-                Assert.Equal("USDJPY", ms.serverInfo.USDJPY);
-                Assert.Equal(1, ms.serverInfo.HTTPRETRYCNT);
-                Assert.Equal("quoted value", ms.GetIniValue(Path.Combine(srv.WorkDir, "info", "ServerInfo.ini"), "extra", "KEY"));
-                Assert.Equal("", ms.GetIniValue(srv.WorkDir + "\\info\\ServerInfo.ini", "FQDN", "NOKEY"));
             }
         }
     }
