@@ -33,15 +33,21 @@ namespace zenlezo.Tests
             Call(List(head), "OnDoubleClick", EventArgs.Empty);
         }
 
+        /// <summary>Opens the headlines of the commodity market row and waits for them.</summary>
+        internal static LiteralHeadFrm OpenMarketHeadlines(mdiParent main)
+        {
+            Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
+            var head = main.MdiChildren.OfType<LiteralHeadFrm>().Single();
+            Assert.True(Ui.Pump(() => List(head).Items.Count > 0));
+            return head;
+        }
+
         [Fact]
         public void EachMenuRowListsItsOwnHeadlinesNewestFirst()
         {
             Run((srv, main, ui) =>
             {
-                var lits = Program.masterStorage.dicMstLtrl;
-                Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
-                var head = main.MdiChildren.OfType<LiteralHeadFrm>().Single();
-                Assert.True(Ui.Pump(() => List(head).Items.Count > 0));
+                var head = OpenMarketHeadlines(main);
                 var loaded = Loaded();
                 Assert.All(loaded, h => Assert.Contains(h.refcd, new[] { "1002", "1003" }));
                 Assert.Equal(loaded.Select(h => h.lthead), Heads(head));
@@ -65,9 +71,7 @@ namespace zenlezo.Tests
         {
             Run((srv, main, ui) =>
             {
-                Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
-                var head = main.MdiChildren.OfType<LiteralHeadFrm>().Single();
-                Assert.True(Ui.Pump(() => List(head).Items.Count > 0));
+                var head = OpenMarketHeadlines(main);
                 var before = Loaded();
                 var replaced = before[3];
                 var deleted = before[5];

@@ -197,10 +197,13 @@ namespace zenlezo.Tests
             });
         }
 
+        /// <summary>Opens a table from the window's context menu and waits until it has loaded.</summary>
         private static QuoteOtherForm OpenOther(mdiParent main, Form from, string name)
         {
             Context(from, name);
-            return main.MdiChildren.OfType<QuoteOtherForm>().Last();
+            var table = main.MdiChildren.OfType<QuoteOtherForm>().Last();
+            Assert.True(Ui.Pump(() => Field<bool>(table, "blnPrepare")));
+            return table;
         }
 
         [Fact]
@@ -213,7 +216,6 @@ namespace zenlezo.Tests
                 var sum = Program.dataStorage.dicQuote["GOLD"].Single(q => q.dlvm == Commons.DLVM_SUM);
 
                 var four = OpenOther(main, board, "four_price");
-                Assert.True(Ui.Pump(() => Field<bool>(four, "blnPrepare")));
                 var csv = Csv(four);
                 Assert.Equal(new[] { "限月", "始値", "高値", "安値", "最新値", "前日比", "約定高値", "日付", "約定安値", "日付", "" }, csv[1].Split(','));
                 Assert.Equal(rows.Select(q => Commons.DlvmFormatYYMM("{0}/{1}", q.dlvm)), csv.Skip(2).Select(l => l.Split(',')[0].Trim()));
@@ -223,7 +225,6 @@ namespace zenlezo.Tests
                 foreach (var kind in new[] { "volume", "openint" })
                 {
                     var t = OpenOther(main, four, kind);
-                    Assert.True(Ui.Pump(() => Field<bool>(t, "blnPrepare")));
                     csv = Csv(t);
                     Assert.Equal(2 + rows.Count + 1, csv.Length);
                     Assert.Equal(rows.Select(q => N(kind == "volume" ? q.volume : q.openint)), csv.Skip(2).Take(rows.Count).Select(l => l.Split(',')[1]));
@@ -232,14 +233,12 @@ namespace zenlezo.Tests
 
                 // spread block: each month against the nearer ones
                 var saya = OpenOther(main, board, "saya_block");
-                Assert.True(Ui.Pump(() => Field<bool>(saya, "blnPrepare")));
                 // the walk may move on while the windows open: a table shows the months as the data holds them then
                 Assert.True(Ui.Pump(() => Csv(saya).Skip(2).SelectMany(l => l.Split(',')).Contains("+" + N(Months("GOLD")[1].close - Months("GOLD")[0].close))),
                     string.Join(";", Csv(saya)));
 
                 // per-month information of the 2nd month (from the other table): its values in the 6×10 grid
                 var dlvm = OpenOther(main, four, "dlvm_" + rows[1].dlvm);
-                Assert.True(Ui.Pump(() => Field<bool>(dlvm, "blnPrepare")));
                 csv = Csv(dlvm);
                 Assert.Equal(1 + 6, csv.Length);
                 Assert.All(csv.Skip(1), l => Assert.Equal(11, l.Split(',').Length));
@@ -258,7 +257,6 @@ namespace zenlezo.Tests
             {
                 var board = OpenBoard(main, "GOLD");
                 var info = OpenOther(main, board, "dlvm_" + Months("GOLD")[0].dlvm);
-                Assert.True(Ui.Pump(() => Field<bool>(info, "blnPrepare")));
                 OwnTicks(info);
                 var month = Field<List<DataStorage.QUOTE_DATA>>(info, "listQuoteData")[0];
 
@@ -288,7 +286,6 @@ namespace zenlezo.Tests
             {
                 var board = OpenBoard(main, "GOLD");
                 var four = OpenOther(main, board, "four_price");
-                Assert.True(Ui.Pump(() => Field<bool>(four, "blnPrepare")));
                 board.Close();
                 Assert.Contains(Program.commManage.listNeedRequest, s => s.refcd == "GOLD");
 
@@ -324,7 +321,6 @@ namespace zenlezo.Tests
             {
                 var board = OpenBoard(main, "GOLD");
                 var four = OpenOther(main, board, "four_price");
-                Assert.True(Ui.Pump(() => Field<bool>(four, "blnPrepare")));
                 Program.masterStorage.userlevel = "CM";
                 foreach (Form f in new Form[] { board, four })
                 {

@@ -14,14 +14,6 @@ namespace zenlezo.Tests
     /// </summary>
     public class SettingsTests
     {
-        private static LiteralHeadFrm OpenMarketHeadlines(mdiParent main)
-        {
-            Menu(main, m => m.menutyp == "H" && m.gccd1 == "CM");
-            var head = main.MdiChildren.OfType<LiteralHeadFrm>().Single();
-            Assert.True(Ui.Pump(() => Ui.Find<ListView>(head, "lvHead").Items.Count > 0));
-            return head;
-        }
-
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -30,7 +22,7 @@ namespace zenlezo.Tests
             Run((srv, main, ui) =>
             {
                 var ms = Program.masterStorage;
-                var head = OpenMarketHeadlines(main);
+                var head = LiteralTests.OpenMarketHeadlines(main);
                 var list = Ui.Find<ListView>(head, "lvHead");
                 // 文字 1 (L, DETAIL1): slot 1 is the text colour of the headline and body windows
                 int before = ms.GetUserRgbTrgDetail(ms.mstUsrId.colorid, "L", Master.DetailTypeNo.DETAIL1).rgb[0];
@@ -65,7 +57,7 @@ namespace zenlezo.Tests
             {
                 var ms = Program.masterStorage;
                 Assert.True(MenuItem(main, m => m.filelink == "ws_server").Available);
-                var head = OpenMarketHeadlines(main);
+                var head = LiteralTests.OpenMarketHeadlines(main);
                 bool stayed = false;
                 ui.On<VariousSettingForm>(f =>
                 {
