@@ -89,6 +89,8 @@ namespace zenlezo
             // メニュー作成（ユーザーレベルもここで決まる）
             menuCtrl = new MenuCtrl(this);
             menuCtrl.createMenu();
+            // ワークスペースの右クリックメニューは表示前に作る（Mono は Opening の前に表示位置を決める）
+            cmsWorkSpace_Opening(cmsWorkSpace, new CancelEventArgs());
 
             obfrm = new OperationBlockForm(this);
 
