@@ -735,6 +735,8 @@ namespace zenlezo
             }
 
             frm.Owner = this;
+            // Mono の ShowDialog は MDI 子の Owner を親に置き換えるので、表示後にこのチャートへ戻す
+            frm.Shown += (o, a) => frm.Owner = this;
             frm.ShowDialog();
             frm.Dispose();
 
@@ -762,6 +764,8 @@ namespace zenlezo
                 frm = new ChartPlusSubFrm(cpParam, mstRefcd.volflg, frmInf.DataCnt.Key);
             }
             frm.Owner = this;
+            // Mono の ShowDialog は MDI 子の Owner を親に置き換えるので、表示後にこのチャートへ戻す
+            frm.Shown += (o, a) => frm.Owner = this;
             frm.ShowDialog();
             frm.Dispose();
 
@@ -784,6 +788,8 @@ namespace zenlezo
                 frm = new IndicatorSubFrm(indParam1, indParam2, mstRefcd.volflg, mstRefcd.oiflg, frmInf.DataCnt.Key);
             }
             frm.Owner = this;
+            // Mono の ShowDialog は MDI 子の Owner を親に置き換えるので、表示後にこのチャートへ戻す
+            frm.Shown += (o, a) => frm.Owner = this;
             frm.ShowDialog();
             frm.Dispose();
 
@@ -898,6 +904,8 @@ namespace zenlezo
             }
 
             frm.Owner = this;
+            // Mono の ShowDialog は MDI 子の Owner を親に置き換えるので、表示後にこのチャートへ戻す
+            frm.Shown += (o, a) => frm.Owner = this;
             frm.ShowDialog();
             frm.Dispose();
 

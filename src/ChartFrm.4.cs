@@ -116,6 +116,8 @@ namespace zenlezo
                 // Setting the owner keeps the modal list centred over this chart and closes it
                 // along with the chart. The finally block disposes the list on every path.
                 dataListSub.Owner = this;
+                // Mono の ShowDialog は MDI 子の Owner を親に置き換えるので、表示後にこのチャートへ戻す
+                dataListSub.Shown += (o, a) => dataListSub.Owner = this;
                 dataListSub.ShowDialog();
             }
             catch (Exception ex)

@@ -86,6 +86,8 @@ namespace zenlezo
             // Owner is set so the dialog stays over this chart; point is the right-click position,
             // and selComment is passed to edit an existing note instead of making a new one.
             CommentSubFrm f = new CommentSubFrm(point.X, point.Y, autoFlg, selComment) { Owner = this };
+            // Mono の ShowDialog は MDI 子の Owner を親に置き換えるので、表示後にこのチャートへ戻す
+            f.Shown += (o, a) => f.Owner = this;
             f.ShowDialog();
             // ShowDialog does not dispose the form when it closes, so it is disposed here.
             f.Dispose();
