@@ -25,7 +25,8 @@ namespace zenlezo
             this.SuspendLayout();
 
             this.calendar.Location = new Point(9, 9);
-            this.calendar.Font = new Font("MS UI Gothic", 8F);
+            // 欧文フォント（Mono のカレンダーは CJK フォントでは日付を描かない）
+            this.calendar.Font = new Font("Tahoma", 8F);
             this.calendar.MaxSelectionCount = 1;
             this.calendar.Name = "calendar";
             // 日付のダブルクリックは OK と同じ

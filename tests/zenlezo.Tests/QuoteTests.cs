@@ -213,8 +213,6 @@ namespace zenlezo.Tests
             {
                 var board = OpenBoard(main, "GOLD");
                 var rows = Months("GOLD");
-                var sum = Program.dataStorage.dicQuote["GOLD"].Single(q => q.dlvm == Commons.DLVM_SUM);
-
                 var four = OpenOther(main, board, "four_price");
                 var csv = Csv(four);
                 Assert.Equal(new[] { "限月", "始値", "高値", "安値", "最新値", "前日比", "約定高値", "日付", "約定安値", "日付", "" }, csv[1].Split(','));
@@ -227,8 +225,15 @@ namespace zenlezo.Tests
                     var t = OpenOther(main, four, kind);
                     csv = Csv(t);
                     Assert.Equal(2 + rows.Count + 1, csv.Length);
-                    Assert.Equal(rows.Select(q => N(kind == "volume" ? q.volume : q.openint)), csv.Skip(2).Take(rows.Count).Select(l => l.Split(',')[1]));
-                    Assert.Equal(N(kind == "volume" ? sum.volume : sum.openint), csv.Last().Split(',')[1]);
+                    // the walk moves volumes on: the table and the data meet once the window has drawn the last tick
+                    Func<DataStorage.QUOTE_DATA, string> value = q => N(kind == "volume" ? q.volume : q.openint);
+                    Assert.True(Ui.Pump(() =>
+                    {
+                        var now = Csv(t);
+                        var all = Program.dataStorage.dicQuote["GOLD"];
+                        return Months("GOLD").Select(value).SequenceEqual(now.Skip(2).Take(rows.Count).Select(l => l.Split(',')[1]))
+                            && value(all.Single(q => q.dlvm == Commons.DLVM_SUM)) == now.Last().Split(',')[1];
+                    }), string.Join(";", Csv(t)));
                 }
 
                 // spread block: each month against the nearer ones
