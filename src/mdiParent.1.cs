@@ -330,10 +330,11 @@ namespace zenlezo
                 case TB.PREV_DAY: frm.PrevDay(); break;
                 case TB.NEXT_DAY: frm.NextDay(); break;
                 case TB.NEWEST: frm.NewestDay(); break;
-                case TB.UP: ScrollPage(frm, 0, -1); break;
-                case TB.DOWN: ScrollPage(frm, 0, 1); break;
-                case TB.LEFT: ScrollPage(frm, -1, 0); break;
-                case TB.RIGHT: ScrollPage(frm, 1, 0); break;
+                // 同一取引所の他銘柄・他取引所の同一銘柄（銘柄マスタの前後）
+                case TB.UP: ChangeBrand(frm, frm.mstRefcd.brdprev); break;
+                case TB.DOWN: ChangeBrand(frm, frm.mstRefcd.brdnext); break;
+                case TB.LEFT: ChangeBrand(frm, frm.mstRefcd.excprev); break;
+                case TB.RIGHT: ChangeBrand(frm, frm.mstRefcd.excnext); break;
                 // 現在値画面の右クリックメニューと同じ
                 case TB.FOUR_PRICE: PerformContextMenu(frm, "four_price"); break;
                 case TB.SAYA: PerformContextMenu(frm, "saya_block"); break;
@@ -382,17 +383,11 @@ namespace zenlezo
             if (items.Length > 0 && items[0].Available) items[0].PerformClick();
         }
 
-        /// <summary>1ページ分スクロール</summary>
-        private static void ScrollPage(EpForm frm, int dx, int dy)
+        /// <summary>マスタにある銘柄なら切り替える</summary>
+        private static void ChangeBrand(EpForm frm, string refcd)
         {
-            ScrollableControl sc = frm;
-            foreach (Control c in frm.Controls)
-            {
-                ScrollableControl s = c as ScrollableControl;
-                if (s != null && s.AutoScroll) { sc = s; break; }
-            }
-            Point p = sc.AutoScrollPosition;
-            sc.AutoScrollPosition = new Point(-p.X + dx * sc.ClientSize.Width, -p.Y + dy * sc.ClientSize.Height);
+            if (string.IsNullOrEmpty(refcd) || !Program.masterStorage.dicMstRefcd.ContainsKey(refcd)) return;
+            frm.ChangeBrand(refcd);
         }
 
         /// <summary>

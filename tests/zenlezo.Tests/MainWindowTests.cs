@@ -134,6 +134,24 @@ namespace zenlezo.Tests
             });
         }
 
+        [Fact]
+        public void ArrowButtonsTurnTheBoardToTheMastersNeighbouringInstrument()
+        {
+            Run((main, ui) =>
+            {
+                Menu(main, m => m.menutyp == "Q" && m.refcd == "GOLD");
+                var board = main.MdiChildren.OfType<QuoteForm>().Single();
+                Assert.True(Ui.Pump(() => main.ActiveMdiChild == board));
+                // 同一取引所他銘柄次/前 follow brdnext/brdprev; GOLD has no other exchange (excnext empty)
+                Field<ToolStripButton>(main, "tlsArrowDown32").PerformClick();
+                Assert.Equal("PLAT", board.mstRefcd.refcd);
+                Field<ToolStripButton>(main, "tlsArrowRight32").PerformClick();
+                Assert.Equal("PLAT", board.mstRefcd.refcd);
+                Field<ToolStripButton>(main, "tlsArrowUp32").PerformClick();
+                Assert.Equal("GOLD", board.mstRefcd.refcd);
+            });
+        }
+
         private static System.Drawing.Point Center(System.Drawing.Rectangle r)
         {
             return new System.Drawing.Point(r.X + r.Width / 2, r.Y + r.Height / 2);
