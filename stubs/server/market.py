@@ -660,6 +660,15 @@ def hmm(state, req):
     return _reply("RMM", "HMM", _s(first), _s(last))
 
 
+def _lead(state, inst, m, day):
+    """The month a continuous series (m = ALL) follows on day: the far month for prevnext N, else the
+    near one (as the client's Commons.GetActDlvm and the RAD master choose)."""
+    ms = _months(state, inst["refcd"], day)
+    if m != ALL or ms in ([], [ALL]):   # (no month listed that far back: the underlying)
+        return m
+    return ms[-1] if inst["prevnext"] == "N" else ms[0]
+
+
 def _bars(state, refcd, dlvm, chttyp, since):
     """Chart rows [ddate, dtime, tdate, datedisp, excseq, open, high, low, close, volume, openint,
     dlvmorg, tvol] from `since` (ddate+dtime, inclusive; "" = all held)."""
@@ -674,15 +683,18 @@ def _bars(state, refcd, dlvm, chttyp, since):
         for b in _daily(state, refcd, cur):
             if b[0] < first:
                 continue
-            f = _factor(refcd, m, b[0])
+            mm = _lead(state, inst, m, b[0])
+            f = _factor(refcd, mm, b[0])
+            ms = _months(state, refcd, b[0])
+            w = _weight(ms, mm) if mm in ms else 1.0   # a month's share, as on the board
             if b[0] == cur:
-                q = _rows_for(board(state, refcd, cur, now), m)
+                q = _rows_for(board(state, refcd, cur, now), mm)
                 o, h, l, c, v = ((q[0]["open"], q[0]["high"], q[0]["low"], q[0]["close"], q[0]["volume"])
                                  if q else (price(b[1] * f), price(b[2] * f), price(b[3] * f), price(b[4] * f), 0))
             else:
-                o, h, l, c, v = price(b[1] * f), price(b[2] * f), price(b[3] * f), price(b[4] * f), b[5]
-            oi = int(p["openint"] * (1 + 0.1 * math.sin(b[0].toordinal() / 9.0))) if m != ALL else -1
-            out.append([_s(b[0]), "000000", _s(b[0]), _s(b[0]), 1, o, h, l, c, v, oi, m, v])
+                o, h, l, c, v = price(b[1] * f), price(b[2] * f), price(b[3] * f), price(b[4] * f), int(b[5] * w)
+            oi = int(p["openint"] * w * (1 + 0.1 * math.sin(b[0].toordinal() / 9.0))) if mm != ALL else -1
+            out.append([_s(b[0]), "000000", _s(b[0]), _s(b[0]), 1, o, h, l, c, v, oi, mm, v])
         if chttyp != "D":
             groups = {}
             for r in out:
@@ -693,14 +705,16 @@ def _bars(state, refcd, dlvm, chttyp, since):
                 last = g[-1]
                 v = sum(r[9] for r in g)
                 out.append([last[0], "000000", last[2], last[0], 1, g[0][5], max(r[6] for r in g),
-                            min(r[7] for r in g), last[8], v, last[10], m, v])
+                            min(r[7] for r in g), last[8], v, last[10], last[11], v])
     else:
         day = first
         while day <= cur:
             start, step, path, _, _ = _path(state, refcd, day)
-            f = _factor(refcd, m, day)
+            mm = _lead(state, inst, m, day)
+            f = _factor(refcd, mm, day)
             end = len(path) - 1 if day < cur else min(len(path) - 1, int((now - start).total_seconds()) // step)
-            vstep = _bar(state, refcd, day)[5] / (len(path) - 1)
+            ms = _months(state, refcd, day)
+            vstep = _bar(state, refcd, day)[5] * (_weight(ms, mm) if mm in ms else 1.0) / (len(path) - 1)
             if chttyp == "T":
                 prev = None
                 for k in range(end + 1):
@@ -710,14 +724,14 @@ def _bars(state, refcd, dlvm, chttyp, since):
                     prev = c
                     t = start + datetime.timedelta(seconds=k * step)
                     out.append([t.strftime("%Y%m%d"), t.strftime("%H%M%S"), _s(day), t.strftime("%Y%m%d%H%M%S"), 1,
-                                c, c, c, c, -1, -1, m, int(vstep * k)])
+                                c, c, c, c, -1, -1, mm, int(vstep * k)])
             else:
                 per = MINUTES[chttyp] * 60 // step
                 for k0 in range(0, end + 1, per):
                     seg = [price(v * f) for v in path[k0:min(k0 + per, end + 1)]]
                     t = start + datetime.timedelta(seconds=k0 * step)
                     out.append([t.strftime("%Y%m%d"), t.strftime("%H%M%S"), _s(day), t.strftime("%Y%m%d%H%M%S"), 1,
-                                seg[0], max(seg), min(seg), seg[-1], int(vstep * len(seg)), -1, m,
+                                seg[0], max(seg), min(seg), seg[-1], int(vstep * len(seg)), -1, mm,
                                 int(vstep * (k0 + len(seg)))])
             day = _next_open(state, refcd, day)
         if chttyp == "T":
