@@ -157,6 +157,11 @@ namespace zenlezo.Tests
                 foreach (double c in closes) e += 2.0 / 21 * (c - e);
                 Assert.Equal(e, ema[1].YValues.Last, 6);
 
+                // 下段を入れただけでも、一覧の先頭（RSI）の初期値の期間で表示する
+                ui.On<IndicatorSubFrm>(f => { Ui.Find<CheckBox>(f, "chkDn").Checked = true; Ui.Click(f, "btnOk"); });
+                Ui.Click(chart, "btnIndicator");
+                Assert.Single(Lines(chart, "rbRSIDn"));
+
                 // 上段 MACD、下段 出来高・取組高
                 ui.On<IndicatorSubFrm>(f =>
                 {
