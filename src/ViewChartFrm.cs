@@ -27,7 +27,7 @@ namespace zenlezo
         public string quoteViewKey = "";
         /// <summary>表示限月</summary>
         public string dlvm = "";
-        /// <summary>足データ・リアルタイムの限月（つなぎは当日の限月）</summary>
+        /// <summary>足データ・リアルタイムの限月（つなぎは当日の限月、限月のない銘柄は全限月の空白）</summary>
         private string reqDlvm = "";
         private bool reqSent = false;
 
@@ -56,7 +56,7 @@ namespace zenlezo
             if (reqFlg) SendSymbol("DLS");
             mstRefcd = Program.masterStorage.GetRefMst(refcd);
             this.dlvm = dlvm;
-            reqDlvm = dlvm == Commons.DLVM_TUNAGI ? Commons.GetActDlvm(refcd, mstRefcd.tdate, true) : dlvm;
+            reqDlvm = dlvm == Commons.DLVM_TUNAGI ? Commons.GetActDlvm(refcd, mstRefcd.tdate, true) : Commons.GetHistDlvm(refcd, dlvm, null);
         }
 
         /// <summary>

@@ -750,7 +750,10 @@ def hch(state, req):
             (chttyp not in MINUTES and chttyp not in ("T", "D", "W", "M")):
         return master._ng("RCH", "HCH", ("E311", "チャートデータがありません。"))
     rows = _bars(state, refcd, req.get("Dlvm") or ALL, chttyp, req.get("Since") or "")
-    return _reply("RCH", "HCH", chttyp, len(rows), rows=[[str(v) for v in r] for r in rows])
+    decp = int(_inst(state, refcd)["dispdecp"] or 0)
+    # open/high/low/close in display units, as the chart draws them and converts the live ticks
+    return _reply("RCH", "HCH", chttyp, len(rows), rows=[["%.*f" % (decp, v / 10 ** decp) if 5 <= i <= 8 else str(v)
+                                                          for i, v in enumerate(r)] for r in rows])
 
 
 # ---- snapshot lists and server workspaces --------------------------------------------------------

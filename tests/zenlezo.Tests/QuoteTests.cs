@@ -197,6 +197,20 @@ namespace zenlezo.Tests
             });
         }
 
+        [Fact]
+        public void ViewChartOfAnInstrumentWithoutMonthsDrawsItsDayAtTheBoardPrice()
+        {
+            Run((main, ui) =>
+            {
+                var board = OpenBoard(main, "JPIDX");
+                Context(board, "view_chart_000000");
+                var line = Field<Steema.TeeChart.TChart>(main.MdiChildren.OfType<ViewChartFrm>().Single(), "chartPnl").Series[0];
+                double price = Months("JPIDX")[0].close / Math.Pow(10, int.Parse(board.mstRefcd.dispdecp.ToString()));
+                Assert.True(line.Count > 0);
+                Assert.InRange(line.YValues.Last, price * 0.99, price * 1.01);
+            });
+        }
+
         /// <summary>Opens a table from the window's context menu and waits until it has loaded.</summary>
         private static QuoteOtherForm OpenOther(mdiParent main, Form from, string name)
         {
