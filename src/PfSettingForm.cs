@@ -146,6 +146,8 @@ namespace zenlezo
                 {
                     if (f.ShowDialog(this) != DialogResult.OK) return;
                     current.BrandList[idx] = f.SelectedBrand;
+                    // Mono の ListBox は行の置換え（ItemChanged）で表示を更新しないので全体を再表示
+                    current.BrandList.ResetBindings();
                     lstBrand.SelectedIndex = idx;
                 }
             }

@@ -130,6 +130,7 @@ namespace zenlezo.Tests
                     Rows(f).SelectedIndex = 1;
                     ui.On<PfBrandForm>(b => { Pick(b, "GSPOT"); Ui.Click(b, "btnOk"); });
                     Ui.Click(f, "btnChange");
+                    Assert.Equal("GSPOT", ((PfBrand)Rows(f).Items[1]).RefCode);   // the list shows the change
                     // a portfolio without a name is refused
                     Ui.Find<TextBox>(f, "txtName").Text = " ";
                     ui.Answer(DialogResult.OK);
