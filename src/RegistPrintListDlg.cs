@@ -29,6 +29,8 @@ namespace zenlezo
         public RegistPrintListDlg(PrintCtrl printCtrl)
         {
             InitializeComponent();
+            // 欧文フォント（Mono のカレンダーは CJK フォントでは日付を描かない）
+            targetDate.CalendarFont = new System.Drawing.Font("Tahoma", 8F);
             // PrintCtrl保持
             this.printCtrl = printCtrl;
 
