@@ -995,8 +995,8 @@ namespace zenlezo
             ViewChartFrm viewFrm = null;
             if (Commons.GetChildForm(parentForm, quoteViewKey, ref viewFrm) && viewFrm != null)
             {
-                // Invoke runs the close on this form's UI thread.
-                Invoke(new ViewChartCloseDelegate(this.ViewChartClose), new object[] { viewFrm });
+                // FormClosed は UI スレッドで来るので直接閉じる（Mono では終了時にこの画面のハンドルが既に無く Invoke できない）
+                ViewChartClose(viewFrm);
             }
         }
     }

@@ -530,10 +530,12 @@ namespace zenlezo
 			}
 
 			// For a specific month, the start becomes that month's first trade date, replacing the
-			// server's min date. This expects the month to be among today's open months.
+			// server's min date.
 			if( dataTypeGen != Commons.DLVM_TUNAGI ){
 				var all = Program.masterStorage.OpenDlvm(mstRef.refcd, DateTime.Now.ToString("yyyyMMdd"), true);
-				dateTimeStart.Value = Commons.StrToDateTime(all.Find(x => x.dlvm == dataTypeGen.ToString()).firsttrade);
+				// 開いている限月に無い（限月のない銘柄の 000000、入力した納会限月）ときはサーバーの開始日のまま
+				var open = all.Find(x => x.dlvm == dataTypeGen.ToString());
+				if (open.firsttrade != null) dateTimeStart.Value = Commons.StrToDateTime(open.firsttrade);
 			}
 
 		}

@@ -94,6 +94,30 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void NewChartOfAnInstrumentWithoutMonthsTakesTheServerSpanAndDrawsPrices()
+        {
+            Run((main, ui) =>
+            {
+                Menu(main, m => m.menutyp == "Q" && m.refcd == "USDJPY");   // 相場表（比べる値）
+                DateTime start = DateTime.MaxValue;
+                ui.On<StockSelectFrm>(f =>
+                {
+                    Ui.Find<ComboBox>(f, "StockType").SelectedValue = "5";
+                    Call(f, "StockType_SelectionChangeCommitted", null, EventArgs.Empty);
+                    Ui.Find<ListBox>(f, "ListStock").SelectedValue = "USDJPY";
+                    start = Ui.Find<DateTimePicker>(f, "dateStart").Value;
+                    Ui.Click(f, "btnOk");
+                });
+                main.menuCtrl.GetMenuItem("new_chart").PerformClick();
+                var bars = Program.dataStorage.dicQtcht["USDJPY" + "      " + "D"];
+                Assert.Equal(Commons.StrToDateTime(bars[0].ddate), start);
+                // 価格は小数2桁の表示単位（相場表の値を 100 で割ったもの）
+                double board = Program.dataStorage.dicQuote["USDJPY"][0].close / 100.0;
+                Assert.InRange(Candles(main.MdiChildren.OfType<ChartFrm>().Last()).CloseValues.Last, board * 0.95, board * 1.05);
+            });
+        }
+
+        [Fact]
         public void TicksUpdateTheLastBarAndStartANewOneOnTheNextTradingDay()
         {
             Run((main, ui) =>
