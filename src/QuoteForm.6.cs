@@ -420,7 +420,8 @@ namespace zenlezo
 			this.lstUsdJpyDrawInfo.Add(di);
 			ReverseUsdJpy(di);
 			await Task.Delay(masterStorage.serverInfo.REVERSESEC);
-			ClearUsdJpy(di);
+			// 点滅中に米ドル/円を表示しない銘柄へ切り替わったら描き戻さない
+			if (mstRefcd.usjyflg) ClearUsdJpy(di);
 			this.lstUsdJpyDrawInfo.Remove(di);
 		}
 
