@@ -38,6 +38,8 @@ namespace zenlezo
 		public DataListSubFrm(string title, MasterStorage.MstRefcd mstRefcd)
 		{
 			InitializeComponent();
+			// 欧文フォント（Mono のカレンダーは CJK フォントでは日付を描かない）
+			dtStart.CalendarFont = dtEnd.CalendarFont = new System.Drawing.Font("Tahoma", 8F);
 			this.mstRefcd = mstRefcd;
 			this.Text = title;
 			this.subTitle = title;

@@ -35,6 +35,8 @@ namespace zenlezo {
         /// </summary>
         public StockSelectNonTimeFrm() {
             InitializeComponent();
+            // 欧文フォント（Mono のカレンダーは CJK フォントでは日付を描かない）
+            dateStart.CalendarFont = dateEnd.CalendarFont = new System.Drawing.Font("Tahoma", 8F);
         }
 
         /// <summary>

@@ -29,6 +29,8 @@ namespace zenlezo
         public StockSelectSayaFrm()
         {
             InitializeComponent();
+            // 欧文フォント（Mono のカレンダーは CJK フォントでは日付を描かない）
+            dateStart.CalendarFont = dateEnd.CalendarFont = new System.Drawing.Font("Tahoma", 8F);
         }
 
         /// <summary>
