@@ -37,6 +37,8 @@ namespace zenlezo
             chartPnl = new TChart { Dock = DockStyle.Fill, Name = "chartPnl" };
             chartPnl.Axes.Bottom.Labels.Visible = true;
             chartPnl.Panel.MarginTop = 8;
+            // 下軸の時刻ラベルは下余白に描く（ChartFrm と同じ）
+            chartPnl.Panel.MarginBottom = (int)(chartPnl.Graphics3D.TextHeight(chartPnl.Axes.Bottom.Labels.Font, "A") * 1.3);
             line = new FastLine() { Title = "view" };
             chartPnl.Series.Add(line);
             Controls.Add(chartPnl);
