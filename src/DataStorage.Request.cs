@@ -465,6 +465,9 @@ namespace zenlezo
         public bool UploadWorkspace(string seqno, string wsname, mdiParent.WORK_SPACE_INFO wsi)
         {
             string data;
+            // stored under the name chosen in the dialog, without a local file: it lives on the server
+            wsi.wsname = wsname;
+            wsi.filename = null;
             using (var ms = new System.IO.MemoryStream())
             {
                 JsonSerializer.Serializer<mdiParent.WORK_SPACE_INFO>().WriteObject(ms, wsi);

@@ -135,6 +135,38 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void ServerWorkspaceOpensUnderItsServerNameWithoutTheLocalFile()
+        {
+            Run((main, ui) =>
+            {
+                Menu(main, m => m.menutyp == "Q" && m.refcd == "JPIDX");
+                // a tab last saved to a local file
+                main.tabWorkSpace.TabPages[0].Text = " ws1main ";
+                main.lstWorkSpaceInfo[0].filename = Path.Combine(Path.GetFullPath(Commons.GetWorkspacePath()), "ws1main.json");
+                ui.On<WsSelectFrm>(d =>
+                {
+                    Ui.Find<TextBox>(d, "txtWsName").Text = "SrvWS1";
+                    Ui.Click(d, "btnAction");
+                });
+                Menu(main, "ws_server_save");
+                ui.Answer(DialogResult.Yes);
+                Menu(main, "ws_close");
+
+                // opened from the server: a tab of the server name; again: asked, and reopened in place
+                ui.On<WsSelectFrm>(d => Ui.Click(d, "btnAction"));
+                Menu(main, "ws_server_open");
+                Assert.True(Ui.Pump(() => main.MdiChildren.Length == 1));
+                ui.On<WsSelectFrm>(d => Ui.Click(d, "btnAction")).Answer(DialogResult.Yes);
+                Menu(main, "ws_server_open");
+                Assert.Equal(0, ui.Pending);
+                Assert.True(Ui.Pump(() => main.MdiChildren.Count(f => !f.IsDisposed) == 1));
+                Assert.Equal(new[] { "ワークスペース : 2", "SrvWS1" }, TabTexts(main));
+                // it lives on the server: 上書き保存 asks for a file
+                Assert.Null(main.lstWorkSpaceInfo[1].filename);
+            });
+        }
+
+        [Fact]
         public void ArrowButtonsTurnTheBoardToTheMastersNeighbouringInstrument()
         {
             Run((main, ui) =>
