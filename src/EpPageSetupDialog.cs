@@ -195,6 +195,18 @@ namespace zenlezo
         private void Ok_btn_Click(object sender, EventArgs e)
         {
             var s = this.PritatraPageSettings;
+            // margins that leave no printable width or height are refused (printing would never end)
+            var margins = new Margins(FromDisp(this.marginLeft_num.Value), FromDisp(this.marginRight_num.Value),
+                FromDisp(this.marginTop_num.Value), FromDisp(this.marginBottom_num.Value));
+            var paper = (PaperSize)this.paper_combo.SelectedItem ?? s.paperSize;
+            bool land = this.landscape_rb.Checked;
+            if ((land ? paper.Height : paper.Width) <= margins.Left + margins.Right
+                || (land ? paper.Width : paper.Height) <= margins.Top + margins.Bottom)
+            {
+                MessageBox.Show(this, "余白が用紙に収まりません。余白を小さくしてください。", "ページ設定",
+                    MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             if (this.printer_combo.SelectedItem != null)
             {
                 s.printerName = (string)this.printer_combo.SelectedItem;
@@ -204,8 +216,7 @@ namespace zenlezo
                 s.paperSize = (PaperSize)this.paper_combo.SelectedItem;
             }
             s.landscape = this.landscape_rb.Checked;
-            s.margins = new Margins(FromDisp(this.marginLeft_num.Value), FromDisp(this.marginRight_num.Value),
-                FromDisp(this.marginTop_num.Value), FromDisp(this.marginBottom_num.Value));
+            s.margins = margins;
             s.showHeader_cb = this.showHeader_cb.Checked;
             s.showDate_cb = this.showDate_cb.Checked;
             s.showFooter_cb = this.showFooter_cb.Checked;

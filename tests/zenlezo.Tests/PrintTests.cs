@@ -71,6 +71,29 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void PageSetupRefusesMarginsWiderThanThePaper()
+        {
+            Run((srv, main, ui) =>
+            {
+                bool keptOpen = false;
+                ui.On<EpPageSetupDialog>(d =>
+                {
+                    // 5000 typed in 左(mm) becomes the box's maximum
+                    Ui.Find<NumericUpDown>(d, "marginLeft_num").Value = 1000m;
+                    ui.Answer(DialogResult.OK);
+                    Ui.Click(d, "ok_btn");
+                    keptOpen = d.DialogResult == DialogResult.None;
+                    Ui.Find<NumericUpDown>(d, "marginLeft_num").Value = 20m;
+                    Ui.Click(d, "ok_btn");
+                });
+                Menu(main, "page_setting");
+                Assert.Equal(0, ui.Pending);
+                Assert.True(keptOpen);
+                Assert.Equal(79, SavedPageSetup().margins.Left);
+            });
+        }
+
+        [Fact]
         public void RegisteredSetsAreSavedToTheServerAndListedAgain()
         {
             Run((srv, main, ui) =>
