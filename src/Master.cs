@@ -136,7 +136,8 @@ namespace zenlezo
         /// <summary>スケール設定</summary>
         public class ScaleParam
         {
-            public string scaleCnf = "";
+            // 未設定は null（画面に合わせる）
+            public string scaleCnf = null;
             public string txtMax = "";
             public string txtMin = "";
             public string txtSmplMax = "";

@@ -580,6 +580,8 @@ namespace zenlezo
             // タイマーを設定する
             // 発動時間の設定
             // カウンターが起動する条件
+            // 点滅中のタイマーは止めてから置き換える（TimerTask が止めるのは timer だけ）
+            timer?.Dispose();
             timer = new System.Threading.Timer(TimerTask, state, 1000, Program.masterStorage.serverInfo.INTERVAL);
 
         }

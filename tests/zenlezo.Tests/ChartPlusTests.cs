@@ -419,7 +419,21 @@ namespace zenlezo.Tests
                 chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(ChartTests.Tick("GOLD", month, last.tdate, (long)target + 10)));
                 if (code == "C") Assert.True(Ui.Pump(() => line.Active));
                 // 点滅：線の色が反転する
-                else Assert.True(Ui.Pump(() => line.Pen.Color.ToArgb() == Color.FromArgb(normal.A, 255 - normal.R, 255 - normal.G, 255 - normal.B).ToArgb(), 5));
+                else
+                {
+                    Assert.True(Ui.Pump(() => line.Pen.Color.ToArgb() == Color.FromArgb(normal.A, 255 - normal.R, 255 - normal.G, 255 - normal.B).ToArgb(), 5));
+                    // 続けて下げて越え直しても、点滅は IMPRESS 回で止まり元の色に戻る
+                    chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(ChartTests.Tick("GOLD", month, last.tdate, (long)target - 10)));
+                    chart.OnMsgEventChart(null, new MainCtrl.MsgEventRealTickArgs(ChartTests.Tick("GOLD", month, last.tdate, (long)target + 10)));
+                    int argb = line.Pen.Color.ToArgb();
+                    DateTime still = DateTime.Now;
+                    Assert.True(Ui.Pump(() =>
+                    {
+                        if (line.Pen.Color.ToArgb() != argb) { argb = line.Pen.Color.ToArgb(); still = DateTime.Now; }
+                        return DateTime.Now - still > TimeSpan.FromSeconds(2);
+                    }, 30));
+                    Assert.Equal(normal.ToArgb(), argb);
+                }
             });
         }
         #endregion

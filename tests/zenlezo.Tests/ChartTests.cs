@@ -213,6 +213,36 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void ScaleDialogCancelKeepsTheChartFittingItsPrices()
+        {
+            Run((main, ui) =>
+            {
+                var chart = OpenChart(main, ui);
+                ui.On<ScaleSubFrm>(f => Ui.Click(f, "btnCancel"));
+                Ui.Click(chart, "btnScale");
+
+                // スクロールした先の足の高安に合わせる
+                var bars = History("D");
+                var bar = Ui.Find<HScrollBar>(chart, "hScrollBar1");
+                Call(chart, "HScrollBar1_Scroll", bar, new ScrollEventArgs(ScrollEventType.ThumbPosition, bar.Value, 0));
+                var shown = bars.Take(Field<Chartinf>(chart, "frmInf").AsiCount).ToList();
+                var left = Panel(chart).Axes.Left;
+                Assert.True(left.Visible);
+                Assert.True(left.Minimum <= shown.Min(b => b.low) && shown.Max(b => b.high) <= left.Maximum);
+
+                // 開き直すと既定値（画面に合わせる）のまま OK できる
+                ui.On<ScaleSubFrm>(f =>
+                {
+                    Assert.True(Ui.Find<RadioButton>(f, "rbScreenDisp").Checked);
+                    Ui.Click(f, "btnOk");
+                    if (f.Visible) f.DialogResult = DialogResult.Cancel;
+                });
+                Ui.Click(chart, "btnScale");
+                Assert.Empty(ui.Unexpected);
+            });
+        }
+
+        [Fact]
         public void DataListShowsTheBarsAndCopiesThem()
         {
             Run((main, ui) =>
