@@ -436,6 +436,40 @@ namespace zenlezo.Tests
                 }
             });
         }
+
+        [Fact]
+        public void AlertConditionAndDisplayPickedFromTheirDropDownsAreSaved()
+        {
+            Run((srv, main, ui) =>
+            {
+                ui.On<ChartAlertSettingForm>(f =>
+                {
+                    try
+                    {
+                        var grid = Ui.Find<DataGridView>(f, "dgvAlert");
+                        Assert.Equal("USDJPY", grid.Rows[0].Cells["refcd"].Value);
+                        Pick(grid, "setflg", "以下");
+                        Pick(grid, "dispflg", "到達で表示");
+                        Ui.Click(f, "btnOk");
+                    }
+                    finally { if (f.Visible) f.Close(); }
+                });
+                Menu(main, "alert_setting");
+                var saved = string.Concat(File.ReadAllText(Path.Combine(srv.DataDir, "master", "alerts.json")).Where(ch => !char.IsWhiteSpace(ch)));
+                Assert.Contains("\"USDJPY\",\"\",\"L\",\"C\"", saved);
+            });
+        }
+
+        /// <summary>Opens the drop-down cell of the first row as a click does, picks an item and leaves the cell.</summary>
+        private static void Pick(DataGridView grid, string column, string item)
+        {
+            grid.CurrentCell = grid.Rows[0].Cells[column];
+            grid.BeginEdit(false);
+            var combo = Assert.IsAssignableFrom<ComboBox>(grid.EditingControl);
+            Assert.Equal(grid.CurrentCell.Value, combo.SelectedItem);
+            combo.SelectedItem = item;
+            grid.EndEdit();
+        }
         #endregion
 
         #region trend lines, comments, commentary
