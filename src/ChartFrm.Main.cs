@@ -561,7 +561,7 @@ namespace zenlezo
         }
 
         /// <summary>
-        /// 価格軸・日付軸の表示（日付軸は表示範囲内の日付ラベル）
+        /// 価格軸・日付軸の表示（日付軸は日付ラベルを全て渡し、表示範囲に入るものだけが出る。範囲に一つもなくても行番号は出ない）
         /// </summary>
         private void SetLabelVisible(Graphics3D g)
         {
@@ -579,7 +579,7 @@ namespace zenlezo
                 }
                 return;
             }
-            foreach (var label in BottomLabels.Where(x => x.Key >= PosMin && x.Key <= PosMax).OrderBy(x => x.Key))
+            foreach (var label in BottomLabels.OrderBy(x => x.Key))
             {
                 chartPnl.Axes.Bottom.Labels.Items.Add(label.Key, label.Value.Replace(Steema.TeeChart.Utils.NewLine, "\n"));
             }

@@ -79,8 +79,10 @@ namespace zenlezo.Tests
                 panel.Draw();
                 var shown = Enumerable.Range(bars.Count - 100, 100).ToList();
                 var monthStarts = shown.Where(i => bars[i].datedisp.Substring(4, 2) != bars[i - 1].datedisp.Substring(4, 2)).ToList();
-                Assert.Equal(monthStarts.Select(i => (double)i), panel.Axes.Bottom.Labels.Items.Select(x => x.Value));
-                Assert.All(panel.Axes.Bottom.Labels.Items, x => Assert.StartsWith(bars[(int)x.Value].datedisp.Substring(4, 2) + "月", x.Text));
+                var bottom = panel.Axes.Bottom;
+                var inView = bottom.Labels.Items.Where(x => x.Value >= bottom.Minimum && x.Value <= bottom.Maximum).ToList();
+                Assert.Equal(monthStarts.Select(i => (double)i), inView.Select(x => x.Value));
+                Assert.All(inView, x => Assert.StartsWith(bars[(int)x.Value].datedisp.Substring(4, 2) + "月", x.Text));
 
                 // 画面に合わせる：表示中の足の高安が入る
                 var left = panel.Axes.Left;
@@ -167,6 +169,47 @@ namespace zenlezo.Tests
                 Assert.True(Ui.Pump(() => candle.Count == weeks.Count));
                 Assert.Equal(weeks.Select(b => b.close), candle.CloseValues.Value);
                 Assert.Equal("W", dist.SelectedValue);
+            });
+        }
+
+        [Fact]
+        public void MonthBarsShowTheYearLabelsOnlyAndNoRowNumbers()
+        {
+            Run((main, ui) =>
+            {
+                ui.On<StockSelectFrm>(f =>
+                {
+                    var month = Ui.Find<ComboBox>(f, "cbDataTypeGen");
+                    month.SelectedIndex = ((List<Master.KeyValue<string, string>>)month.DataSource).FindIndex(x => x.Key == Commons.DLVM_TUNAGI);
+                    Ui.Click(f, "btnOk");
+                });
+                main.menuCtrl.GetMenuItem("new_chart").PerformClick();
+                var chart = main.MdiChildren.OfType<ChartFrm>().Last();
+                Program.mctrl.msgEventChartHandler -= chart.OnMsgEventChart;
+                var dist = Ui.Find<ComboBox>(chart, "cbChartDist");
+                dist.SelectedValue = "M";
+                Call(chart, "CbChartDist_SelectionChangeCommitted", dist, EventArgs.Empty);
+                Assert.True(Ui.Pump(() => chart.Text.EndsWith("[月足]")));
+                var months = Program.dataStorage.dicQtcht.Single(k => k.Key.StartsWith("GOLD") && k.Key.EndsWith("M")).Value;
+                Assert.True(Ui.Pump(() => Candles(chart).Count == months.Count && !Field<bool>(chart, "setFlg")));
+                // 本数 10 を一覧から選ぶ
+                var count = Ui.Find<ComboBox>(chart, "cbDispCount");
+                Call(chart, "CbDispCount_DropDown", count, EventArgs.Empty);
+                count.SelectedItem = "10";
+                Call(chart, "CbDispCount_SelectionChangeCommitted", count, EventArgs.Empty);
+
+                var panel = Panel(chart);
+                var drawn = new List<string>();
+                panel.Axes.Bottom.GetAxisDrawLabel += (s, e) => drawn.Add(e.Text);
+                // 2月から11月の10本（年の替わり目なし）には何も出ず、1月からの10本には年が出る
+                int feb = Enumerable.Range(1, months.Count - 10).Last(i => months[i].datedisp.Substring(4, 2) == "02");
+                foreach (int first in new[] { feb, feb - 1 })
+                {
+                    Call(chart, "HScrollBar1_Scroll", null, new ScrollEventArgs(ScrollEventType.ThumbPosition, first + 1, first));
+                    drawn.Clear();
+                    panel.Draw();
+                    Assert.Equal(first == feb ? new string[0] : new[] { months[first].datedisp.Substring(0, 4) + "年" }, drawn);
+                }
             });
         }
 
