@@ -85,7 +85,7 @@ namespace zenlezo
         #endregion
 
         #region 相場データ・要求シンボル
-        /// <summary>保持している相場データの写し（キー refcd + 取引日。当日は ""）</summary>
+        /// <summary>保持している相場データの写し（キー refcd + 取引日。当日は ""）。限月はユーザーの表示限月（OpenDlvm(..., true)）だけ</summary>
         public static List<DataStorage.QUOTE_DATA> SelectData(string refcd, string key)
         {
             List<DataStorage.QUOTE_DATA> list;
@@ -93,7 +93,8 @@ namespace zenlezo
             {
                 lock (list)
                 {
-                    return new List<DataStorage.QUOTE_DATA>(list);
+                    return list.FindAll(x => x.dlvm == DLVM_SUM || !Program.masterStorage.dicMstDlvm.ContainsKey(refcd)
+                        || Program.masterStorage.OpenDlvm(refcd, x.tdate, true).Exists(d => d.dlvm == x.dlvm));
                 }
             }
             return new List<DataStorage.QUOTE_DATA>();

@@ -195,7 +195,9 @@ namespace zenlezo
                     dlvm = Commons.GetActDlvm(sym.refcd, Program.masterStorage.GetTradeDate(sym.refcd), true);
                 }
                 this.rows.Add(new SnapRow() { refcd = sym.refcd, dlvm = dlvm, mst = mst });
-                reqAds.AddRange(Commons.SetRequestParms(sym.refcd).Where(x => !reqAds.Contains(x)));
+                // 行の限月を登録する（中心限月はユーザーの表示限月 SetRequestParms の外にもある）
+                CommManage.SYMBOLS req = new CommManage.SYMBOLS() { refcd = sym.refcd, dlvm = dlvm == "" ? "      " : dlvm };
+                if (!reqAds.Contains(req)) reqAds.Add(req);
             }
             SetTypeList();
 

@@ -88,6 +88,40 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void BoardOfAUserWithThreeMonthsShowsAndRegistersThoseMonthsAndEachOpensItsDetail()
+        {
+            Run((srv, main, ui) =>
+            {
+                var board = OpenBoard(main, "GOLD");
+                var mine = Program.masterStorage.OpenDlvm("GOLD", board.currTradeDate, true).Select(d => d.dlvm).ToList();
+                Assert.Equal(3, mine.Count);
+                // header, the user's months, the volume totals line
+                var csv = Csv(board);
+                Assert.Equal(mine.Select(m => Commons.DlvmFormatYYMM("{0}/{1}", m)), csv.Skip(2).Take(csv.Length - 3).Select(l => l.Split(',')[0].Trim()));
+                Assert.All(mine, m => Assert.Contains(new CommManage.SYMBOLS { refcd = "GOLD", dlvm = m }, Program.commManage.listNeedRequest));
+
+                // the last month's label opens the detail of that month
+                string shown = null;
+                ui.On<DlvmInfoFrm>(f => { shown = Ui.Find<Label>(f, "lblValue1").Text; f.Close(); });
+                var panel = Field<Panel>(board, "pnlQuote");
+                var label = Field<List<System.Drawing.RectangleF>>(board, "dlvmRectangle").Last();
+                Call(board, "pnlQuote_MouseClick", panel, new MouseEventArgs(MouseButtons.Left, 1,
+                    (int)(label.X + label.Width / 2) + panel.AutoScrollPosition.X, (int)(label.Y + label.Height / 2) + panel.AutoScrollPosition.Y, 0));
+                Assert.Equal(Commons.DlvmFormatYYMM("{0}/{1}", mine.Last()), shown);
+
+                // the portfolio's month of GOLD (the centre month, out of the user's months) is live too
+                main.menuCtrl.GetMenuItem("", "1").PerformClick();
+                string centre = Commons.GetActDlvm("GOLD", Program.masterStorage.GetTradeDate("GOLD"), true);
+                Assert.DoesNotContain(centre, mine);
+                Assert.Contains(new CommManage.SYMBOLS { refcd = "GOLD", dlvm = centre }, Program.commManage.listNeedRequest);
+            }, srv =>
+            {
+                var account = System.IO.Path.Combine(srv.DataDir, "master", "account.json");
+                System.IO.File.WriteAllText(account, System.IO.File.ReadAllText(account).Replace("\"dlvmumax\": 12", "\"dlvmumax\": 3"));
+            });
+        }
+
+        [Fact]
         public void LiveTickRedrawsAndFlashesOnlyTheCellsOfItsMonth()
         {
             Run((main, ui) =>
