@@ -22,13 +22,14 @@ namespace zenlezo
 
         /// <summary>
         /// 名前で色を取得。先物(reftyp '1','2')は先物、それ以外(tcmspot 含む)は現物の色表を使い、
+        /// datatype "S"（スナップショット）は "Q" のスナップショットの色表(SNAP1/SNAP2)を使う。
         /// 色表に無い名前は先物の色表で探す。設定が無ければ背景は白、文字は黒。
         /// </summary>
         internal static Color GetColorByName(List<MasterStorage.UserRgb> rgb, string refcd, string datatype, TDraw.CA area, string name)
         {
             var mst = GetMst(refcd);
             int rev = area == TDraw.CA.REV ? 1 : 0;
-            int table = ((mst.reftyp == '1' || mst.reftyp == '2') && !mst.tcmspot ? (int)TDraw.CT.FUTURE1 : (int)TDraw.CT.SPOT1) + rev;
+            int table = (datatype == "S" ? (int)TDraw.CT.SNAP1 : (mst.reftyp == '1' || mst.reftyp == '2') && !mst.tcmspot ? (int)TDraw.CT.FUTURE1 : (int)TDraw.CT.SPOT1) + rev;
             int slot = Array.IndexOf(Enum.GetNames(QuoteColorNames[table]), name);
             if (slot < 0)
             {
@@ -36,7 +37,7 @@ namespace zenlezo
                 slot = Array.IndexOf(Enum.GetNames(QuoteColorNames[table]), name);
             }
             var detail = (Master.DetailTypeNo)(table + 1);
-            var row = rgb == null ? new MasterStorage.UserRgb() : rgb.Find(x => x.datatype == datatype && x.detailtype == detail);
+            var row = rgb == null ? new MasterStorage.UserRgb() : rgb.Find(x => x.datatype == (datatype == "S" ? "Q" : datatype) && x.detailtype == detail);
             if (slot < 0 || row.rgb == null)
             {
                 return (name == "BACKGROUND" || name.EndsWith("_BG")) ? Color.White : Color.Black;

@@ -294,15 +294,15 @@ namespace zenlezo
             DataStorage.QUOTE_DATA d = row.data;
             switch ((SNAP_ITEMS)item)
             {
-                case SNAP_ITEMS.REFNAME: return Commons.GetColorByName(rgb, row.refcd, "Q", TDraw.CA.BASE, "BRAND");
-                case SNAP_ITEMS.DLVM: return Commons.GetColorByName(rgb, row.refcd, "Q", TDraw.CA.BASE, "DLVM");
-                case SNAP_ITEMS.LATEST: return Commons.GetColorByName(rgb, row.refcd, "Q", TDraw.CA.BASE, "LATEST");
-                case SNAP_ITEMS.CHG: return Commons.CretaeChgColor(rgb, "Q", row.refcd, d.sett, d.close, d.psett, d.pclose, false, false);
+                case SNAP_ITEMS.REFNAME: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "BRAND");
+                case SNAP_ITEMS.DLVM: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "DLVM");
+                case SNAP_ITEMS.LATEST: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "LATEST");
+                case SNAP_ITEMS.CHG: return Commons.CretaeChgColor(rgb, "S", row.refcd, d.sett, d.close, d.psett, d.pclose, false, false);
                 case SNAP_ITEMS.ASK:
-                case SNAP_ITEMS.BID: return Commons.GetColorByName(rgb, row.refcd, "Q", TDraw.CA.BASE, "ASKBID");
-                case SNAP_ITEMS.VOL: return Commons.GetColorByName(rgb, row.refcd, "Q", TDraw.CA.BASE, "VOL");
-                case SNAP_ITEMS.TIME: return Commons.GetColorByName(rgb, row.refcd, "Q", TDraw.CA.BASE, "DATETIME");
-                default: return Commons.GetColorByName(rgb, row.refcd, "Q", TDraw.CA.BASE, "OHL");
+                case SNAP_ITEMS.BID: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "ASKBID");
+                case SNAP_ITEMS.VOL: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "VOL");
+                case SNAP_ITEMS.TIME: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "DATETIME");
+                default: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "OHL");
             }
         }
 
@@ -317,8 +317,8 @@ namespace zenlezo
             m_StrBldr.Append(this.lblTitle.Text).Append("\n");
             float height = Commons.GetTextSize(g, "0", font).Height + 1;
             float right = x;
-            using (Brush header = new SolidBrush(Commons.GetColorByName(rgb, refcd, "Q", TDraw.CA.BASE, "HEADER")))
-            using (Pen border = new Pen(Commons.GetColorByName(rgb, refcd, "Q", TDraw.CA.BASE, "BORDER")))
+            using (Brush header = new SolidBrush(Commons.GetColorByName(rgb, refcd, "S", TDraw.CA.BASE, "HEADER")))
+            using (Pen border = new Pen(Commons.GetColorByName(rgb, refcd, "S", TDraw.CA.BASE, "BORDER")))
             {
                 float cx = x;
                 foreach (TDraw.TypeAlloc qt in this.typeList)
@@ -368,9 +368,9 @@ namespace zenlezo
             lock (lockDraw)
             {
                 Size sz = GetContentsSize(this.commonFont);
-                Color back = Commons.GetColorByName(this.colorInfo, this.rows.Count > 0 ? this.rows[0].refcd : "", "Q", TDraw.CA.BASE, "BACKGROUND");
+                Color back = Commons.GetColorByName(this.colorInfo, this.rows.Count > 0 ? this.rows[0].refcd : "", "S", TDraw.CA.BASE, "BACKGROUND");
                 this.BackColor = back;
-                this.lblTitle.ForeColor = Commons.GetColorByName(this.colorInfo, this.rows.Count > 0 ? this.rows[0].refcd : "", "Q", TDraw.CA.BASE, "BRAND");
+                this.lblTitle.ForeColor = Commons.GetColorByName(this.colorInfo, this.rows.Count > 0 ? this.rows[0].refcd : "", "S", TDraw.CA.BASE, "BRAND");
                 this.pnlQuote.Top = this.lblTitle.Bottom + 4;
                 this.pnlQuote.Height = this.ClientSize.Height - this.pnlQuote.Top;
                 Image old = this.dbuff;
@@ -395,10 +395,10 @@ namespace zenlezo
             TDraw.DrawInfo di = new TDraw.DrawInfo(row.refcd, row.dlvm, row.data.tdate, -1, this.typeList, baseX, baseY + 2, item, r + 2, col, 0, GetCellText(row, item), -1, -1);
             di.SetRefname("");
             di.SetGraphicsResouce(this.commonFont,
-                Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, row.refcd, "Q", true, 0, pm)),
-                Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, row.refcd, "Q", false, 0, pm)),
+                Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, row.refcd, "S", true, 0, pm)),
+                Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, row.refcd, "S", false, 0, pm)),
                 GetCellColor(this.colorInfo, row, item),
-                Commons.GetColorByName(this.colorInfo, row.refcd, "Q", TDraw.CA.BASE, "BACKGROUND"));
+                Commons.GetColorByName(this.colorInfo, row.refcd, "S", TDraw.CA.BASE, "BACKGROUND"));
             lock (lockDraw)
             {
                 TDraw.DrawCell(this.dbuff, this.commonFont, di, rev);

@@ -51,6 +51,36 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void SnapshotBackgroundEditedInTheDialogRecoloursTheSnapshotWindowsAndNotTheBoards()
+        {
+            Run((srv, main, ui) =>
+            {
+                Menu(main, m => m.menutyp == "S");
+                var snap = main.MdiChildren.OfType<SnapshotForm>().Last();
+                Menu(main, m => m.menutyp == "Q" && m.refcd == "GOLD");
+                var board = main.MdiChildren.OfType<QuoteForm>().Last();
+                int boardBack = board.BackColor.ToArgb();
+                ui.On<ColorCnfFrm>(f =>
+                {
+                    var grid = Ui.Find<DataGridView>(f, "dgvColor");
+                    // 相場表 SNAP1 (Q, DETAIL5): slot 1 is the background of the snapshot windows
+                    var row = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "相場表 SNAP1");
+                    row.Cells[1].Style.BackColor = Color.Navy;
+                    Ui.Click(f, "btnOk");
+                });
+                Menu(main, m => m.filelink == "color");
+                Assert.Equal(0, ui.Pending);
+                Assert.True(Ui.Pump(() => snap.BackColor.ToArgb() == Color.Navy.ToArgb()), snap.BackColor.ToString());
+                Assert.Equal(boardBack, board.BackColor.ToArgb());
+
+                // after the next sign-in a snapshot window opens in the colour the server keeps
+                srv.SignIn();
+                Menu(main, m => m.menutyp == "S");
+                Assert.Equal(Color.Navy.ToArgb(), main.MdiChildren.OfType<SnapshotForm>().Last().BackColor.ToArgb());
+            });
+        }
+
+        [Fact]
         public void VariousSettingsRefuseABadMonthCountThenSaveAndApply()
         {
             Run((srv, main, ui) =>
