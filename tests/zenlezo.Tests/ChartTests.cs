@@ -16,14 +16,14 @@ namespace zenlezo.Tests
     /// </summary>
     public class ChartTests
     {
-        /// <summary>Menu "new_chart": the instrument dialog picks the first listed month of GOLD.</summary>
-        internal static ChartFrm OpenChart(mdiParent main, Ui ui)
+        /// <summary>Menu "new_chart": the instrument dialog picks the first listed month of GOLD (or the one pick names).</summary>
+        internal static ChartFrm OpenChart(mdiParent main, Ui ui, Predicate<Master.KeyValue<string, string>> pick = null)
         {
             ui.On<StockSelectFrm>(f =>
             {
                 var month = Ui.Find<ComboBox>(f, "cbDataTypeGen");
                 var items = (List<Master.KeyValue<string, string>>)month.DataSource;
-                month.SelectedIndex = items.FindIndex(x => x.Key.Length == 6 && x.Key.All(char.IsDigit));
+                month.SelectedIndex = items.FindIndex(pick ?? (x => x.Key.Length == 6 && x.Key.All(char.IsDigit)));
                 Ui.Click(f, "btnOk");
             });
             main.menuCtrl.GetMenuItem("new_chart").PerformClick();
@@ -177,15 +177,7 @@ namespace zenlezo.Tests
         {
             Run((main, ui) =>
             {
-                ui.On<StockSelectFrm>(f =>
-                {
-                    var month = Ui.Find<ComboBox>(f, "cbDataTypeGen");
-                    month.SelectedIndex = ((List<Master.KeyValue<string, string>>)month.DataSource).FindIndex(x => x.Key == Commons.DLVM_TUNAGI);
-                    Ui.Click(f, "btnOk");
-                });
-                main.menuCtrl.GetMenuItem("new_chart").PerformClick();
-                var chart = main.MdiChildren.OfType<ChartFrm>().Last();
-                Program.mctrl.msgEventChartHandler -= chart.OnMsgEventChart;
+                var chart = OpenChart(main, ui, x => x.Key == Commons.DLVM_TUNAGI);
                 var dist = Ui.Find<ComboBox>(chart, "cbChartDist");
                 dist.SelectedValue = "M";
                 Call(chart, "CbChartDist_SelectionChangeCommitted", dist, EventArgs.Empty);
