@@ -89,8 +89,8 @@ namespace zenlezo
             }
 
             // Row is 1-based, leaving 0 free for the header. It stays -1 when no cached month
-            // matches rt.dlvm. In that case subData keeps its default and the write-back below is
-            // skipped.
+            // matches rt.dlvm (a month outside the user's months), and such a tick is not
+            // processed, as in QuoteForm.
             int row = -1;
             int col = -1;
             DataStorage.QUOTE_DATA subData = default(DataStorage.QUOTE_DATA);
@@ -104,6 +104,7 @@ namespace zenlezo
                     break;
                 }
             }
+            if (row == -1) return;
             char decp = mstRefcd.dispdecp;
 
             TDraw.UPDATE_DATA uData = new TDraw.UPDATE_DATA();

@@ -218,9 +218,10 @@ def trade_day(state, refcd):
     return _d(master.trade_date(state, refcd))
 
 
-def board(state, refcd, day, now=None):
+def board(state, refcd, day, now=None, n=None):
     """Quote rows of refcd for trade date `day`: the live state at `now` for the current trade
-    date, the closing state otherwise. Months in order, then DLVM_SUM for futures."""
+    date, the closing state otherwise. Months in order, then DLVM_SUM for futures: the totals of
+    the first n months (an account's dlvmumax, the months its boards list), of all when n is None."""
     inst = _inst(state, refcd)
     if inst is None or refcd not in _cfg(state)["instruments"]:
         return []
@@ -244,12 +245,13 @@ def board(state, refcd, day, now=None):
         ddate, dtime = _s(day), "235959"
     months = _months(state, refcd, day)
     rows, tv, toi, tpv, tpoi = [], 0, 0, 0, 0
-    for m in months:
+    for i, m in enumerate(months):
         f, w = _factor(refcd, m, day), _weight(months, m)
         vol, pvol = int(b[5] * w * frac), int(prev[5] * w)
         oi = int(p["openint"] * w * (1 + 0.1 * math.sin(day.toordinal() / 9.0))) if m != ALL else NOVAL
         poi = int(p["openint"] * w * (1 + 0.1 * math.sin((day.toordinal() - 1) / 9.0))) if m != ALL else NOVAL
-        tv, toi, tpv, tpoi = tv + vol, toi + (oi if m != ALL else 0), tpv + pvol, tpoi + (poi if m != ALL else 0)
+        if n is None or i < n:
+            tv, toi, tpv, tpoi = tv + vol, toi + (oi if m != ALL else 0), tpv + pvol, tpoi + (poi if m != ALL else 0)
         close = price(c * f)
         q = {"refcd": refcd, "dlvm": m, "tdate": _s(day), "ddate": ddate, "dtime": dtime, "qflag": "T", "cbds": " ",
              "excseq": 1, "open": price(o * f), "high": price(h * f), "low": price(l * f), "close": close,
@@ -280,6 +282,11 @@ def _records(state, refcd, dlvm, day, price, f, p, w):
                            "maxoi": int(p["openint"] * w * 1.1), "maxoid": _s(hb[0]),
                            "minoi": int(p["openint"] * w * 0.9), "minoid": _s(lb[0])}
         return _cache[key]
+
+
+def _dlvmumax(state, uid):
+    """The number of months the account's boards list (運用設定 → 表示する限月数)."""
+    return int(state.read_json("master/account.json", {})[uid]["dlvmumax"])
 
 
 def _rows_for(rows, dlvm):
@@ -382,7 +389,7 @@ class Handler(socketserver.StreamRequestHandler):
         else:
             now = datetime.datetime.now()
             for refcd, dlvm in syms:
-                rows = _rows_for(board(state, refcd, trade_day(state, refcd), now) if _inst(state, refcd) else [], dlvm)
+                rows = _rows_for(board(state, refcd, trade_day(state, refcd), now, _dlvmumax(state, me.uid)) if _inst(state, refcd) else [], dlvm)
                 me.send("SNP,%s,%s,%d" % (refcd, dlvm, len(rows)), *["QTE," + _record(q) for q in rows])
         me.send("ACK,%s" % f[1])
 
@@ -403,10 +410,11 @@ def _tick(state, me, now):
         k = _step(state, refcd, day)
         if (day, k) == me.sent[refcd]:
             continue
-        rows = board(state, refcd, day, now)
+        n = _dlvmumax(state, me.uid)
+        rows = board(state, refcd, day, now, n)
         if day != me.sent[refcd][0]:
             # the day before is settled (past ticks), then the new day's board and its M ticks
-            lines = ["PTK," + _record(q) for q in board(state, refcd, me.sent[refcd][0])]
+            lines = ["PTK," + _record(q) for q in board(state, refcd, me.sent[refcd][0], n=n)]
             lines += ["SNP,%s,%s,%d" % (refcd, ALL, len(rows))] + ["QTE," + _record(q) for q in rows]
             lines += ["TCK," + _record(dict(q, qflag="M")) for q in rows]
         else:
@@ -616,7 +624,8 @@ class _Req:
 def hqt(state, req):
     """Quote board of Refcd on Tdate (the newest business day on or before it; 99999999 = the
     current trade date, live)."""
-    if _user(state, req) is None:
+    uid = _user(state, req)
+    if uid is None:
         return master._ng("RQT", "HQT")
     refcd, tdate = req.get("Refcd"), req.get("Tdate")
     if _inst(state, refcd) is None:
@@ -625,7 +634,7 @@ def hqt(state, req):
     day = cur if tdate == "99999999" else min(cur, _d(master.trade_date(state, refcd, _d(tdate))))
     if day < ANCHOR:
         return _reply("RQT", "HQT", "", 0)
-    rows = _rows_for(board(state, refcd, day, datetime.datetime.now() if day == cur else None), req.get("Dlvm") or "")
+    rows = _rows_for(board(state, refcd, day, datetime.datetime.now() if day == cur else None, _dlvmumax(state, uid)), req.get("Dlvm") or "")
     return _reply("RQT", "HQT", _s(day), len(rows), rows=[[_record(q)] for q in rows])
 
 

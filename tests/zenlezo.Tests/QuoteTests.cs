@@ -114,11 +114,49 @@ namespace zenlezo.Tests
                 string centre = Commons.GetActDlvm("GOLD", Program.masterStorage.GetTradeDate("GOLD"), true);
                 Assert.DoesNotContain(centre, mine);
                 Assert.Contains(new CommManage.SYMBOLS { refcd = "GOLD", dlvm = centre }, Program.commManage.listNeedRequest);
-            }, srv =>
+            }, ThreeMonths);
+        }
+
+        /// <summary>The stand-in account shows 3 months (表示する限月数 3).</summary>
+        private static void ThreeMonths(StandInServer srv)
+        {
+            var account = System.IO.Path.Combine(srv.DataDir, "master", "account.json");
+            System.IO.File.WriteAllText(account, System.IO.File.ReadAllText(account).Replace("\"dlvmumax\": 12", "\"dlvmumax\": 3"));
+        }
+
+        [Fact]
+        public void TablesOfAUserWithThreeMonthsIgnoreOtherMonthsAndTotalTheirOwn()
+        {
+            Run((srv, main, ui) =>
             {
-                var account = System.IO.Path.Combine(srv.DataDir, "master", "account.json");
-                System.IO.File.WriteAllText(account, System.IO.File.ReadAllText(account).Replace("\"dlvmumax\": 12", "\"dlvmumax\": 3"));
-            });
+                var board = OpenBoard(main, "GOLD");
+                var saya = OpenOther(main, board, "saya_block");
+                var openint = OpenOther(main, board, "openint");
+                // a tick of the portfolio's centre month (out of the user's months) changes no cell
+                string centre = Commons.GetActDlvm("GOLD", Program.masterStorage.GetTradeDate("GOLD"), true);
+                var tick = Months("GOLD")[0];
+                tick.dlvm = centre;
+                tick.close += 5;
+                tick.openint += 5;
+                foreach (var t in new[] { saya, openint })
+                {
+                    OwnTicks(t);
+                    var cells = Field<List<TDraw.DrawInfo>>(t, "lstDrawInfo");
+                    Assert.True(Ui.Pump(() => cells.Count == 0, 10));
+                    t.OnMsgEventRealTick(null, new MainCtrl.MsgEventRealTickArgs(tick));
+                    Assert.Empty(cells);
+                }
+
+                // the totals rows are the sums of the months shown, on the board too
+                Program.mctrl.msgEventRealTickHandler += openint.OnMsgEventRealTick;
+                Assert.True(Ui.Pump(() =>
+                {
+                    var csv = Csv(openint);
+                    return csv.Skip(2).Take(3).Sum(l => long.Parse(l.Split(',')[1])).ToString() == csv.Last().Split(',')[1];
+                }), string.Join(";", Csv(openint)));
+                var mine = Program.masterStorage.OpenDlvm("GOLD", board.currTradeDate, true).Select(d => d.dlvm).ToList();
+                Assert.True(Ui.Pump(() => Csv(board).Last().Split(',').Contains(N(Months("GOLD").Where(q => mine.Contains(q.dlvm)).Sum(q => q.volume)))), Csv(board).Last());
+            }, ThreeMonths);
         }
 
         [Fact]
