@@ -39,12 +39,12 @@ namespace zenlezo
             chartPnl.Panel.MarginTop = 8;
             // 下軸の時刻ラベルは下余白に描く（ChartFrm と同じ）
             chartPnl.Panel.MarginBottom = (int)(chartPnl.Graphics3D.TextHeight(chartPnl.Axes.Bottom.Labels.Font, "A") * 1.3);
-            // 時刻ラベルは前のラベルと重なるものを描かない（毎時のラベルは小さい画面で重なる）
+            // 時刻ラベルは前のラベルと重なるものを描かない（毎時のラベルは小さい画面で重なる）。間に数字一字分を空ける
             int labelRight = int.MinValue;
             chartPnl.BeforeDraw += (s, g) => labelRight = int.MinValue;
             chartPnl.Axes.Bottom.GetAxisDrawLabel += (s, e) =>
             {
-                int half = (int)chartPnl.Graphics3D.TextWidth(chartPnl.Axes.Bottom.Labels.Font, e.Text + " ") / 2;
+                int half = (int)Math.Ceiling(chartPnl.Graphics3D.TextWidth(chartPnl.Axes.Bottom.Labels.Font, e.Text + "0") / 2);
                 e.DrawLabel = e.X - half >= labelRight;
                 if (e.DrawLabel) labelRight = e.X + half;
             };
