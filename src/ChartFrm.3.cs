@@ -88,15 +88,16 @@ namespace zenlezo
         }
 
         /// <summary>
-        /// Waits by pumping messages every 10 ms while waitFlg is set. After about 1000 rounds (at
-        /// least 10 s), it clears waitFlg itself so a stuck flag cannot hold the handler forever.
+        /// Waits 10 ms at a time while waitFlg is set, on the thread that delivers ticks, without
+        /// pumping the UI's messages (under Mono that would take the UI thread's X events). After
+        /// about 1000 rounds (at least 10 s), it clears waitFlg itself so a stuck flag cannot hold
+        /// the handler forever.
         /// </summary>
         private static void GetRealDelay()
         {
             int cnt = 0;
                 while (waitFlg)
                 {
-                    Application.DoEvents();
                     System.Threading.Thread.Sleep(10);
                     cnt++;
                     if (cnt > 1000)
