@@ -24,7 +24,8 @@ DataStorage.QUOTE_DATA; prices are integers in units of 10^-dispdecp, NOVAL = no
     ACK,<no>                          request done (after any SNP it caused)
     NAK,<no>,E114,<text>              registration refused: more symbols than the account's realumax
     SNP,<refcd>,<dlvm>,<n>  then n lines  QTE,<quote record>   snapshot (months in order, then the
-                                      DLVM_SUM row for futures)
+                                      DLVM_SUM row for futures: the totals of the account's first
+                                      dlvmumax months, as its boards list them)
     TCK,<quote record>                real-time tick of a registered symbol (qflag T; qflag M on a new
                                       trade date, after a new SNP of the instrument)
     PTK,<quote record>                past tick: on a new trade date, the settled rows of the day before
