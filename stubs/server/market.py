@@ -404,6 +404,7 @@ def _tick(state, me, now):
     """Ticks of one session's registered symbols whose walk moved on since the last ones."""
     with _lock:
         symbols = sorted(me.symbols)
+    n = _dlvmumax(state, me.uid)
     for refcd in sorted({s[0] for s in symbols}):
         if _inst(state, refcd) is None or refcd not in me.sent:
             continue
@@ -411,7 +412,6 @@ def _tick(state, me, now):
         k = _step(state, refcd, day)
         if (day, k) == me.sent[refcd]:
             continue
-        n = _dlvmumax(state, me.uid)
         rows = board(state, refcd, day, now, n)
         if day != me.sent[refcd][0]:
             # the day before is settled (past ticks), then the new day's board and its M ticks
