@@ -469,8 +469,10 @@ namespace zenlezo
 
                         // Kagi groups are filtered by BoxIdx, and both start and end Y are taken
                         // because a segment can run either up or down. If no group falls in the
-                        // visible range, Min/Max throw on the empty array.
+                        // visible range, every group is used instead.
                         var tmp = nontimeInf.kagi.PointsGroup.Where(x => x.BoxIdx >= PosMin && x.BoxIdx <= PosMax).ToArray();
+                        if (tmp.Length == 0)
+                            tmp = nontimeInf.kagi.PointsGroup.ToArray();
 
                         min = Math.Min(tmp.Min(x => x.valueStart.Y), tmp.Min(x => x.valueEnd.Y));
                         max = Math.Max(tmp.Max(x => x.valueStart.Y), tmp.Max(x => x.valueEnd.Y));
