@@ -182,7 +182,7 @@ namespace zenlezo
                         // cancelled, so a burst of right-clicks or drags shows only the last
                         // pop-up. Cancelling the token throws here, which ends this task without
                         // showing anything.
-                        tip.Wait(500, cts.Token);
+                        tip?.Wait(500, cts.Token);
 
                         // Task.Run works off the UI thread, so the pop-up update is marshalled
                         // back with Invoke because TeeChart tools and the panel must be touched on
@@ -295,17 +295,19 @@ namespace zenlezo
             }
             else if (stockInfoList[0].DispStyle == "rbNonTimeRenko")
             {
-                if (((RenkoSet)NONTIMEInf).bricks != null && ((RenkoSet)NONTIMEInf).bricks.Count > markPoint && markPoint >= 0)
+                if (((RenkoSet)NONTIMEInf).bricks != null && ((RenkoSet)NONTIMEInf).bricks.Count > markPoint && markPoint >= 0
+                    && ((RenkoSet)NONTIMEInf).renko.BoxLabels.Any(x => x.Index <= markPoint))
                 {
-                    // Each renko box maps to the latest box label at or before the clicked index.
-                    // When no label qualifies, LastOrDefault gives null.
+                    // Each renko box maps to the latest box label at or before the clicked index;
+                    // the check above makes sure there is one.
                     var dt = DateTime.FromOADate(((RenkoSet)NONTIMEInf).renko.BoxLabels.Where(x => x.Index <= markPoint).LastOrDefault().BoxDate);
                     strTarDate = dt.ToString("yyyyMMdd");
                 }
             }
             else if (stockInfoList[0].DispStyle == "rbNonTimeKagi")
             {
-                if (((KagiSet)NONTIMEInf).kagi.PointsGroup != null && ((KagiSet)NONTIMEInf).kagi.PointsGroup.Count > markPoint && markPoint >= 0)
+                if (((KagiSet)NONTIMEInf).kagi.PointsGroup != null && ((KagiSet)NONTIMEInf).kagi.PointsGroup.Count > markPoint && markPoint >= 0
+                    && ((KagiSet)NONTIMEInf).kagi.BoxLabels.Any(x => x.Index <= markPoint))
                 {
                     var dt = DateTime.FromOADate(((KagiSet)NONTIMEInf).kagi.BoxLabels.Where(x => x.Index <= markPoint).LastOrDefault().BoxDate);
                     strTarDate = dt.ToString("yyyyMMdd");
@@ -407,10 +409,10 @@ namespace zenlezo
             // Both corners are set to the same point, making a zero-size shape that only anchors
             // the note in axis values.
             shap.X0 = chartPnl.Axes.Bottom.CalcPosPoint(x);
-            // Y0/Y1 are always taken from the left axis even when VertAxis is Custom.
-            shap.Y0 = chartPnl.Axes.Left.CalcPosPoint(y);
+            // Y0/Y1 are taken from the custom axis when VertAxis is Custom, otherwise from the left axis.
+            shap.Y0 = (ca ?? chartPnl.Axes.Left).CalcPosPoint(y);
             shap.X1 = chartPnl.Axes.Bottom.CalcPosPoint(x);
-            shap.Y1 = chartPnl.Axes.Left.CalcPosPoint(y);
+            shap.Y1 = (ca ?? chartPnl.Axes.Left).CalcPosPoint(y);
             shap.HorizAxis = HorizontalAxis.Bottom;
             shap.VertAxis = va;
             shap.CustomVertAxis = ca;
