@@ -3292,7 +3292,7 @@ namespace zenlezo
                             return false;
                         }
                         MessageBox.Show("登録印刷設定情報を保存しました。", "保存成功", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                        return false;
+                        return true;
                     }
                 }
             }
