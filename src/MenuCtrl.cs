@@ -893,6 +893,7 @@ namespace zenlezo
                             case "font_setting":
                                 {
                                     //フォント設定
+                                    if (frmTarget.ActiveMdiChild == null) break;
                                     ((EpForm)frmTarget.ActiveMdiChild).FontSetting();
                                 }
                                 break;

@@ -167,6 +167,16 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void FontSettingWithNoWindowOpenDoesNothing()
+        {
+            Run((main, ui) =>
+            {
+                Menu(main, "font_setting");
+                Assert.Empty(main.MdiChildren);
+            });
+        }
+
+        [Fact]
         public void ArrowButtonsTurnTheBoardToTheMastersNeighbouringInstrument()
         {
             Run((main, ui) =>
