@@ -96,9 +96,14 @@ namespace zenlezo
                         continue;
                     }
 
-                    // On "Yes" a forced connection is made with "CNF" and the loop ends here.
+                    // On "Yes" a forced connection is made with "CNF" and the loop ends here once it connects.
                     commManage = new CommManage("CNF");
-                    break;
+                    if (commManage.m_connectFlag)
+                    {
+                        break;
+                    }
+                    MessageBox.Show("データ配信サーバーに接続出来ませんでした。",
+                                     "サーバー接続エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 else if (commManage.ConnError != "")
                 {
