@@ -127,6 +127,7 @@ namespace zenlezo
                     mstRefcd.Remove(iRefcd);
                 }
             }
+            if (mstRefcd.Count == 0) return lstBrand;
             lstBrand.DataSource = mstRefcd;
             if (refcd != null)
             {
