@@ -760,6 +760,15 @@ namespace zenlezo
 					, PrintCtrl.H_BODY_FONT, Brushes.Black, rt, sf);
 				y = y + (int)PrintCtrl.H_BODY_FONT.GetHeight(e.Graphics) + 10;
 				e.Graphics.DrawLine(Pens.Black, x, y, x + w, y);
+				this.QuoteTypeList = this.selectQuoteType(mstRefcd.disptyp);
+				if (written && is4regp == false)
+				{
+					commonFont = wk_commonFont_4p;
+					ctrlFont = wk_ctrlFont_4p;
+					wk_commonFont_4p = null;
+					wk_ctrlFont_4p = null;
+					colorInfo = tmp_color;
+				}
 				return true;
 			}
 
