@@ -209,7 +209,7 @@ namespace zenlezo
             lock (lockDraw)
                 try
                 {
-                    System.Drawing.Graphics.FromImage(this.dbuff);
+                    System.Drawing.Graphics.FromImage(this.dbuff).Dispose();
                     TDraw.DrawCell(this.dbuff, commonFont, di, true);
                     // Only marks the panel for repaint. The buffer is copied to the screen when
                     // the panel next paints.
@@ -252,7 +252,7 @@ namespace zenlezo
             lock (lockDraw)
                 try
                 {
-                    System.Drawing.Graphics.FromImage(this.dbuff);
+                    System.Drawing.Graphics.FromImage(this.dbuff).Dispose();
                     TDraw.DrawCell(this.dbuff, commonFont, di, false);
                     this.pnlQuote.Invalidate();
                 }
@@ -481,7 +481,7 @@ namespace zenlezo
                             break;
                         case 5:    // 終値比較
                             retValue = Commons.EditValueChg(Commons.PTYPE.PRICE, this.mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose);
-                            brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.pclose, data.pclose);
+                            brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose);
                             break;
                         case 6:    // 高値１年
                             retValue = Commons.EditPrice(this.mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.maxprice);
