@@ -160,7 +160,7 @@ namespace zenlezo
                 case 2:
                     {
                         // 市況
-                        pageItem = new LiteralSetting((MasterStorage.MstLtrl)literalListView.SelectedItems[0].Tag);
+                        pageItem = literalListView.SelectedItems.Count > 0 ? new LiteralSetting((MasterStorage.MstLtrl)literalListView.SelectedItems[0].Tag) : null;
                         break;
                     }
             }
@@ -192,9 +192,9 @@ namespace zenlezo
             {
                 foreach (IPrintItemSetting pageItem in pageItems)
                 {
-                    // Settings are matched to rows by label text alone, and only the first setting
-                    // with that label is removed.
-                    if (pageItem.printLabel == lvitem.SubItems[1].Text)
+                    // Settings are matched to rows by type name and label text, and only the first
+                    // matching setting is removed.
+                    if (pageItem.printTypeName() == lvitem.SubItems[0].Text && pageItem.printLabel == lvitem.SubItems[1].Text)
                     {
                         pageItems.Remove(pageItem);
                         pageItemListView.Items.Remove(lvitem);
@@ -262,6 +262,7 @@ namespace zenlezo
         private void Alldel_btn_Click(object sender, EventArgs e)
         {
             pageItemListView.Items.Clear();
+            pageItems.Clear();
         }
 
         private void Save_btn_Click(object sender, EventArgs e)
