@@ -371,7 +371,7 @@ namespace zenlezo
 				}
 				// A saved month not in the list leaves the index at -1, so the first entry is
 				// used.
-				if (dataTypeGen.SelectedIndex == -1)
+				if (dataTypeGen.SelectedIndex == -1 && dataTypeGen.Items.Count > 0)
 				{
 					dataTypeGen.SelectedIndex = 0;
 				}
@@ -430,6 +430,7 @@ namespace zenlezo
 		public static void Dlvminfo(ComboBox stockType, ListBox listStock, ref ComboBox dataTypeGen, Master.StockSelectInfo info,int labeltype)
 		{
 			Dlvminfo(stockType, listStock, ref dataTypeGen, info, false);
+			if (listStock.Items.Count == 0) return;
 			List<MasterStorage.MstDlvm> mstDlvm = Program.masterStorage.OpenDlvm(((MasterStorage.MstRefcd)listStock.SelectedItem).refcd, DateTime.Now.ToString("yyyyMMdd"), true);
 			if (((MasterStorage.MstRefcd)listStock.SelectedItem).tcmspot == false && dataTypeGen.Enabled == true && mstDlvm.Count > 0)
 			{
