@@ -318,9 +318,10 @@ namespace zenlezo
             SolidBrush brush2 = new SolidBrush(di.revColFore);
             SolidBrush brush3 = new SolidBrush(di.nrmColBack);
             SolidBrush brush4 = new SolidBrush(di.nrmColFore);
+            Graphics graphics = null;
             try
             {
-                Graphics graphics = Graphics.FromImage(img);
+                graphics = Graphics.FromImage(img);
                 SizeF empty = SizeF.Empty;
                 SizeF textSize = SizeF.Empty;
                 float height = -1f;
@@ -398,7 +399,7 @@ namespace zenlezo
                     {
                         // When refname is set, the first column's width is the measured name plus
                         // 5 pixels instead of its qta width.
-                        if ((di.refname != "") && (index == 0))
+                        if (!string.IsNullOrEmpty(di.refname) && (index == 0))
                         {
                             SizeF refnameSize = Commons.GetTextSize(graphics, di.refname, font);
                             xn += refnameSize.Width + 5f;
@@ -444,6 +445,10 @@ namespace zenlezo
                 brush2.Dispose();
                 brush3.Dispose();
                 brush4.Dispose();
+                if (graphics != null)
+                {
+                    graphics.Dispose();
+                }
             }
         }
 
@@ -486,6 +491,7 @@ namespace zenlezo
             brush2.Dispose();
             brush3.Dispose();
             brush4.Dispose();
+            graphics.Dispose();
         }
 
         /// <summary>
@@ -542,6 +548,7 @@ namespace zenlezo
             Graphics graphics = Graphics.FromImage(dbuff);
             if (printg != null)
             {
+                graphics.Dispose();
                 graphics = printg;
             }
             pos.X = dinf.baseX;
@@ -562,6 +569,10 @@ namespace zenlezo
             else
             {
                 pos.Y = dinf.baseY + (dinf.row * (empty.Height + 1f));
+            }
+            if (printg == null)
+            {
+                graphics.Dispose();
             }
         }
 
@@ -586,6 +597,7 @@ namespace zenlezo
             size[1] = Commons.GetTextSize(graphics, new string('0', 12), font);
             empty = Commons.GetTextSize(graphics, new string('0', 1), font);
             pos.Y = dinf.baseY + (dinf.prow * (empty.Height + 1f));
+            graphics.Dispose();
         }
     }
 }
