@@ -181,6 +181,7 @@ namespace zenlezo
             // btnOk already carries DialogResult.OK, so the form closes after this handler.
             try
             {
+                this.SelectedCategory = this.GetSelectedValue(this.cmbCategory);
                 this.SelectedBrand = this.GetSelectedValue(this.lstBrand);
                 // An empty month selection gives -1 + 1 = 0, which reads as no month.
                 this.SelectedDlvmNum = this.lstDlvm.SelectedIndex + 1;
