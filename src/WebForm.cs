@@ -221,7 +221,7 @@ namespace zenlezo
         // ブラウザの更新
         public void BrowseRefresh()
         {
-            this.webBrowser.Refresh();
+            this.webBrowser.CoreWebView2?.Reload();
         }
 
         // ﾌｫｰﾑﾊﾝﾄﾞﾙが破棄される直前に発生する
