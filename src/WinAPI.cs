@@ -34,7 +34,12 @@ namespace zenlezo
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct COPYDATASTRUCT
         {
-            public int dwData; //送信する値
+            private IntPtr dwDataPtr;
+            public int dwData //送信する値
+            {
+                get { return (int)dwDataPtr.ToInt64(); }
+                set { dwDataPtr = new IntPtr(value); }
+            }
             public int cbData; //送信するデータのサイズ
             [MarshalAs(UnmanagedType.LPWStr)]
             public string lpData; //送信するデータの先頭アドレス
