@@ -47,6 +47,10 @@ namespace zenlezo
         //--リストボックス選択行--//
         private void lbxWorkspace_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (this.lbxWorkspace.SelectedIndex < 0)
+            {
+                return;
+            }
             this.txtWsName.Text = this.lbxWorkspace.Items[this.lbxWorkspace.SelectedIndex].ToString();
         }
 
