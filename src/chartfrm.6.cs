@@ -26,6 +26,7 @@ namespace zenlezo
 {
     public partial class ChartFrm : EpForm
     {
+        private TimerState alertTimerState;
 
         /// <summary>
         /// チャートツールの初期設定を行います。
@@ -577,6 +578,7 @@ namespace zenlezo
         private void SetChartTimer()
         {
             TimerState state = new TimerState { Counter = 0 };
+            alertTimerState = state;
             // タイマーを設定する
             // 発動時間の設定
             // カウンターが起動する条件
@@ -592,13 +594,30 @@ namespace zenlezo
         /// <param name="timerState"></param>
         private void TimerTask(object timerState)
         {
-            // This runs on a thread pool thread, not the UI thread. It returns early if the panel
+            // The timer fires on a thread pool thread, so the work is passed to the UI thread.
+            // Once the window is gone the blink timer is released. It returns early if the panel
             // is gone.
+            if (InvokeRequired || !IsHandleCreated)
+            {
+                try
+                {
+                    BeginInvoke(new TimerCallback(TimerTask), timerState);
+                }
+                catch (InvalidOperationException)
+                {
+                    timer?.Dispose();
+                }
+                return;
+            }
             if (chartPnl == null)
             {
                 return;
             }
             TimerState state = timerState as TimerState;
+            if (state != alertTimerState)
+            {
+                return;
+            }
             // カウンターを＋１する
             Interlocked.Increment(ref state.Counter);
             if (state.Counter > Program.masterStorage.serverInfo.IMPRESS)
