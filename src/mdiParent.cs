@@ -292,9 +292,9 @@ namespace zenlezo
                 // ビューチャート以外の子フォーム取得
                 List<Form> orderedForms = GetStartUpOrderForms(tabWorkSpace.SelectedIndex, order:0);
                 int oderformcnt =orderedForms.Count(); // それぞれの数
-                // Returning here also skips the Show loop below, so any view charts hidden above
-                // stay hidden when there are no other forms.
-                if(oderformcnt == 0) { return; } // 子フォームなしなので終了
+                // When there are no other forms, the view charts hidden above are shown again
+                // before returning.
+                if(oderformcnt == 0) { foreach (Form frm in lstviewchart) { frm.Show(); } return; } // 子フォームなしなので終了
                
 
                 // The column count is the integer square root of the form count and the row count
@@ -985,15 +985,16 @@ namespace zenlezo
             }
 
             Log4e.err("切断検知", "サーバーとの接続が切断しました。");
-            this.lblSymbolCount.ForeColor = System.Drawing.Color.Gray;
+            this.Invoke(new Action(() => this.lblSymbolCount.ForeColor = System.Drawing.Color.Gray));
 
             // 自動接続OFFならリトライなし
             if (!Program.masterStorage.mstUsrId.autonet) {
                 return;
             }
 
-            // This blocks the caller until every retry has finished.
-            Task.Run(async () => { await DisconnectProc(); }).Wait();
+            // The retries touch the status label and show an owned message box, so they run on
+            // the UI thread. This blocks the caller until every retry has finished.
+            ((Task)this.Invoke(new Func<Task>(() => DisconnectProc()))).Wait();
             // If the connection came back during a retry interval, this call only resets the
             // marker and does not reconnect again.
             if (OtherConnect)

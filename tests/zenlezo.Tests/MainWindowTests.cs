@@ -167,6 +167,21 @@ namespace zenlezo.Tests
         }
 
         [Fact]
+        public void TilingKeepsAViewChartShownWhenTheOtherWindowsAreMinimized()
+        {
+            Run((main, ui) =>
+            {
+                Menu(main, m => m.menutyp == "Q" && m.refcd == "JPIDX");
+                var board = main.MdiChildren.OfType<QuoteForm>().Single();
+                AllItems(board.ContextMenuStrip.Items).First(i => i.Name == "view_chart_000000").PerformClick();
+                var view = main.MdiChildren.OfType<ViewChartFrm>().Single();
+                board.WindowState = FormWindowState.Minimized;
+                Menu(main, "tile");
+                Assert.True(view.Visible);
+            });
+        }
+
+        [Fact]
         public void FontSettingWithNoWindowOpenDoesNothing()
         {
             Run((main, ui) =>
