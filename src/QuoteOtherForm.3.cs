@@ -780,9 +780,8 @@ namespace zenlezo
                         break;
                     // CHG
                     case 4:
-                        // The change colour is picked from settlement, latest and previous close.
-                        // The previous close is passed for both of the last two arguments.
-                        brush = Commons.CretaeChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.sett, qdata.close, qdata.pclose, qdata.pclose);
+                        // The change colour is picked from the same values as the change text.
+                        brush = Commons.CretaeChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.sett, qdata.close, qdata.psett, qdata.pclose);
                         break;
                 }
                 DrawCellDlvm(di, false, printg, pos.Y, brush);
