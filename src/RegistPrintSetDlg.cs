@@ -211,12 +211,12 @@ namespace zenlezo
             var newItems = new List<IPrintItemSetting>(pageItems);
             foreach (ListViewItem lvitem in pageItemListView.SelectedItems)
             {
-                // Scans from the end, so when several settings share a label, the last one is
-                // moved.
+                // Scans from the end, so when several settings share a type and label, the last
+                // one is moved.
                 for (int i = pageItems.Count - 1; i >= 0; i--)
                 {
                     var pageItem = pageItems[i];
-                    if (pageItem.printLabel == lvitem.SubItems[1].Text)
+                    if (pageItem.printTypeName() == lvitem.SubItems[0].Text && pageItem.printLabel == lvitem.SubItems[1].Text)
                     {
                         pageItemListView.Items.Remove(lvitem);
                         newItems.Remove(pageItem);
@@ -242,7 +242,7 @@ namespace zenlezo
                 int index = 0;
                 foreach (IPrintItemSetting pageItem in pageItems)
                 {
-                    if (pageItem.printLabel == lvitem.SubItems[1].Text)
+                    if (pageItem.printTypeName() == lvitem.SubItems[0].Text && pageItem.printLabel == lvitem.SubItems[1].Text)
                     {
                         pageItemListView.Items.Remove(lvitem);
                         newItems.Remove(pageItem);
