@@ -3,7 +3,7 @@ namespace zenlezo
     partial class ChartFrm
     {
         /// <summary>
-        /// 必要なデザイナー変数です。（Dispose は ChartFrm.5.cs）
+        /// 必要なデザイナー変数です。（Dispose は ChartFrm.FontSaveAndPrint.cs）
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
