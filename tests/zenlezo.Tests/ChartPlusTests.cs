@@ -15,7 +15,7 @@ using static zenlezo.Tests.WindowScenario;
 namespace zenlezo.Tests
 {
     /// <summary>
-    /// Issue J: chart-plus overlays and indicators, non-time-series and spread charts, chart
+    /// Chart-plus overlays and indicators, non-time-series and spread charts, chart
     /// alerts, trend lines, comments and the commentary window, on GOLD (and PLAT) of the
     /// stand-in server.
     /// </summary>
