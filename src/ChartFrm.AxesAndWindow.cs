@@ -789,22 +789,22 @@ namespace zenlezo
             // ݒXV
             if ((bool)fd.Tag)
             {
-                ((TextShape)(rt.Shape)).Font.Name = annoFont.Name;
-                ((TextShape)(rt.Shape)).Font.Size = annoFont.Size;
-                ((TextShape)(rt.Shape)).Font.Bold = false;
-                ((TextShape)(rt.Shape)).Font.Italic = false;
+                rt.Shape.Font.Name = annoFont.Name;
+                rt.Shape.Font.Size = annoFont.Size;
+                rt.Shape.Font.Bold = false;
+                rt.Shape.Font.Italic = false;
 
             }
             else
             {
-                ((TextShape)(rt.Shape)).Font.Name = fd.Font.Name;
-                ((TextShape)(rt.Shape)).Font.Size = (int)fd.Font.Size;
-                ((TextShape)(rt.Shape)).Font.Bold = fd.Font.Bold;
-                ((TextShape)(rt.Shape)).Font.Italic = fd.Font.Italic;
+                rt.Shape.Font.Name = fd.Font.Name;
+                rt.Shape.Font.Size = (int)fd.Font.Size;
+                rt.Shape.Font.Bold = fd.Font.Bold;
+                rt.Shape.Font.Italic = fd.Font.Italic;
             }
-            ((TextShape)(rt.Shape)).Font.Brush.Color = fd.Color;
+            rt.Shape.Font.Brush.Color = fd.Color;
             // ̔f
-            ((TextShape)(rt.Shape)).Font.Tag = fd;
+            rt.Shape.Font.Tag = fd;
             rt.Shape.Invalidate();
 
             // A space is inserted before each line break in the comment text.

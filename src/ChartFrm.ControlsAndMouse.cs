@@ -1078,8 +1078,6 @@ namespace zenlezo
             }
             // ポインターの初期化
             var arrayPos = int.Parse(Math.Round(chartPnl.Axes.Bottom.CalcPosPoint(e.X), 0).ToString());
-            // ポインターの初期化
-            var posY = chartPnl.Axes.Left.CalcPosPoint(e.Y);
 
             // The vertical-cursor tooltip is shown for a left drag and for plain hover. During
             // hover the button is None and matches Control.MouseButtons.

@@ -456,8 +456,6 @@ namespace zenlezo
         // *
         public string HeaderStr4P(bool forlist = false)
         {
-            Commons.GetCaption(this.stockInfoList[0].DeliveryMonth, mstRefcd, false, false);
-
             // タイトル
             string title = "";
             // Stays empty for a tsunagi series whose TblTyp is not '2' or '3', and for spot
@@ -605,7 +603,7 @@ namespace zenlezo
             format.Alignment = StringAlignment.Near;
             string szHeader = HeaderStr4P();
             e.Graphics.DrawString(szHeader, PrintCtrl.H_BODY_FONT, Brushes.Black, layoutRectangle, format);
-            y += (float)this.GetHeaderH(e);
+            y += this.GetHeaderH(e);
         }
 
         public void WriteHeader(Graphics g, float x, ref float y, float w)
@@ -617,7 +615,7 @@ namespace zenlezo
             StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Near;
             g.DrawString(szHeader, PrintCtrl.H_BODY_FONT, Brushes.Black, layoutRectangle, format);
-            y += (float)h;
+            y += h;
         }
 
         public override object[] getImg4Print()

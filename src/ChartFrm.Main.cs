@@ -690,7 +690,7 @@ namespace zenlezo
         /// <summary>
         /// 最高値・最安値注釈の初期化
         /// </summary>
-        private void im(ref Annotation a)
+        private void IniToolMaxMin(ref Annotation a)
         {
             if (a == null)
             {

@@ -616,7 +616,7 @@ namespace zenlezo
                         // CandleWidth is the larger of the computed width and the high-low pen
                         // width, so the body is never narrower than its wick, then an odd result
                         // is dropped by one to make it even.
-                        chartSeries.CandleWidth = (int)(Math.Max(lineWidth, chartSeries.HighLowPen.Width));
+                        chartSeries.CandleWidth = Math.Max(lineWidth, chartSeries.HighLowPen.Width);
                         if ((chartSeries.CandleWidth % 2) != 0)
                             chartSeries.CandleWidth--; // 奇数だと描画がぎこちないため偶数にする
 

@@ -687,8 +687,8 @@ namespace zenlezo
         /// </summary>
         private void InitPriceDisp()
         {
-            im(ref annoMax);
-            im(ref annoMin);
+            IniToolMaxMin(ref annoMax);
+            IniToolMaxMin(ref annoMin);
         }
 
         /// <summary>
