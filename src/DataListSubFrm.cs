@@ -603,7 +603,7 @@ namespace zenlezo
 			// Scale that fits the grid's total column width into the printable width, cut to three
 			// decimals and capped at 1 so the table is never enlarged. For example, 700 / 1000
 			// gives 0.7.
-			double rr = (double)Math.Truncate((double)((int)PrintCtrl.Instance.GetPrintableWidth()) / m_intWidth * 1000) / 1000;
+			double rr = Math.Truncate((double)((int)PrintCtrl.Instance.GetPrintableWidth()) / m_intWidth * 1000) / 1000;
 			m_rate = rr;
 			if (rr > 1)
 			{
@@ -926,7 +926,7 @@ namespace zenlezo
 								_str = _str.Substring(0,10);
 							}
 							_rect = new Rectangle(curX, (int)y1, _w, (int)m_rowH);
-							_rectF = new RectangleF((int)(_rect.Left + mPadding.Left), (int)(_rect.Top + _rect.Height * 0.01),
+							_rectF = new RectangleF(_rect.Left + mPadding.Left, (int)(_rect.Top + _rect.Height * 0.01),
 							                         _rect.Width - (mPadding.Left + mPadding.Right), _rect.Height);
 							_font = _fonts[i];
 							if (_font == null)

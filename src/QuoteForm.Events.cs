@@ -891,7 +891,7 @@ namespace zenlezo
                                 return;
                             }
 
-                            QuoteOtherForm otherForm = new QuoteOtherForm(parentForm, 1, mstRefcd.refcd, strTag.Substring(5));
+                            QuoteOtherForm otherForm = new QuoteOtherForm(parentForm, (int)Commons.DispType.LMT, mstRefcd.refcd, strTag.Substring(5));
 
                             otherForm.formIdent = mdiParent.FORM_IDENT.QUOTE_OTHER;
                             otherForm.Disposed += parentForm.menuCtrl.clientDisposed;
@@ -921,19 +921,19 @@ namespace zenlezo
                             switch (strTag)
                             {
                                 case "four_price":
-                                    idx = 2;
+                                    idx = (int)Commons.DispType.FOURPRI;
                                     statement = "FPRICE";
                                     break;
                                 case "saya_block":
-                                    idx = 3;
+                                    idx = (int)Commons.DispType.SAYABLOCK;
                                     statement = "SAYABLOCK";
                                     break;
                                 case "volume":
-                                    idx = 4;
+                                    idx = (int)Commons.DispType.VOLUME;
                                     statement = "VOLUME";
                                     break;
                                 case "openint":
-                                    idx = 5;
+                                    idx = (int)Commons.DispType.OPENINT;
                                     statement = "OPENINT";
                                     break;
                                 default:

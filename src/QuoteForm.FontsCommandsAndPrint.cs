@@ -107,10 +107,10 @@ namespace zenlezo
 			refnamFont = new System.Drawing.Font(name, size, brandStyle);
 			// The controls and the name are capped at the fontPoints[6] size even when the table
 			// font is larger.
-			if (parentForm.fontPoints[6] < size)
+			if (parentForm.fontPoints[MAX_CTRL_FONT_INDEX] < size)
 			{
-				ctrlFont = new System.Drawing.Font(name, (float)parentForm.fontPoints[6], style);
-				refnamFont = new System.Drawing.Font(name, (float)parentForm.fontPoints[6], brandStyle);
+				ctrlFont = new System.Drawing.Font(name, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], style);
+				refnamFont = new System.Drawing.Font(name, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], brandStyle);
 			}
 			chkExchange.Font = ctrlFont;
 			lblTargetDate.Font = ctrlFont;
@@ -139,14 +139,14 @@ namespace zenlezo
 			}
 			System.Drawing.Size size = ClientSize;
 			System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(dbuff);
-			int index = 6;
+			int index = MAX_CTRL_FONT_INDEX;
 			Font new_font = null;
 			// This tries the sizes from fontPoints[6] downward and keeps the first font whose
 			// table fits the width. A vertical scrollbar's width is reserved when the rows
 			// overflow the panel.
 			for (; 0 <= index; index--)
 			{
-				new_font = new System.Drawing.Font(fontName, (System.Single)parentForm.fontPoints[index], fontStyle);
+				new_font = new System.Drawing.Font(fontName, parentForm.fontPoints[index], fontStyle);
 				System.Drawing.Size sz = GetContentsSize(new_font);
 				int width = 0;
 				if (ClientSize.Height - pnlQuote.Top < sz.Height)
@@ -166,12 +166,12 @@ namespace zenlezo
 			}
 			commonFont = new_font;
 			ctrlFont = new_font;
-			refnamFont = new System.Drawing.Font(fontName, (System.Single)parentForm.fontPoints[index], brandStyle);
+			refnamFont = new System.Drawing.Font(fontName, parentForm.fontPoints[index], brandStyle);
 
-			if (6 < index)
+			if (MAX_CTRL_FONT_INDEX < index)
 			{
-				ctrlFont = new System.Drawing.Font(fontName, (System.Single)parentForm.fontPoints[6], fontStyle);
-				refnamFont = new System.Drawing.Font(fontName, (System.Single)parentForm.fontPoints[6], brandStyle);
+				ctrlFont = new System.Drawing.Font(fontName, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], fontStyle);
+				refnamFont = new System.Drawing.Font(fontName, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], brandStyle);
 			}
 			chkExchange.Font = ctrlFont;
 			lblTargetDate.Font = ctrlFont;
@@ -510,8 +510,7 @@ namespace zenlezo
 		}
 		private void ReverseRedrawUsdJpy()
 		{
-			List<TDraw.DrawInfo> lstUsdJpyDrawInfo = new List<TDraw.DrawInfo>(this.lstUsdJpyDrawInfo);
-			foreach (TDraw.DrawInfo di in lstUsdJpyDrawInfo)
+			foreach (TDraw.DrawInfo di in new List<TDraw.DrawInfo>(this.lstUsdJpyDrawInfo))
 			{
 				ReverseUsdJpy(di);
 			}
@@ -616,10 +615,10 @@ namespace zenlezo
 			commonFont = font;
 			ctrlFont = font;
 			refnamFont = new System.Drawing.Font(fontName, font.SizeInPoints, brandStyle);
-			if (parentForm.fontPoints[6] < font.SizeInPoints)
+			if (parentForm.fontPoints[MAX_CTRL_FONT_INDEX] < font.SizeInPoints)
 			{
-				ctrlFont = new System.Drawing.Font(fontName, (float)parentForm.fontPoints[6], fontStyle);
-				refnamFont = new System.Drawing.Font(fontName, (float)parentForm.fontPoints[6], brandStyle);
+				ctrlFont = new System.Drawing.Font(fontName, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], fontStyle);
+				refnamFont = new System.Drawing.Font(fontName, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], brandStyle);
 			}
 			chkExchange.Font = ctrlFont;
 			lblTargetDate.Font = ctrlFont;
@@ -716,7 +715,7 @@ namespace zenlezo
 		{
 			bool written = true;
 			// A y of 0 marks the measuring pass from GetHwH. That pass keeps the screen colours
-			// and skips the font restore and redraw at 741.
+			// and skips the font restore and redraw at the end of this method.
 			if (y == 0) written = false;
 
 			List<MasterStorage.UserRgb> tmp_color = colorInfo;
@@ -743,7 +742,7 @@ namespace zenlezo
 			foreach (var typeAlloc in this.QuoteTypeList)
 			{
 				// Each column is widened for printing. The widths are reset by rebuilding
-				// QuoteTypeList at 740, so that call must stay after all drawing.
+				// QuoteTypeList below, so that call must stay after all drawing.
 				typeAlloc.width = typeAlloc.width + (int)baseW;
 			}
 
@@ -837,7 +836,7 @@ namespace zenlezo
 			if (wk_commonFont_4p == null)
 			{
 				// On the first call the screen fonts are saved in wk_* and replaced by the print
-				// font. The restore happens at 743 after the real print.
+				// font. The restore happens at the end of PrintBySelf after the real print.
 				Font font = PrintCtrl.Instance.setFont(e, this);
 				if (font != null)
 				{

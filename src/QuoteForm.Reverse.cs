@@ -203,8 +203,7 @@ namespace zenlezo
 						// the clear goes ahead.
 						var psett = Commons.ValueLatest(di.refcd, quoteData.psett, quoteData.pclose);
 						var sett = Commons.ValueLatest(di.refcd, quoteData.sett, quoteData.close);
-						var round = sett - psett;
-						if (round != di.chg)
+						if (sett - psett != di.chg)
 						{
 							return true;
 						}

@@ -290,7 +290,7 @@ namespace zenlezo
                     // menuAdd (slot 0), and a level-3 entry goes under that level-2 entry (slot
                     // 1). Slots 0-3 hold parents for levels 2 to 4.
                     menuItems[item.menulevel - 2].DropDownItems.Add(tsmItem);
-                    menuItems[item.menulevel - 1] = (ToolStripMenuItem)tsmItem;
+                    menuItems[item.menulevel - 1] = tsmItem;
                 }
             }
 
@@ -450,12 +450,12 @@ namespace zenlezo
             {
                 // USD/JPY ticks update the rate display on every form, even when live mode is off.
                 // Processing continues only when this form itself shows USD/JPY.
-                var true_value = e.RealTick;
+                var tick = e.RealTick;
                 // 米ドル/円
-                if (true_value.refcd == Program.masterStorage.serverInfo.USDJPY)
+                if (tick.refcd == Program.masterStorage.serverInfo.USDJPY)
                 {
-                    updateUsdJpy(true_value, true);
-                    if (true_value.refcd != this.mstRefcd.refcd)
+                    updateUsdJpy(tick, true);
+                    if (tick.refcd != this.mstRefcd.refcd)
                     {
                         return;
                     }
@@ -467,12 +467,12 @@ namespace zenlezo
                     return;
                 }
 
-                if (this.mstRefcd.refcd != true_value.refcd)
+                if (this.mstRefcd.refcd != tick.refcd)
                 {
                     return;
                 }
 
-                updateQuoteData(true_value);
+                updateQuoteData(tick);
             }
             catch (Exception ex)
             {
@@ -492,7 +492,7 @@ namespace zenlezo
             }
             try
             {
-                var true_value = e.PastTick;
+                var tick = e.PastTick;
                 // Past ticks are ignored in live mode. They are applied only for this instrument
                 // and the trade date currently shown, so late replies for another date are
                 // dropped.
@@ -501,13 +501,13 @@ namespace zenlezo
                     return;
                 }
 
-                if (this.mstRefcd.refcd != true_value.refcd)
+                if (this.mstRefcd.refcd != tick.refcd)
                 {
                     return;
                 }
-                if (this.currTradeDate == true_value.tdate)
+                if (this.currTradeDate == tick.tdate)
                 {
-                        updateQuoteData(true_value);
+                        updateQuoteData(tick);
                 }
             }
             catch (System.Exception ex)

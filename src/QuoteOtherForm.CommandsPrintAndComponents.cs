@@ -350,10 +350,10 @@ namespace zenlezo
 
 			// Fonts larger than fontPoints[6] enlarge only the table. Labels and the product name
 			// are capped at that size, so fontPoints needs at least seven entries.
-			if (parentForm.fontPoints[6] < font.SizeInPoints)
+			if (parentForm.fontPoints[MAX_CTRL_FONT_INDEX] < font.SizeInPoints)
 			{
-				this.ctrlFont = new Font(fontName, parentForm.fontPoints[6], fontStyle);
-				this.refnamFont = new Font(fontName, parentForm.fontPoints[6], brandStyle);
+				this.ctrlFont = new Font(fontName, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], fontStyle);
+				this.refnamFont = new Font(fontName, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], brandStyle);
 			}
 
 			this.lblTargetDate.Font = ctrlFont;

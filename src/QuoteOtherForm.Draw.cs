@@ -87,7 +87,7 @@ namespace zenlezo
             switch (dispType)
             {
                 // 単限月
-                case 1:
+                case (int)Commons.DispType.LMT:
                     this.m_copyStrs = new string[6, 10];
                     dlvmVisivble = true;
                     if (mstRefcd.tcmspot)
@@ -103,7 +103,7 @@ namespace zenlezo
                     workl[3].width = SetItemWidth(workl, 3, mstRefcd.dispmax, false);
                     break;
                 // 四本値
-                case 2:
+                case (int)Commons.DispType.FOURPRI:
                     strType = "[四本値]";
                     workl = TYPE_FOUR_PRICE;
                     workl[1].width = SetItemWidth(workl, 1, mstRefcd.dispmax);
@@ -115,7 +115,7 @@ namespace zenlezo
                     workl[8].width = SetItemWidth(workl, 8, mstRefcd.dispmax);
                     break;
                 // サヤ・ブロック
-                case 3:
+                case (int)Commons.DispType.SAYABLOCK:
                     dlvmVisivble = true;
                     strType = "[サヤ・ブロック]";
                     workl = TYPE_SAYA_BLOCK;
@@ -123,7 +123,7 @@ namespace zenlezo
                     // because index 0 is the row-label column, so the loop covers indexes 1 to
                     // minRotCnt - 1. With 3 contracts it sizes indexes 1 to 3; with 10 contracts
                     // it sizes 1 to 7.
-                    minRotCnt = (this.listQuoteData.Count < 7) ? this.listQuoteData.Count : 7;
+                    minRotCnt = (this.listQuoteData.Count < SAYABLOCK_MAX_DLVM) ? this.listQuoteData.Count : SAYABLOCK_MAX_DLVM;
                     minRotCnt++;
                     for (int i = 1; i < minRotCnt; i++)
                     {
@@ -131,12 +131,12 @@ namespace zenlezo
                     }
                     break;
                 // 出来高
-                case 4:
+                case (int)Commons.DispType.VOLUME:
                     strType = "[出来高]";
                     workl = TYPE_VOLUME;
                     break;
                 // 取組高
-                case 5:
+                case (int)Commons.DispType.OPENINT:
                     strType = "[取組高]";
                     workl = TYPE_OPENINT;
                     break;
@@ -165,7 +165,7 @@ namespace zenlezo
             cmbDlvm.Visible = dlvmVisivble;
             // The Static/Dynamic label is shown only for the single-month view. It is hidden again
             // in ClearDisplay, not here.
-            if (dispType == 1)
+            if (dispType == (int)Commons.DispType.LMT)
             {
                 lblCBFlg.Visible= true;
             }
@@ -248,7 +248,7 @@ namespace zenlezo
                             selstr += this.cmbDlvm.SelectedItem.ToString();
                         }
                         g.DrawString(selstr, this.commonFont, b, rect, fmt);
-                        if (this.dispType == 1)
+                        if (this.dispType == (int)Commons.DispType.LMT)
                         {
                             // The flag is drawn one title-width to the right. It still uses
                             // centred alignment within a rect of the same width.
@@ -261,14 +261,14 @@ namespace zenlezo
                         h1 += sz.Height + 1;
                     }
                     this.m_StrBldr.Append(selstr);
-                    if (this.dispType == 1)
+                    if (this.dispType == (int)Commons.DispType.LMT)
                     {
                         this.m_StrBldr.Append(",").Append(this.lblCBFlg.Text);
                     }
                     this.m_StrBldr.Append("\n");
 
                     // 単限月
-                    if (dispType == 1)
+                    if (dispType == (int)Commons.DispType.LMT)
                     {
                         // The single-month and spread-block views have their own header layouts.
                         // For these views the return value is the starting y, not the bottom of
@@ -277,7 +277,7 @@ namespace zenlezo
                         return ((int)h1);
                     }
                     // サヤ・ブロック
-                    else if (dispType == 3)
+                    else if (dispType == (int)Commons.DispType.SAYABLOCK)
                     {
                         drawHeaderSayaBlock(printg, w1, h1, w);
                         return ((int)h1);
@@ -296,7 +296,7 @@ namespace zenlezo
                             switch (this.dispType)
                             {
                                 // 四本値はヘッダの罫線を下まで引く
-                                case 2:
+                                case (int)Commons.DispType.FOURPRI:
                                     // Only the first column draws a vertical rule, and it runs
                                     // down through every non-total data row plus the header row.
                                     // For example, with 5 contract rows and a row height of 14, it
@@ -304,8 +304,8 @@ namespace zenlezo
                                     g.DrawLine(penBorder, w1 + ds.Width - 1, h1 - ex, w1 + ds.Width - 1, h1 + ((maxDataCnt + 1) * h2));
                                     break;
                                 // 出来高・取組高は右が合計になるため、もう一列追加しておく
-                                case 4:
-                                case 5:
+                                case (int)Commons.DispType.VOLUME:
+                                case (int)Commons.DispType.OPENINT:
                                     // Volume and open interest add one more row for the total
                                     // line, so this rule reaches maxDataCnt + 2 rows below h1
                                     // instead of maxDataCnt + 1.
@@ -447,7 +447,7 @@ namespace zenlezo
             foreach (var item in this.listQuoteData.FindAll(
                         delegate(DataStorage.QUOTE_DATA t) { return t.dlvm != Commons.DLVM_SUM; }))
             {
-                if (7 <= headercnt)
+                if (SAYABLOCK_MAX_DLVM <= headercnt)
                 {
                     break;
                 }
@@ -495,9 +495,9 @@ namespace zenlezo
             // total rows are filtered out, so a total row within the first seven lowers the number
             // of row labels.
             List<DataStorage.QUOTE_DATA> workList = new List<DataStorage.QUOTE_DATA>(this.listQuoteData);
-            if (7 < workList.Count())
+            if (SAYABLOCK_MAX_DLVM < workList.Count())
             {
-                workList.RemoveRange(7, workList.Count() - 7);
+                workList.RemoveRange(SAYABLOCK_MAX_DLVM, workList.Count() - SAYABLOCK_MAX_DLVM);
             }
             x = startx;
 
@@ -560,10 +560,10 @@ namespace zenlezo
 
                     switch (dispType)
                     {
-                        case 1:
+                        case (int)Commons.DispType.LMT:
                             drawDetailDlvm(printg, new PointF(px, py), w);
                             break;
-                        case 3:
+                        case (int)Commons.DispType.SAYABLOCK:
                             drawDetailSayaBlock(printg, new PointF(px, py), w);
                             break;
                         default:
@@ -616,12 +616,12 @@ namespace zenlezo
                                             switch (dispType)
                                             {
                                                 // 四本値はヘッダの罫線を下まで引く
-                                                case 2:
+                                                case (int)Commons.DispType.FOURPRI:
                                                     g.DrawLine(penBorder, x + ds.Width - 1, 0, x + ds.Width - 1, loopCnt * height);
                                                     break;
                                                 // 出来高・取組高は右が合計になるため、もう一列追加しておく
-                                                case 4:
-                                                case 5:
+                                                case (int)Commons.DispType.VOLUME:
+                                                case (int)Commons.DispType.OPENINT:
                                                     g.DrawLine(penBorder, x + ds.Width - 1, 0, x + ds.Width - 1, (loopCnt+1) * height);
                                                     break;
                                             }
@@ -664,8 +664,8 @@ namespace zenlezo
                             // 出来高・取組高は合計分の要素を追加して描画する
                             switch (dispType)
                             {
-                                case 4:
-                                case 5:
+                                case (int)Commons.DispType.VOLUME:
+                                case (int)Commons.DispType.OPENINT:
                                     int table = 0;
                                     height = 0;
                                     foreach (var qt in TypeList)
@@ -732,7 +732,7 @@ namespace zenlezo
             // table.
             int vmax = 1;
             long tm  = 0;
-            TDraw.DrawInfo di = new TDraw.DrawInfo(qdata.refcd, qdata.dlvm, qdata.tdate, 1, TypeList, baseX, 2.0f, 0, wmax, vmax, tm, "", -1, -1);
+            TDraw.DrawInfo di = new TDraw.DrawInfo(qdata.refcd, qdata.dlvm, qdata.tdate, (int)Commons.DispType.LMT, TypeList, baseX, 2.0f, 0, wmax, vmax, tm, "", -1, -1);
             if (printg != null)
             {
                 // When printing, the table origin moves to the print position. On screen the

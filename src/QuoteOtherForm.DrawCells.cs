@@ -79,9 +79,9 @@ namespace zenlezo
             // sorting, so which seven survive depends on the order of listQuoteData, not on the
             // month values.
             List<QUOTE_DATA> pList = listQuoteData.FindAll(x => x.dlvm != Commons.DLVM_SUM);
-            if (7 < pList.Count())
+            if (SAYABLOCK_MAX_DLVM < pList.Count())
             {
-                pList.RemoveRange(7, pList.Count() - 7);
+                pList.RemoveRange(SAYABLOCK_MAX_DLVM, pList.Count() - SAYABLOCK_MAX_DLVM);
             }
             // Months are then ordered by descending dlvm string, so row 0 is the latest month.
             // Ordinal-style comparison of the dlvm text decides the order, which only matches
@@ -104,22 +104,22 @@ namespace zenlezo
                 // earlier draws while idx still advances.
                 switch (this.cmbDlvm.SelectedIndex)
                 {
-                    case 0: //時系列
+                    case (int)ROW_SAYA_BLOCK.LATEST: //時系列
                         this.lngSayaValue[idx] = Commons.ValueLatest(mstRefcd.refcd, dat.close, dat.close, true);
                         refdp[idx] = dat.closecd;
                         break;
                     // Open, high and low fall back to -1 when the value is not usable for this
                     // reference code; the latest price instead goes through ValueLatest, passing
                     // close twice.
-                    case 1: //始値
+                    case (int)ROW_SAYA_BLOCK.OPEN: //始値
                         this.lngSayaValue[idx] = (Commons.EnableValue(mstRefcd.refcd, Commons.PTYPE.PRICE, dat.open, true)) ? dat.open : -1;
                         refdp[idx] = dat.opencd;
                         break;
-                    case 2: //高値
+                    case (int)ROW_SAYA_BLOCK.HIGH: //高値
                         this.lngSayaValue[idx] = (Commons.EnableValue(mstRefcd.refcd, Commons.PTYPE.PRICE, dat.high, true)) ? dat.high : -1;
                         refdp[idx] = dat.highcd;
                         break;
-                    case 3: //安値
+                    case (int)ROW_SAYA_BLOCK.LOW: //安値
                         this.lngSayaValue[idx] = (Commons.EnableValue(mstRefcd.refcd, Commons.PTYPE.PRICE, dat.low, true)) ? dat.low : -1;
                         refdp[idx] = dat.lowcd;
                         break;
@@ -152,7 +152,7 @@ namespace zenlezo
                     {
                         switch (this.cmbDlvm.SelectedIndex)
                         {
-                            case 0:
+                            case (int)ROW_SAYA_BLOCK.LATEST:
                                 brush = GetPriceColor(refdp[i], "LATEST");
                                 break;
                             default:

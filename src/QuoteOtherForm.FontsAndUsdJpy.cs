@@ -26,7 +26,7 @@ namespace zenlezo
             brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "HEADER"));
 
             // サマリー表示処理
-            if (disptype == 4)
+            if (disptype == (int)Commons.DispType.VOLUME)
             {
                 switch (item)
                 {
@@ -160,7 +160,7 @@ namespace zenlezo
                         break;
                 }
             }
-            else if (disptype == 5)
+            else if (disptype == (int)Commons.DispType.OPENINT)
             {
                 switch (item)
                 {
@@ -420,10 +420,10 @@ namespace zenlezo
 
             this.ctrlFont = new Font(name, size, style);
             this.refnamFont = new Font(name, size, this.brandStyle);
-            if (parentForm.fontPoints[6] < size)
+            if (parentForm.fontPoints[MAX_CTRL_FONT_INDEX] < size)
             {
-                this.ctrlFont = new Font(name, parentForm.fontPoints[6], style);
-                this.refnamFont = new Font(name, parentForm.fontPoints[6], this.brandStyle);
+                this.ctrlFont = new Font(name, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], style);
+                this.refnamFont = new Font(name, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], this.brandStyle);
             }
             this.lblTargetDate.Font = this.ctrlFont;
             this.lblRefname.Font = this.refnamFont;
@@ -468,12 +468,12 @@ namespace zenlezo
             // Walks from the largest point, index 6, downward and stops at the first size that
             // fits. A vertical scrollbar width is reserved when the content is taller than the
             // panel.
-            for (fontindex = 6; fontindex >= 0; fontindex--)
+            for (fontindex = MAX_CTRL_FONT_INDEX; fontindex >= 0; fontindex--)
             {
                 fo = new Font(fontName, parentForm.fontPoints[fontindex], fontStyle);
 
                 Size size;
-                if (dispType == 3)
+                if (dispType == (int)Commons.DispType.SAYABLOCK)
                 {
                     size = GetSayaBlockContentsSize(fo);
                 }
@@ -486,7 +486,7 @@ namespace zenlezo
                 {
                     seabaren = new VScrollBar().Width;
                 }
-                if ((dispType == 3) || (dispType == 4) || (dispType == 5))
+                if ((dispType == (int)Commons.DispType.SAYABLOCK) || (dispType == (int)Commons.DispType.VOLUME) || (dispType == (int)Commons.DispType.OPENINT))
                 {
                     // 斜め罫の場合と集計系の場合はみ出ても文字を縮小しない
                     // 縦にはみ出た場合スクロールで対応
@@ -517,10 +517,10 @@ namespace zenlezo
             commonFont = fo;
             ctrlFont = fo;
             refnamFont = new Font(fontName, parentForm.fontPoints[fontindex], this.brandStyle);
-            if (fontindex > 6)
+            if (fontindex > MAX_CTRL_FONT_INDEX)
             {
-                ctrlFont = new Font(fontName, parentForm.fontPoints[6], fontStyle);
-                refnamFont = new Font(fontName, parentForm.fontPoints[6], this.brandStyle);
+                ctrlFont = new Font(fontName, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], fontStyle);
+                refnamFont = new Font(fontName, parentForm.fontPoints[MAX_CTRL_FONT_INDEX], this.brandStyle);
             }
             lblTargetDate.Font = ctrlFont;
             lblRefname.Font = refnamFont;
@@ -554,12 +554,12 @@ namespace zenlezo
 
             str = new string('0', 12);
             size = Commons.GetTextSize(g, str, font);
-            dx += size.Width * (maxdlvmcd < 4 ? 4 : (maxdlvmcd < 7 ? maxdlvmcd : 7));
+            dx += size.Width * (maxdlvmcd < 4 ? 4 : (maxdlvmcd < SAYABLOCK_MAX_DLVM ? maxdlvmcd : SAYABLOCK_MAX_DLVM));
             dy = size.Height + 1;
             int _maxdlvmcd = maxdlvmcd;
-            if (maxdlvmcd >= 7)
+            if (maxdlvmcd >= SAYABLOCK_MAX_DLVM)
             {
-                _maxdlvmcd = 7;
+                _maxdlvmcd = SAYABLOCK_MAX_DLVM;
             }
 
             // Height is a header row plus one row per column, capped at 7, plus margins.
@@ -580,7 +580,7 @@ namespace zenlezo
             float dy = 0;
             // Width is the total of each column's character width measured with '0'. dy is one
             // line height plus 1.
-            if (dispType == 3)
+            if (dispType == (int)Commons.DispType.SAYABLOCK)
             {
                 string str = new string('0', TYPE_SAYA_BLOCK[0].width);
                 SizeF size = Commons.GetTextSize(g, str, font);
@@ -588,7 +588,7 @@ namespace zenlezo
 
                 str = new string('0', TYPE_SAYA_BLOCK[1].width);
                 size = Commons.GetTextSize(g, str, font);
-                dx += size.Width * (maxdlvmcd < 7 ? maxdlvmcd : 7);
+                dx += size.Width * (maxdlvmcd < SAYABLOCK_MAX_DLVM ? maxdlvmcd : SAYABLOCK_MAX_DLVM);
                 dy = size.Height + 1;
             }
             else
@@ -606,20 +606,20 @@ namespace zenlezo
             }
 
             int _maxdlvmcd = maxdlvmcd;
-            if (dispType == 3)
+            if (dispType == (int)Commons.DispType.SAYABLOCK)
             {
-                if (maxdlvmcd >= 7)
+                if (maxdlvmcd >= SAYABLOCK_MAX_DLVM)
                 {
-                    _maxdlvmcd = 7;
+                    _maxdlvmcd = SAYABLOCK_MAX_DLVM;
                 }
             }
             // dispType 1 always reserves 5 rows. dispType 2 uses one fewer row than there are
             // delivery months.
-            if (dispType == 1)
+            if (dispType == (int)Commons.DispType.LMT)
             {
                 _maxdlvmcd = 5;
             }
-            if (dispType == 2)
+            if (dispType == (int)Commons.DispType.FOURPRI)
             {
                 _maxdlvmcd -= 1;
             }
@@ -637,7 +637,7 @@ namespace zenlezo
             int dx = -1;
 
             Size constsize;
-            if (dispType == 3)
+            if (dispType == (int)Commons.DispType.SAYABLOCK)
             {
                 constsize = GetSayaBlockContentsSize(this.commonFont);
             }
@@ -662,7 +662,7 @@ namespace zenlezo
             lblRefname.Left = dx;
 
             // 関数の位置について
-            if (dispType == 1 || dispType == 3)
+            if (dispType == (int)Commons.DispType.LMT || dispType == (int)Commons.DispType.SAYABLOCK)
             {
                 Graphics g = Graphics.FromImage(this.dbUsdJpy);
                 cx = 0;
@@ -686,7 +686,7 @@ namespace zenlezo
 
             // Types 1 and 3 have no column header, so the quote panel starts right under the
             // function line.
-            if (dispType == 1 || dispType == 3)
+            if (dispType == (int)Commons.DispType.LMT || dispType == (int)Commons.DispType.SAYABLOCK)
             {
                 //ヘッダーは存在しないので、5行分まで表示可能
                 pnlQuote.Top = lblFunction.Bottom + 8;
@@ -733,7 +733,7 @@ namespace zenlezo
             List<TDraw.TypeAlloc> tyList = new List<TDraw.TypeAlloc>();
             // In type 3 the layout is the label column followed by exactly 7 saya columns, because
             // the loop runs at least 7 times and breaks after index 6.
-            if (dispType == 3)
+            if (dispType == (int)Commons.DispType.SAYABLOCK)
             {
                 tyList.Clear();
                 tyList.Add(TYPE_SAYA_BLOCK[0]);
@@ -818,7 +818,7 @@ namespace zenlezo
                     maxrightend -= 5;
 
                     Size retsize;
-                    if (this.dispType == 3)
+                    if (this.dispType == (int)Commons.DispType.SAYABLOCK)
                     {
                         retsize = GetSayaBlockContentsSize(this.commonFont);
                     }

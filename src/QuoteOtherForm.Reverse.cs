@@ -27,7 +27,7 @@ namespace zenlezo
 
             // Spreads are computed only for the first seven contract months at most; with fewer
             // months, count is the number present, and with none the loop does nothing.
-            var count = System.Linq.Enumerable.Count(listQuote) >= 7 ? 7 : System.Linq.Enumerable.Count(listQuote);
+            var count = System.Linq.Enumerable.Count(listQuote) >= SAYABLOCK_MAX_DLVM ? SAYABLOCK_MAX_DLVM : System.Linq.Enumerable.Count(listQuote);
 
             for (int i = 0; i < count; i++)
             {
@@ -41,19 +41,19 @@ namespace zenlezo
                     {
                         // cmbIndex chooses which price of the other month is compared against, and
                         // it must match how cprice was chosen by the caller.
-                        case 0:       // 最近値
+                        case (int)ROW_SAYA_BLOCK.LATEST:       // 最近値
                             compareValue = Commons.ValueLatest(mstRefcd.refcd,
                                                                listQuote[i].sett,
                                                                listQuote[i].close,
                                                                true);
                             break;
-                        case 1:       // 始値
+                        case (int)ROW_SAYA_BLOCK.OPEN:       // 始値
                             compareValue = listQuote[i].open;
                             break;
-                        case 2:       // 高値
+                        case (int)ROW_SAYA_BLOCK.HIGH:       // 高値
                             compareValue = listQuote[i].high;
                             break;
-                        case 3:       // 安値
+                        case (int)ROW_SAYA_BLOCK.LOW:       // 安値
                             compareValue = listQuote[i].low;
                             break;
                     }
@@ -189,12 +189,12 @@ namespace zenlezo
 
             // dispType 1 shows one selected month, and dispType 3 shows one selected currency. For
             // any other type, every month of the symbol is drawn.
-            if (this.dispType == 1)                     // 限月別の場合
+            if (this.dispType == (int)Commons.DispType.LMT)                     // 限月別の場合
             {
                 if (di.dlvm != this.cmbSelDlvm)         // 限月一致しない場合
                     return;
             }
-            else if (this.dispType == 3)                // 任意部通貨の場合
+            else if (this.dispType == (int)Commons.DispType.SAYABLOCK)                // 任意部通貨の場合
             {
                 if (di.fprice != this.cmbIndex)         // 任意通貨一致しない場合
                     return;
@@ -209,7 +209,6 @@ namespace zenlezo
             lock (lockDraw)
                 try
                 {
-                    System.Drawing.Graphics.FromImage(this.dbuff).Dispose();
                     TDraw.DrawCell(this.dbuff, commonFont, di, true);
                     // Only marks the panel for repaint. The buffer is copied to the screen when
                     // the panel next paints.
@@ -235,12 +234,12 @@ namespace zenlezo
             if (this.currTradeDate != di.tdate)         // 取引日一致しない場合
                 return;
 
-            if (this.dispType == 1)                     // 限月別の場合
+            if (this.dispType == (int)Commons.DispType.LMT)                     // 限月別の場合
             {
                 if (di.dlvm != this.cmbSelDlvm)         // 限月一致しない場合
                     return;
             }
-            else if (this.dispType == 3)                // 任意部通貨の場合
+            else if (this.dispType == (int)Commons.DispType.SAYABLOCK)                // 任意部通貨の場合
             {
                 if (di.fprice != this.cmbIndex)         // 任意部通貨一致しない場合
                     return;
@@ -252,7 +251,6 @@ namespace zenlezo
             lock (lockDraw)
                 try
                 {
-                    System.Drawing.Graphics.FromImage(this.dbuff).Dispose();
                     TDraw.DrawCell(this.dbuff, commonFont, di, false);
                     this.pnlQuote.Invalidate();
                 }
@@ -275,7 +273,7 @@ namespace zenlezo
             // in its place.
             var index = di.row - 1;
 
-            if (dispType == 1)
+            if (dispType == (int)Commons.DispType.LMT)
             {
                 index = cmbIndex;
             }
@@ -428,7 +426,7 @@ namespace zenlezo
                 if (listDrawInfo[i].refcd != this.mstRefcd.refcd)     // 表示銘柄のみ
                     continue;
 
-                if (this.dispType == 1)                     // 限月別の場合
+                if (this.dispType == (int)Commons.DispType.LMT)                     // 限月別の場合
                 {
                     if (listDrawInfo[i].dlvm != this.cmbSelDlvm)   // 表示対象の限月のみ
                         continue;
@@ -450,7 +448,7 @@ namespace zenlezo
 
             switch (disptype)
             {
-                case 2:
+                case (int)Commons.DispType.FOURPRI:
                     switch (item)
                     {
                         case 0:    // ｺｰﾄﾞ
@@ -502,7 +500,7 @@ namespace zenlezo
                     }
                     break;
 
-                case 4:
+                case (int)Commons.DispType.VOLUME:
                     switch (item)
                     {
                         case 0:    // ｺｰﾄﾞ
@@ -541,7 +539,7 @@ namespace zenlezo
                     }
                     break;
 
-                case 5:
+                case (int)Commons.DispType.OPENINT:
                     switch (item)
                     {
                         case 0:      // ｺｰﾄﾞ

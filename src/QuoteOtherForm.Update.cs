@@ -258,7 +258,7 @@ namespace zenlezo
                 // Cells are placed counting back from that total. For example, with 7 items, row 1
                 // maps to 7 - 0 = 7 and row 7 maps to 1.
                 List<DataStorage.QUOTE_DATA> tmpQuoteData = new List<DataStorage.QUOTE_DATA>(listQuoteData).FindAll(x => x.dlvm != Commons.DLVM_SUM);
-                int anSayaItems = (7 < tmpQuoteData.Count() ? 7 : tmpQuoteData.Count());
+                int anSayaItems = (SAYABLOCK_MAX_DLVM < tmpQuoteData.Count() ? SAYABLOCK_MAX_DLVM : tmpQuoteData.Count());
                 if (rt.qflag == "C")
                 {
                     // 売買停止
@@ -607,7 +607,7 @@ namespace zenlezo
                 string newSt = "";
                 switch (uData.items)
                 {
-                    case 0:
+                    case (int)OTHER_ITEMS.DLVM:
                         newSt = Commons.DlvmFormatYYMM("{0}/{1}", subData.dlvm) + " " + subData.cbds;
                         break;
                     case (int)OTHER_ITEMS.ASK:
@@ -681,7 +681,7 @@ namespace zenlezo
                     case (int)OTHER_ITEMS.DEAL_LOW_DATE:
                         newSt = Commons.DateFormatYMD("{0}/{1}/{2}", uData.value.ToString(), true, "-");
                         break;
-                    case 28:
+                    case (int)OTHER_ITEMS.SAYA:
                         newSt = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.CHG, decp, uData.value);
                         break;
                 }

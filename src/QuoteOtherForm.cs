@@ -315,21 +315,21 @@ namespace zenlezo
             string fixtitle = "相場表[{0}] - ";
             switch (dispType)
             {
-                case 1:
+                case (int)Commons.DispType.LMT:
                     title = string.Format(fixtitle, "限月別情報");
                     break;
-                case 2:
+                case (int)Commons.DispType.FOURPRI:
                     title = string.Format(fixtitle, "４本値");
                     break;
-                case 3:
+                case (int)Commons.DispType.SAYABLOCK:
                     title = string.Format(fixtitle, "サヤブロック");
                     break;
 
-                case 4:
+                case (int)Commons.DispType.VOLUME:
                     title = string.Format(fixtitle, "出来高");
                     break;
 
-                case 5:
+                case (int)Commons.DispType.OPENINT:
                     title = string.Format(fixtitle, "取組高");
                     break;
             }

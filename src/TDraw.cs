@@ -595,7 +595,6 @@ namespace zenlezo
             SizeF empty = Commons.GetTextSize(graphics, new string('0', 1), font);
             size[0] = Commons.GetTextSize(graphics, dinf.text, font);
             size[1] = Commons.GetTextSize(graphics, new string('0', 12), font);
-            empty = Commons.GetTextSize(graphics, new string('0', 1), font);
             pos.Y = dinf.baseY + (dinf.prow * (empty.Height + 1f));
             graphics.Dispose();
         }
