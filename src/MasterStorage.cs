@@ -1357,7 +1357,7 @@ namespace zenlezo
 
             if (dicMstRefcd.ContainsKey(refcd))
             {
-                mst = (MstRefcd)dicMstRefcd[refcd];
+                mst = dicMstRefcd[refcd];
             }
             return mst;
         }
@@ -1375,7 +1375,7 @@ namespace zenlezo
 
             if (dicMstRefcd.ContainsKey(refcd))
             {
-                mst = (MstRefcd)dicMstRefcd[refcd];
+                mst = dicMstRefcd[refcd];
             }
             return mst;
         }
@@ -2515,8 +2515,7 @@ namespace zenlezo
                 // 送信データを作成
                 foreach (UserRgb rgb in GetUserRgbTrgUser(colorid))
                 {
-                    string temp = string.Format("{0}\t{1}", rgb.datatype, (int)rgb.detailtype);
-                    sb.Append(temp);
+                    sb.Append(string.Format("{0}\t{1}", rgb.datatype, (int)rgb.detailtype));
                     // All 20 slots are always sent, tab-separated after datatype and detailtype,
                     // so the server always receives a fixed-width row.
                     for (int i = 0; i < RGB_COUNT_MAX; i++)
@@ -2949,7 +2948,6 @@ namespace zenlezo
                 else
                 {
                     Log4e.err("ユーザ情報更新", string.Format("更新エラー({0})", request.GetException()));
-                    string msg = string.Format("ユーザID情報更新時にエラーが発生しました。\n({0})", request.GetException());
                     MessageBox.Show("ユーザ情報の更新に失敗しました。\n\n再度実行して下さい。", "更新失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
