@@ -8,11 +8,11 @@ namespace zenlezo
     /// </summary>
     class JsonSerializer
     {
-        public static DataContractJsonSerializer Serializer<TYpe>() { return new DataContractJsonSerializer(typeof(TYpe)); }
-        public static DataContractJsonSerializer SerializerList<TYpe>() { return new DataContractJsonSerializer(typeof(List<TYpe>)); }
+        public static DataContractJsonSerializer Serializer<T>() { return new DataContractJsonSerializer(typeof(T)); }
+        public static DataContractJsonSerializer SerializerList<T>() { return new DataContractJsonSerializer(typeof(List<T>)); }
         /// <summary>
         /// Keys and values are serialized through the data contract dictionary format.
         /// </summary>
-        public static DataContractJsonSerializer SerializerDictionary<TYpe1,TYpe2>() { return new DataContractJsonSerializer(typeof(Dictionary<TYpe1, TYpe2>)); }
+        public static DataContractJsonSerializer SerializerDictionary<TKey,TValue>() { return new DataContractJsonSerializer(typeof(Dictionary<TKey, TValue>)); }
     }
 }

@@ -780,8 +780,7 @@ namespace zenlezo
                 m_prvDlg.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
                 m_prvDlg.StartPosition = FormStartPosition.Manual;
                 m_prvDlg.Location = m_parent.Location;
-                var dlgSize = new Size(m_parent.Width, m_parent.Height);
-                m_prvDlg.Size = dlgSize;
+                m_prvDlg.Size = new Size(m_parent.Width, m_parent.Height);
 
                 //印刷ログ
                 foreach (Control c in m_prvDlg.Controls)
@@ -1104,7 +1103,6 @@ namespace zenlezo
                     Program.masterStorage.mstUsrId.colorid = ORG_COLOR_USER_ID;
                     return;
                 }
-                var y_saki = m_y;
 
                 while (m_formIndx < forms.Count && !m_goNext)
                 {
@@ -1331,7 +1329,6 @@ namespace zenlezo
         private float GetCommonHeaderH(PrintPageEventArgs e)
         {
             float ret = 0;
-            var sett = m_pSettings;
             if (m_PritatraSetting.showHeader_cb)
             {
                 int w = e.MarginBounds.Width;
@@ -1636,7 +1633,7 @@ namespace zenlezo
                 bmp.Dispose();
                 // getImg4Print returns the metafile and its file path. The file is deleted once
                 // the image is drawn.
-                System.IO.File.Delete((string)fileName);
+                System.IO.File.Delete(fileName);
             }
             catch (Exception ex)
             {
@@ -1820,9 +1817,7 @@ namespace zenlezo
         {
             var sett = m_pSettings;
             var margins = sett.Margins;
-            float w = sett.Bounds.Width - (margins.Left + margins.Right);
-
-            return w;
+            return sett.Bounds.Width - (margins.Left + margins.Right);
         }
 
         /// <summary>
@@ -1832,10 +1827,8 @@ namespace zenlezo
         public float GetZanPrintableH(PrintPageEventArgs e, float y)
         {
             var margins = m_pSettings.Margins;
-            float ret = GetFormPrintableArea(e).Height
+            return GetFormPrintableArea(e).Height
                 - (y - margins.Top - GetCommonHeaderH(e));
-
-            return ret;
         }
 
 

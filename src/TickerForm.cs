@@ -154,12 +154,12 @@ namespace zenlezo
             {
                 if ((e.Button & MouseButtons.Left) == MouseButtons.Left)
                 {
-                    if (this.BrandTicker.Direction != 0)
+                    if (this.BrandTicker.Direction != Ticker.DIRECTION_STOP)
                     {
                         this.tmrBrand1.Enabled = true;
                         this.tmrBrand2.Enabled = true;
                     }
-                    if (this.NewsTicker.Direction != 0)
+                    if (this.NewsTicker.Direction != Ticker.DIRECTION_STOP)
                     {
                         this.tmrNews1.Enabled = true;
                         this.tmrNews2.Enabled = true;
@@ -186,7 +186,7 @@ namespace zenlezo
                 this.btnBrand.Text = this.BrandTicker.ButtonText;
 
                 // スクロールタイマー制御
-                if (BrandTicker.Direction != 0)
+                if (BrandTicker.Direction != Ticker.DIRECTION_STOP)
                 {
                     this.tmrBrand1.Enabled = true;
                     this.tmrBrand2.Enabled = true;
@@ -217,7 +217,7 @@ namespace zenlezo
                 this.btnNews.Text = this.NewsTicker.ButtonText;
 
                 // スクロールタイマー制御
-                if (NewsTicker.Direction != 0)
+                if (NewsTicker.Direction != Ticker.DIRECTION_STOP)
                 {
                     this.tmrNews1.Enabled = true;
                     this.tmrNews2.Enabled = true;
@@ -432,7 +432,7 @@ namespace zenlezo
                 this.Width = width + Commons.WDIFF.X * 2;
                 // The height scales with monitor DPI: 96 gives 90, 120 gives 112 (112.5
                 // truncated), and 144 gives 135.
-                this.Height = (int)((float)90 * dpiY / DEFAULT_DPI);
+                this.Height = (int)((float)MAX_HEIGHT * dpiY / DEFAULT_DPI);
 
                 // The bottom edge sits on the bottom of the working area, shifted by WDIFF.Y.
                 this.SetDesktopLocation(screen.Bounds.Left - Commons.WDIFF.X, screen.WorkingArea.Top + height - this.Height + Commons.WDIFF.Y);
@@ -449,7 +449,7 @@ namespace zenlezo
                 this.SetDesktopLocation(selfLocation.X, selfLocation.Y);
                 // A restored window keeps its saved size, but it is still capped at the docked
                 // size for the current screen and DPI.
-                this.MaximumSize = new Size(width + Commons.WDIFF.X * 2, (int)((float)90 * dpiY / DEFAULT_DPI));
+                this.MaximumSize = new Size(width + Commons.WDIFF.X * 2, (int)((float)MAX_HEIGHT * dpiY / DEFAULT_DPI));
             }
 
 
@@ -1212,7 +1212,7 @@ namespace zenlezo
             // ticker.
             if (ticker.ItemCount == 0) { return; }
 
-            if (ticker.Direction == -1)
+            if (ticker.Direction == Ticker.DIRECTION_LEFT)
             {
                 var leftTopLabel = panel.Controls.OfType<Label>().OrderBy(e => e.Left).FirstOrDefault();
                 if (leftTopLabel != null)
@@ -1245,7 +1245,7 @@ namespace zenlezo
                     putLeft = newLabel.Right + SPACE_AMONG_ITEMS;
                 }
             }
-            else if (ticker.Direction == 1)
+            else if (ticker.Direction == Ticker.DIRECTION_RIGHT)
             {
                 var rightTopLabel = panel.Controls.OfType<Label>().OrderByDescending(e => e.Left).FirstOrDefault();
                 if (rightTopLabel != null)

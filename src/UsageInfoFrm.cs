@@ -270,7 +270,7 @@ namespace zenlezo
                 return;
             }
 
-            System.Windows.Forms.Cursor bb = System.Windows.Forms.Cursor.Current;
+            System.Windows.Forms.Cursor prevCursor = System.Windows.Forms.Cursor.Current;
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
             string logDir = string.Format("{0}\\logs", Directory.GetCurrentDirectory());
@@ -305,7 +305,7 @@ namespace zenlezo
             // retry at once.
             if(false == req.LogUpload(logDir + "\\logupload.zip",ref err))
             {
-                System.Windows.Forms.Cursor.Current = bb;
+                System.Windows.Forms.Cursor.Current = prevCursor;
                 File.Delete(zipPath);
                 Directory.Delete(works, true);
                 MessageBox.Show(err, "アップロード失敗", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -315,7 +315,7 @@ namespace zenlezo
             File.Delete(zipPath);
             Directory.Delete(works, true);
 
-            System.Windows.Forms.Cursor.Current = bb;
+            System.Windows.Forms.Cursor.Current = prevCursor;
 
 
             // The timestamp is written only after a successful upload. It uses
