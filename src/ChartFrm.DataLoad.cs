@@ -178,9 +178,9 @@ namespace zenlezo
     /// <summary>
     /// リアルデータ更新
     /// </summary>
-    private void DataMarge(bool mainFlg)
+    private void DataMerge(bool mainFlg)
     {
-      if (!ChkDataMarge(mainFlg)) return;
+      if (!ChkDataMerge(mainFlg)) return;
 
       string tsDate = "";
       string dtsDate = "";
@@ -266,7 +266,7 @@ namespace zenlezo
     /// </summary>
     /// <param name="mainFlg"></param>
     /// <returns></returns>
-    private bool ChkDataMarge(bool mainFlg)
+    private bool ChkDataMerge(bool mainFlg)
     {
       string asi = frmInf.DType;
 
@@ -334,13 +334,13 @@ namespace zenlezo
     private void ChartAxisControl(
       char dispdecp, string customAxNm = "", bool leftFlg = true)
     {
-      string lebelFormat = "#0";
+      string labelFormat = "#0";
       int idispdecp = 0;
       // For the price digit count, '0' or a non-digit gives integer labels. For example, '2' gives
       // the format "#0.00".
       if ((dispdecp != '0') && int.TryParse(dispdecp.ToString(), out idispdecp))
       {
-        lebelFormat = lebelFormat + "." + new string('0', idispdecp);
+        labelFormat = labelFormat + "." + new string('0', idispdecp);
       }
       if (customAxNm != "")
       {
@@ -351,7 +351,7 @@ namespace zenlezo
         {
           if (item.Title.Text == customAxNm)
           {
-            chartPnl.Axes.Custom[i].Labels.ValueFormat = lebelFormat;
+            chartPnl.Axes.Custom[i].Labels.ValueFormat = labelFormat;
             return;
           }
           i++;
@@ -361,11 +361,11 @@ namespace zenlezo
       {
           if (leftFlg)
           {
-            chartPnl.Axes.Left.Labels.ValueFormat = lebelFormat;
+            chartPnl.Axes.Left.Labels.ValueFormat = labelFormat;
           }
           else
           {
-            chartPnl.Axes.Right.Labels.ValueFormat = lebelFormat;
+            chartPnl.Axes.Right.Labels.ValueFormat = labelFormat;
           }
       }
     }
@@ -379,7 +379,7 @@ namespace zenlezo
     private void Labelset(string dDateTime, KeyValue<string, string> asicnt, string dDateTimebk = "", int i = 0)
     {
       DateTime dt = Commons.StrToDateTime(dDateTime);
-      string lebelname = "";
+      string labelname = "";
       int width = 8; //ラベル幅
       // When 100 or more bars are shown, the minimum gap between day labels grows to a tenth of
       // the bar count, e.g. 250 bars gives a gap of 25.
@@ -394,18 +394,18 @@ namespace zenlezo
         case "D":
           if (dt.ToString("yyyy年") != dtbk.ToString("yyyy年"))
           {
-            lebelname = dt.ToString("MM月" + Steema.TeeChart.Utils.NewLine + "yyyy年");
+            labelname = dt.ToString("MM月" + Steema.TeeChart.Utils.NewLine + "yyyy年");
           }
           else if (dt.ToString("yyyy年MM月") !=
             dtbk.ToString("yyyy年MM月"))
           {
-            lebelname = dt.ToString("MM月");
+            labelname = dt.ToString("MM月");
           }
           break;
         case "W":
           if (dt.ToString("yyyy年") != dtbk.ToString("yyyy年"))
           {
-            lebelname = dt.ToString("MM月" + Steema.TeeChart.Utils.NewLine + "yyyy年");
+            labelname = dt.ToString("MM月" + Steema.TeeChart.Utils.NewLine + "yyyy年");
           }
           else if (dt.ToString("yyyy年MM月") !=
             dtbk.ToString("yyyy年MM月"))
@@ -416,7 +416,7 @@ namespace zenlezo
               // the last label, so weekly labels do not crowd.
               if (BottomLabels.OrderBy(x => x.Key).Last().Key + (9) < i)
               {
-                lebelname = dt.ToString("MM月");
+                labelname = dt.ToString("MM月");
               }
             }
           }
@@ -424,41 +424,41 @@ namespace zenlezo
         case "M":
           if (dt.ToString("yyyy年") != dtbk.ToString("yyyy年"))
           {
-            lebelname = dt.ToString("yyyy年");
+            labelname = dt.ToString("yyyy年");
           }
           break;
         case "T":
           if (dt.ToString("MM/dd") != dtbk.ToString("MM/dd"))
           {
-            lebelname = dt.ToString("HH:mm" +
+            labelname = dt.ToString("HH:mm" +
               Steema.TeeChart.Utils.NewLine + "MM/dd");
           }
           else if (dt.ToString("HH") != dtbk.ToString("HH"))
           {
-            lebelname = dt.ToString("HH:mm");
+            labelname = dt.ToString("HH:mm");
           }
           else if (dt.ToString("HH:mm") != dtbk.ToString("HH:mm"))
           {
             // For ticks inside the same hour, only minutes on a 10-minute boundary get labelled.
             if (dt.Minute % 10 == 0)
             {
-              lebelname = dt.ToString("HH:mm");
+              labelname = dt.ToString("HH:mm");
             }
           }
           break;
         case "1":
           if (dt.ToString("MM/dd") != dtbk.ToString("MM/dd"))
           {
-            lebelname = dt.ToString("HH:mm" +
+            labelname = dt.ToString("HH:mm" +
               Steema.TeeChart.Utils.NewLine + "MM/dd");
           }
           else if (dt.ToString("HH") != dtbk.ToString("HH"))
           {
-            lebelname = dt.ToString("HH:mm");
+            labelname = dt.ToString("HH:mm");
           }
           else if (dt.Minute % 15 == 0)
           {
-            lebelname = dt.ToString("HH:mm");
+            labelname = dt.ToString("HH:mm");
           }
           else if (BottomLabels.Count > 0)
           {
@@ -466,40 +466,40 @@ namespace zenlezo
             // 15-minute mark.
             if (BottomLabels.OrderBy(x => x.Key).Last().Key + (15) < i)
             {
-              lebelname = dt.ToString("HH:mm");
+              labelname = dt.ToString("HH:mm");
             }
           }
           break;
         case "5":
           if (dt.ToString("MM/dd") != dtbk.ToString("MM/dd"))
           {
-            lebelname = dt.ToString("HH:mm" +
+            labelname = dt.ToString("HH:mm" +
               Steema.TeeChart.Utils.NewLine + "MM/dd");
           }
           else if (dt.ToString("HH") != dtbk.ToString("HH"))
           {
-            lebelname = dt.ToString("HH:mm");
+            labelname = dt.ToString("HH:mm");
           }
           break;
         case "F":
         case "S":
           if (dt.ToString("MM/dd") != dtbk.ToString("MM/dd"))
           {
-            lebelname = dt.ToString("HH:mm" +
+            labelname = dt.ToString("HH:mm" +
               Steema.TeeChart.Utils.NewLine + "MM/dd");
           }
           else if (dt.ToString("HH") != dtbk.ToString("HH"))
           {
             if (dt.Hour % 6 == 0)
             {
-              lebelname = dt.ToString("HH:mm");
+              labelname = dt.ToString("HH:mm");
             }
           }
           break;
         case "H":
           if (dt.ToString("MM") != dtbk.ToString("MM"))
           {
-            lebelname = dt.ToString("MM/dd");
+            labelname = dt.ToString("MM/dd");
           }
           else if (dt.ToString("MM/dd") != dtbk.ToString("MM/dd"))
           {
@@ -507,7 +507,7 @@ namespace zenlezo
             {
               if (BottomLabels.OrderBy(x => x.Key).Last().Key + width < i)
               {
-                lebelname = dt.ToString("MM/dd");
+                labelname = dt.ToString("MM/dd");
               }
             }
           }
@@ -516,7 +516,7 @@ namespace zenlezo
         case "Q":
           if (dt.ToString("MM") != dtbk.ToString("MM"))
           {
-            lebelname = dt.ToString("MM/dd");
+            labelname = dt.ToString("MM/dd");
           }
           else if (dt.ToString("MM/dd") != dtbk.ToString("MM/dd"))
           {
@@ -524,16 +524,16 @@ namespace zenlezo
             {
               if (BottomLabels.OrderBy(x => x.Key).Last().Key + width < i)
               {
-                lebelname = dt.ToString("MM/dd");
+                labelname = dt.ToString("MM/dd");
               }
             }
           }
           break;
       }
-      if (lebelname != "")
+      if (labelname != "")
       {
         // TryAdd keeps the first label set for an index, so a repeat call cannot overwrite it.
-        BottomLabels.TryAdd(i, lebelname);
+        BottomLabels.TryAdd(i, labelname);
       }
     }
     /// <summary>

@@ -688,21 +688,21 @@ namespace zenlezo
 
         private int GetSeriesHeight()
         {
-            int lineHight = 0;
+            int lineHeight = 0;
             if (frmInf.Asi == Chartinf.AsiType.paf)
             {
                 // Marker height is the pixel distance from the axis minimum to half of Option2
                 // above it, so each point-and-figure symbol fills half of that step. Math.Abs is
                 // needed because pixel Y grows downward.
-                lineHight = Math.Abs(GetLeftGridInterval(chartPnl.Axes.Left.Minimum, chartPnl.Axes.Left.Minimum + Convert.ToDouble(stockInfoList[0].Option2) / 2));
+                lineHeight = Math.Abs(GetLeftGridInterval(chartPnl.Axes.Left.Minimum, chartPnl.Axes.Left.Minimum + Convert.ToDouble(stockInfoList[0].Option2) / 2));
             }
 
             // The marker height is kept at least 1 so symbols never vanish.
-            if (lineHight < 1)
+            if (lineHeight < 1)
             {
-                lineHight = 1;
+                lineHeight = 1;
             }
-            return lineHight;
+            return lineHeight;
         }
     }
 }

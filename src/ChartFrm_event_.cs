@@ -770,8 +770,8 @@ namespace zenlezo
 
                 if (indParam1.indicatorLine != null && indParam1.indicatorLine.Count > 0)
                 {
-                    Axis custoaxis = GetCustomAxis(indParam1.rbName);
-                    if (custoaxis != null && chartPnl.Axes.Left.Visible != false)
+                    Axis customaxis = GetCustomAxis(indParam1.rbName);
+                    if (customaxis != null && chartPnl.Axes.Left.Visible != false)
                     {
                         string buff = "";
                         // Volume and OBV panes show only the line marks, with no caption prefix.
@@ -789,14 +789,14 @@ namespace zenlezo
                         left = chartPnl.Axes.Bottom.IEndPos - width;
 
                         // *** 縦軸単位表示の横幅を取得 ***
-                        int unitWidth = SetVolumeUnit(g, custoaxis, indParam1);
+                        int unitWidth = SetVolumeUnit(g, customaxis, indParam1);
 
                         // The indicator legend is drawn only when it clears both the left edge and
                         // the unit label drawn at the left of the pane.
                         if (left > 0 && left > unitWidth)
                         {
                             // Sits one text height above the top of the indicator pane.
-                            top = custoaxis.IStartPos - (int)g.TextHeight("A"); //fontサイズ分位置を上
+                            top = customaxis.IStartPos - (int)g.TextHeight("A"); //fontサイズ分位置を上
                             if (indParam1.rbName != "rbOBVUp" && indParam1.rbName != "rbVolUp")
                             {
                                 left += SetGraphicsLabel(g, indParam1.rbText.Replace("<BR>", "") + indParam1.subLegend + "：", reColor, g.Font.Name, g.Font.Size, left, top, false);
@@ -811,8 +811,8 @@ namespace zenlezo
 
                 if (indParam2.indicatorLine != null && indParam2.indicatorLine.Count > 0)
                 {
-                    Axis custoaxis = GetCustomAxis(indParam2.rbName);
-                    if (custoaxis != null && chartPnl.Axes.Left.Visible != false)
+                    Axis customaxis = GetCustomAxis(indParam2.rbName);
+                    if (customaxis != null && chartPnl.Axes.Left.Visible != false)
                     {
                         string buff = "";
 
@@ -830,11 +830,11 @@ namespace zenlezo
                         left = chartPnl.Axes.Bottom.IEndPos - width;
 
                         // *** 縦軸単位表示の横幅を取得 ***
-                        int unitWidth = SetVolumeUnit(g, custoaxis, indParam2);
+                        int unitWidth = SetVolumeUnit(g, customaxis, indParam2);
 
                         if (left > 0 && left > unitWidth)
                         {
-                            top = custoaxis.IStartPos - (int)g.TextHeight("A"); //fontサイズ分位置を上
+                            top = customaxis.IStartPos - (int)g.TextHeight("A"); //fontサイズ分位置を上
 
                             if (indParam2.rbName != "rbOBVDn" && indParam2.rbName != "rbVolDn")
                             {

@@ -64,7 +64,7 @@ namespace zenlezo
         /// <summary>
         /// 前日比の色（CHG_UP / CHG_SAME / CHG_DN）。zeroNow / zeroPrev は当日・前日の 0 を値とみなすか。
         /// </summary>
-        public static Color CretaeChgColor(List<MasterStorage.UserRgb> rgb, string datatype, string refcd, long sett, long close, long psett, long pclose, bool zeroNow, bool zeroPrev)
+        public static Color CreateChgColor(List<MasterStorage.UserRgb> rgb, string datatype, string refcd, long sett, long close, long psett, long pclose, bool zeroNow, bool zeroPrev)
         {
             long now = PickLatest(refcd, sett, close, v => v != VALUE_7F && (zeroNow || v != 0));
             long prev = PickLatest(refcd, psett, pclose, v => v != VALUE_7F && (zeroPrev || v != 0));
@@ -73,9 +73,9 @@ namespace zenlezo
         }
 
         /// <summary>前日比の色のブラシ</summary>
-        public static Brush CretaeChgBrush(List<MasterStorage.UserRgb> rgb, string datatype, string refcd, long sett, long close, long psett, long pclose)
+        public static Brush CreateChgBrush(List<MasterStorage.UserRgb> rgb, string datatype, string refcd, long sett, long close, long psett, long pclose)
         {
-            return new SolidBrush(CretaeChgColor(rgb, datatype, refcd, sett, close, psett, pclose, false, false));
+            return new SolidBrush(CreateChgColor(rgb, datatype, refcd, sett, close, psett, pclose, false, false));
         }
 
         /// <summary>背景色の上で読める文字色（明るい背景は黒、暗い背景は白）</summary>

@@ -70,9 +70,9 @@ namespace zenlezo
         /// <summary>サーバー通知（M001, E203 など）</summary>
         public class MsgEventNotificationArgs : EventArgs
         {
-            public string NotifocationCode;
-            public string NotifocationMessage;
-            public MsgEventNotificationArgs(string code, string message) { NotifocationCode = code; NotifocationMessage = message; }
+            public string NotificationCode;
+            public string NotificationMessage;
+            public MsgEventNotificationArgs(string code, string message) { NotificationCode = code; NotificationMessage = message; }
         }
 
         /// <summary>お知らせ</summary>

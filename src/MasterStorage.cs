@@ -880,9 +880,9 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RTI", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RTI", ref retkeys))
                     {
                         Log4e.err("ティッカーマスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -890,7 +890,7 @@ namespace zenlezo
                     }
                     dicTickerBrand.Clear();
                     dicTickerHeader.Clear();
-                    foreach (string responsLine in responsLines.Skip(1))
+                    foreach (string responsLine in responseLines.Skip(1))
                     {
                         string[] broken = responsLine.Split(',');
                         if (broken[0] == "H")
@@ -946,13 +946,13 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
 
                     // 送受信データ件数が正しいかチェック
                     string[] retkeys = null;
                     // The first response line is the header checked against the expected reply
                     // type. Data rows start from the second line.
-                    if (!request.CheckHeader(responsLines.First(), "RIV", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RIV", ref retkeys))
                     {
                         Log4e.err("課金取引所マスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -962,7 +962,7 @@ namespace zenlezo
                     // The list is replaced, not appended to, so the entitled invtyp codes reflect
                     // only the latest response. ReadMstRefcd filters instruments by this list.
                     mstUsrId.inv = new List<string>();
-                    foreach (string responsLine in responsLines.Skip(1))
+                    foreach (string responsLine in responseLines.Skip(1))
                     {
                         mstUsrId.inv.Add(responsLine);
                     }
@@ -1009,18 +1009,18 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
 
                     // 送受信データ件数が正しいかチェック
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "EXL", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "EXL", ref retkeys))
                     {
                         Log4e.err("取引所マスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
                     }
 
-                    foreach (string responsLine in responsLines.Skip(1))
+                    foreach (string responsLine in responseLines.Skip(1))
                     {
                         MstExc mst;
                         string[] broken;
@@ -1090,10 +1090,10 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     // 送受信データ件数が正しいかチェック
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RCL", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RCL", ref retkeys))
                     {
                         Log4e.err("銘柄管理マスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1103,7 +1103,7 @@ namespace zenlezo
                     // 取得データがあればローカルデータベースを更新する。
                     if (0 < int.Parse(retkeys[3]))
                     {
-                        localStorage.UpdateMstRefcd(responsLines);
+                        localStorage.UpdateMstRefcd(responseLines);
                     }
                 }
                 else
@@ -1277,11 +1277,11 @@ namespace zenlezo
 
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
 
                     // 送受信データ件数が正しいかチェック
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RCT", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RCT", ref retkeys))
                     {
                         Log4e.err("約定日一覧", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1291,7 +1291,7 @@ namespace zenlezo
                     // 取得データがあればローカルデータベースを更新する。
                     if (0 < int.Parse(retkeys[3]))
                     {
-                        foreach (string responsLine in responsLines.Skip(1))
+                        foreach (string responsLine in responseLines.Skip(1))
                         {
                             string[] broken = responsLine.Split(',');
                             // Trade dates for codes outside the loaded instrument master are
@@ -1483,10 +1483,10 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     // 送受信データ件数が正しいかチェック
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "CLI", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "CLI", ref retkeys))
                     {
                         Log4e.err("カレンダーマスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1496,7 +1496,7 @@ namespace zenlezo
                     // 取得データがあればローカルデータベースを更新する。
                     if (0 < int.Parse(retkeys[5]))
                     {
-                        localStorage.UpdateMstBcal(responsLines);
+                        localStorage.UpdateMstBcal(responseLines);
                     }
                 }
                 else
@@ -1771,10 +1771,10 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     // 送受信データ件数が正しいかチェック
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "DMI", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "DMI", ref retkeys))
                     {
                         Log4e.err("限月マスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1783,7 +1783,7 @@ namespace zenlezo
                     // 取得データがあればローカルデータベースを更新する。
                     if (0 < int.Parse(retkeys[4]))
                     {
-                        localStorage.UpdateMstDlvm(responsLines);
+                        localStorage.UpdateMstDlvm(responseLines);
                     }
                 }
                 else
@@ -1920,9 +1920,9 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RCD", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RCD", ref retkeys))
                     {
                         Log4e.err("海外中心限月情報", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1931,7 +1931,7 @@ namespace zenlezo
                     lstMstMjDlvm.Clear();
                     if (0 < int.Parse(retkeys[3]))
                     {
-                        foreach (string responsLine in responsLines.Skip(1))
+                        foreach (string responsLine in responseLines.Skip(1))
                         {
                             string[] broken;
                             MstMjDlvm mst;
@@ -1988,9 +1988,9 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RAB", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RAB", ref retkeys))
                     {
                         Log4e.err("中心限月銘柄マスタ情報", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1999,7 +1999,7 @@ namespace zenlezo
                     lstMstActBmst.Clear();
                     if (0 < int.Parse(retkeys[3]))
                     {
-                        foreach (string responsLine in responsLines.Skip(1))
+                        foreach (string responsLine in responseLines.Skip(1))
                         {
                             string[] broken;
                             MstActBmst mst;
@@ -2075,9 +2075,9 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RAD", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RAD", ref retkeys))
                     {
                         Log4e.err("中心限月交代マスタ情報", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -2095,7 +2095,7 @@ namespace zenlezo
                     {
                         string bfRefcd = "";
                         List<MstActDlvm> mstList = new List<MstActDlvm>();
-                        foreach (string responsLine in responsLines.Skip(1))
+                        foreach (string responsLine in responseLines.Skip(1))
                         {
                             string[] broken;
                             MstActDlvm mst;
@@ -2177,16 +2177,16 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RGC", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RGC", ref retkeys))
                     {
                         Log4e.err("ジャンル・カテゴリーマスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
                     }
 
-                    foreach (string responsLine in responsLines.Skip(1))
+                    foreach (string responsLine in responseLines.Skip(1))
                     {
                         string[] broken;
                         MstGccd mst;
@@ -2280,9 +2280,9 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RSD", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RSD", ref retkeys))
                     {
                         Log4e.err("銘柄保有日数マスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -2290,7 +2290,7 @@ namespace zenlezo
                     }
                     if (0 < int.Parse(retkeys[3]))
                     {
-                        localStorage.UpdateMstStkData(responsLines);
+                        localStorage.UpdateMstStkData(responseLines);
                     }
                 }
                 else
@@ -2427,9 +2427,9 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RUS", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RUS", ref retkeys))
                     {
                         Log4e.err("色設定情報", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("色設定情報情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -2437,7 +2437,7 @@ namespace zenlezo
                     }
                     UserRgb mst;
                     List<UserRgb> list = new List<UserRgb>();
-                    foreach (string responsLine in responsLines.Skip(1))
+                    foreach (string responsLine in responseLines.Skip(1))
                     {
                         string[] broken;
                         broken = responsLine.Split(',');
@@ -2662,17 +2662,17 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     // 送受信データ件数が正しいかチェック
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RLI", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RLI", ref retkeys))
                     {
                         Log4e.err("文字マスタ", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("必要なマスタ情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
                     }
 
-                    foreach (string responsLine in responsLines.Skip(1))
+                    foreach (string responsLine in responseLines.Skip(1))
                     {
                         MstLtrl mst;
                         string[] broken;
@@ -2777,17 +2777,17 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     // 送受信データ件数が正しいかチェック
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RUA", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RUA", ref retkeys))
                     {
                         Log4e.err("チャートアラート設定情報", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("チャートアラート設定情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
                     }
 
-                    foreach (string responsLine in responsLines.Skip(1))
+                    foreach (string responsLine in responseLines.Skip(1))
                     {
                         string[] broken;
                         UserAlert mst;
@@ -2909,7 +2909,7 @@ namespace zenlezo
         /// <returns></returns>
         public void RequestMyportfolioInfo()
         {
-            lstMyportfolio = Program.masterStorage.GetPortforioConfig();
+            lstMyportfolio = Program.masterStorage.GetPortfolioConfig();
         }
 
         /// <summary>
@@ -2988,11 +2988,11 @@ namespace zenlezo
 
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
 
                     // 送受信データ件数が正しいかチェック
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RRT", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RRT", ref retkeys))
                     {
                         Log4e.err("照会データ区分", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("照会データ区分の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -3001,7 +3001,7 @@ namespace zenlezo
 
                     if (0 < int.Parse(retkeys[3]))
                     {
-                        foreach (string responsLine in responsLines.Skip(1))
+                        foreach (string responsLine in responseLines.Skip(1))
                         {
                             RefType mst;
                             string[] broken;
@@ -3063,9 +3063,9 @@ namespace zenlezo
                 HttpRequest request = new HttpRequest();
                 if (request.PostRequestTxt(HttpRequest.REQMODE.MASTER, SendDatas, "UTF-8"))
                 {
-                    List<string> responsLines = request.GetResult();
+                    List<string> responseLines = request.GetResult();
                     string[] retkeys = null;
-                    if (!request.CheckHeader(responsLines.First(), "RUI", ref retkeys))
+                    if (!request.CheckHeader(responseLines.First(), "RUI", ref retkeys))
                     {
                         Log4e.err("課金情報", string.Format("取得エラー({0} : {1})", retkeys[3], retkeys[4]));
                         MessageBox.Show("課金情報の取得に失敗しました。\n\n再度実行して下さい。", "取得失敗", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -3075,7 +3075,7 @@ namespace zenlezo
                     if (0 < int.Parse(retkeys[3]))
 
                     {
-                        foreach (string responsLine in responsLines.Skip(1))
+                        foreach (string responsLine in responseLines.Skip(1))
                         {
                             string[] broken;
                             broken = responsLine.Split(',');
@@ -3400,7 +3400,7 @@ namespace zenlezo
         /// サーバーからポートフォリオ設定情報を取得
         /// </summary>
         /// <returns></returns>
-        public List<PfDefStore> GetPortforioConfig()
+        public List<PfDefStore> GetPortfolioConfig()
         {
             var sendData = new ConcurrentDictionary<string, string>();
             sendData.TryAdd("DataType", "GPF");
@@ -3441,7 +3441,7 @@ namespace zenlezo
         /// サーバーにポートフォリオ（pfmas）の更新
         /// </summary>
         /// <returns></returns>
-        public bool UpdatePortforioConfig(PfDefStore[] stores)
+        public bool UpdatePortfolioConfig(PfDefStore[] stores)
         {
             var sendData = new ConcurrentDictionary<string, string>();
             sendData.TryAdd("DataType", "UPF");

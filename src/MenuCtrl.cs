@@ -31,9 +31,9 @@ namespace zenlezo
         public static TickerForm _tickerForm;
 
         /// <summary>OSE指標選択</summary>
-        public static EdgeDriver oseInidicative;
-        public static EdgeDriver tceInidicative;
-        public static EdgeDriver odeInidicative;
+        public static EdgeDriver oseIndicative;
+        public static EdgeDriver tceIndicative;
+        public static EdgeDriver odeIndicative;
 
         public static int oseProcessId;
         public static int tceProcessId;
@@ -634,7 +634,7 @@ namespace zenlezo
                             case "ws_saveas":
                                 {
                                     //ワークスペース - 名前をつけて保存 
-                                    frmTarget.SavwAsWorkSpace();
+                                    frmTarget.SaveAsWorkSpace();
                                 }
                                 break;
                             case "ws_all_update":
@@ -1009,34 +1009,34 @@ namespace zenlezo
                                     // Each exchange page keeps one driver. While the field is
                                     // non-null, further picks do nothing. A failed launch leaves
                                     // the field null, so it can be tried again, and logs nothing.
-                                    if (oseInidicative != null) break;
+                                    if (oseIndicative != null) break;
 
-                                    oseInidicative = Commons.ShowEdge("?exchange=ose",
+                                    oseIndicative = Commons.ShowEdge("?exchange=ose",
                                      new Point(0, 0), new Size(0, 0), ref oseProcessId, frmTarget);
 
-                                    if (oseInidicative == null) break;
+                                    if (oseIndicative == null) break;
                                     OpeLog.log(OpeLog.LV1["INDICATIVE"], OpeLog.I_LV2["OSE"], "", "");
                                 }
                                 break;
                             case "tocom_indicative":
                                 {
-                                    if (tceInidicative != null) break;
+                                    if (tceIndicative != null) break;
 
-                                    tceInidicative = Commons.ShowEdge("?exchange=tce", new Point(0, 0),
+                                    tceIndicative = Commons.ShowEdge("?exchange=tce", new Point(0, 0),
                                     new Size(0, 0), ref tceProcessId, frmTarget);
 
-                                    if (tceInidicative == null) break;
+                                    if (tceIndicative == null) break;
                                     OpeLog.log(OpeLog.LV1["INDICATIVE"], OpeLog.I_LV2["TCE"], "", "");
                                 }
                                 break;
                             case "doujima_indicative":
                                 {
-                                    if (odeInidicative != null) break;
+                                    if (odeIndicative != null) break;
 
-                                    odeInidicative = Commons.ShowEdge("?exchange=ODE", new Point(0, 0),
+                                    odeIndicative = Commons.ShowEdge("?exchange=ODE", new Point(0, 0),
                                      new Size(0, 0), ref odeProcessId, frmTarget);
 
-                                    if (odeInidicative == null) break;
+                                    if (odeIndicative == null) break;
                                     OpeLog.log(OpeLog.LV1["INDICATIVE"], OpeLog.I_LV2["ODE"], "", "");
                                 }
                                 break;

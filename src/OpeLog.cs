@@ -175,9 +175,9 @@ namespace zenlezo
 
                     // First() throws on an empty result, and the catch turns that into false.
                     string headerAry = req.GetResult().First();
-                    string[] responceAry = null;
+                    string[] responseAry = null;
                     // A "WUL" request must come back with an "RUL" header to count as written.
-                    if (false == req.CheckHeader(headerAry, "RUL", ref responceAry)) {
+                    if (false == req.CheckHeader(headerAry, "RUL", ref responseAry)) {
                         Log4e.inf("操作ログ", string.Format("書き込み１ {0} {1} {2} {3} {4} {5}", lv1, lv2, lv3, lv4, refcd, ctype));
                         return Task.FromResult(false);
                     }

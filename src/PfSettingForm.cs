@@ -47,7 +47,7 @@ namespace zenlezo
 
         private void PfSettingForm_Load(object sender, EventArgs e)
         {
-            stores = Program.masterStorage.GetPortforioConfig();
+            stores = Program.masterStorage.GetPortfolioConfig();
             if (stores == null)
             {
                 this.Close();
@@ -205,7 +205,7 @@ namespace zenlezo
                 stores[i].refCds = configs[i].BrandList.Where(r => !string.IsNullOrEmpty(r.RefCode)).Select(r => r.RefCode).ToArray();
                 stores[i].tblCount = stores[i].refCds.Length;
             }
-            if (!Program.masterStorage.UpdatePortforioConfig(stores.ToArray()))
+            if (!Program.masterStorage.UpdatePortfolioConfig(stores.ToArray()))
             {
                 return;
             }

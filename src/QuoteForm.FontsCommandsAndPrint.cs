@@ -399,7 +399,7 @@ namespace zenlezo
 			color[1] = Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", Commons.QUOTE_COLOR_AREA.REV, "REV_FOREX_BG");
 			color[2] = Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", Commons.QUOTE_COLOR_AREA.BASE, "FOREX");
 			color[3] = Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", Commons.QUOTE_COLOR_AREA.BASE, "BACKGROUND");
-			drawInfo.SetGraphicsResouce(ctrlFont, color[0], color[1], color[2], color[3]);
+			drawInfo.SetGraphicsResource(ctrlFont, color[0], color[1], color[2], color[3]);
 			if (reverse)
 			{
 				ReverseDrawUsdJpy(drawInfo);

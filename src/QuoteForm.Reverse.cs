@@ -349,7 +349,7 @@ namespace zenlezo
 						// Spot symbols show no delivery month.
 						case 0: text = mstRefcd.tcmspot ? "" : Commons.DlvmFormatYYMM("{0}/{1}", data.dlvm) + " " + data.cbds; brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "DLVM")); break;
 						case 1: text = Commons.EditValueLatest(mstRefcd.refcd, frid, data.close, data.close, data.closecd); brsDetail = GetPriceColor(data.closecd, "LATEST"); break;
-						case 2: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
+						case 2: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
 						case 3: text = Commons.EditValueAskBid(mstRefcd.refcd, frid, data.sett, data.ask); brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "ASKBID")); break;
 						case 4: text = Commons.EditValueAskBid(mstRefcd.refcd, frid, data.sett, data.bid); brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "ASKBID")); break;
 						case 5: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.open, data.opencd); brsDetail = GetPriceColor(data.opencd, "OHL"); ; break;
@@ -365,7 +365,7 @@ namespace zenlezo
 					{
 						case 0: text = mstRefcd.tcmspot ? "" : Commons.DlvmFormatYYMM("{0}/{1}", data.dlvm); brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "DLVM")); break;
 						case 1: text = Commons.EditValueLatest(mstRefcd.refcd, frid, data.close, data.close, data.closecd); brsDetail = GetPriceColor(data.closecd, "LATEST"); break;
-						case 2: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
+						case 2: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
 						case 3: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.open, data.opencd); brsDetail = GetPriceColor(data.opencd, "OHL"); ; break;
 						case 4: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.high, data.highcd); brsDetail = GetPriceColor(data.highcd, "OHL"); ; break;
 						case 5: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.low, data.lowcd); brsDetail = GetPriceColor(data.lowcd, "OHL"); ; break;
@@ -380,7 +380,7 @@ namespace zenlezo
 						// From Q3 on, the latest price falls back from close to settlement, while
 						// Q1 and Q2 pass close for both.
 						case 0: text = Commons.EditValueLatest(mstRefcd.refcd, frid, data.sett, data.close, data.closecd); brsDetail = GetPriceColor(data.closecd, "LATEST"); break;
-						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
+						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
 						case 2: text = Commons.EditValueAskBid(mstRefcd.refcd, frid, data.sett, data.ask); brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "ASKBID")); break;
 						case 3: text = Commons.EditValueAskBid(mstRefcd.refcd, frid, data.sett, data.bid); brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "ASKBID")); break;
 						case 4: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.open, data.opencd); brsDetail = GetPriceColor(data.opencd, "OHL"); ; break;
@@ -396,7 +396,7 @@ namespace zenlezo
 					switch (item)
 					{
 						case 0: text = Commons.EditValueLatest(mstRefcd.refcd, frid, data.sett, data.close, data.closecd); brsDetail = GetPriceColor(data.closecd, "LATEST"); break;
-						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
+						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
 						case 2: text = Commons.EditValueAskBid(mstRefcd.refcd, frid, data.sett, data.ask); brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "ASKBID")); break;
 						case 3: text = Commons.EditValueAskBid(mstRefcd.refcd, frid, data.sett, data.bid); brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "ASKBID")); break;
 						case 4: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.open, data.opencd); brsDetail = GetPriceColor(data.opencd, "OHL"); ; break;
@@ -409,7 +409,7 @@ namespace zenlezo
 					switch (item)
 					{
 						case 0: text = Commons.EditValueLatest(mstRefcd.refcd, frid, data.sett, data.close, data.closecd); brsDetail = GetPriceColor(data.closecd, "LATEST"); break;
-						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
+						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
 						case 2: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.open, data.opencd); brsDetail = GetPriceColor(data.opencd, "OHL"); ; break;
 						case 3: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.high, data.highcd); brsDetail = GetPriceColor(data.highcd, "OHL"); ; break;
 						case 4: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.low, data.lowcd); brsDetail = GetPriceColor(data.lowcd, "OHL"); ; break;
@@ -421,7 +421,7 @@ namespace zenlezo
 					switch (item)
 					{
 						case 0: text = Commons.EditValueLatest(mstRefcd.refcd, frid, data.sett, data.close, data.closecd); brsDetail = GetPriceColor(data.closecd, "LATEST"); break;
-						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
+						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
 						case 2: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.open, data.opencd); brsDetail = GetPriceColor(data.opencd, "OHL"); ; break;
 						case 3: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.high, data.highcd); brsDetail = GetPriceColor(data.highcd, "OHL"); ; break;
 						case 4: text = Commons.EditPrice(mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.low, data.lowcd); brsDetail = GetPriceColor(data.lowcd, "OHL"); ; break;
@@ -439,7 +439,7 @@ namespace zenlezo
 					switch (item)
 					{
 						case 0: text = Commons.EditValueLatest(mstRefcd.refcd, frid, data.sett, data.close, data.closecd); brsDetail = GetPriceColor(data.closecd, "LATEST"); break;
-						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
+						case 1: text = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose); brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose); break;
 						// G3 shows bid before ask, the reverse of Q3.
 						case 2: text = Commons.EditValueAskBid(mstRefcd.refcd, frid, data.sett, data.bid); brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "ASKBID")); break;
 						case 3: text = Commons.EditValueAskBid(mstRefcd.refcd, frid, data.sett, data.ask); brsDetail = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "ASKBID")); break;

@@ -150,7 +150,7 @@ namespace zenlezo {
                         upData.value = rt.close;
                         upData.revFore = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", true, savingQtData.close, rt.close);
                         upData.revBack = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", false, savingQtData.close, rt.close);
-                        upData.nrmFore = Commons.CretaeChgColor(colorInfo, "Q", this.mstRefcd.refcd, rt.sett,rt.close, savingQtData.psett, savingQtData.pclose, true, false).ToArgb();
+                        upData.nrmFore = Commons.CreateChgColor(colorInfo, "Q", this.mstRefcd.refcd, rt.sett,rt.close, savingQtData.psett, savingQtData.pclose, true, false).ToArgb();
                         upData.nrmBack = Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "BACKGROUND").ToArgb();
                         upData.pm = (savingQtData.close < rt.close) ? 1 : ((savingQtData.close > rt.close) ? -1 : 0);
                         upData.chg = (lastValue < rt.close) ? 1 : ((lastValue>rt.close)? -1:0);
@@ -320,7 +320,7 @@ namespace zenlezo {
                             upData.value = rt.sett;
                             upData.revFore = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", true, latestSett, rt.sett);
                             upData.revBack = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", false, latestSett, rt.sett);
-                            upData.nrmFore = Commons.CretaeChgColor(colorInfo, "Q", this.mstRefcd.refcd, rt.sett, rt.close, savingQtData.psett, savingQtData.pclose, true, false).ToArgb();
+                            upData.nrmFore = Commons.CreateChgColor(colorInfo, "Q", this.mstRefcd.refcd, rt.sett, rt.close, savingQtData.psett, savingQtData.pclose, true, false).ToArgb();
                             upData.nrmBack = Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "BACKGROUND").ToArgb();
                             upData.pm = (latestSett < rt.sett) ? 1 : ((latestSett > rt.sett) ? -1 : 0);
                             upData.chg = (lastValue < rt.sett) ? 1 : ((lastValue > rt.sett) ? -1 : 0);
@@ -476,7 +476,7 @@ namespace zenlezo {
                     di.SetRefname("");
                     // 色は反転色の文字色、反転色の背景色、ノーマル色の文字色、ノーマル色の背景色の順番で設定
                     Color[] ca = new Color[] { Color.FromArgb(ud.revFore), Color.FromArgb(ud.revBack), Color.FromArgb(ud.nrmFore), Color.FromArgb(ud.nrmBack) };
-                    di.SetGraphicsResouce(this.ctrlFont, ca[0], ca[1], ca[2], ca[3]);
+                    di.SetGraphicsResource(this.ctrlFont, ca[0], ca[1], ca[2], ca[3]);
                     this.ReverseDraw(di);
                 }
             }

@@ -579,7 +579,7 @@ namespace zenlezo
                     case 2: // 前日比
                         lstDrawInfo[s].revColFore = Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, this.mstRefcd.refcd, "Q", true, 0, lstDrawInfo[s].pm));
                         lstDrawInfo[s].revColBack = Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, this.mstRefcd.refcd, "Q", false, 0, lstDrawInfo[s].pm));
-                        lstDrawInfo[s].nrmColFore = Commons.CretaeChgColor(this.colorInfo, "Q", this.mstRefcd.refcd, lstDrawInfo[s].chg, lstDrawInfo[s].chg, 0, 0, true, true);
+                        lstDrawInfo[s].nrmColFore = Commons.CreateChgColor(this.colorInfo, "Q", this.mstRefcd.refcd, lstDrawInfo[s].chg, lstDrawInfo[s].chg, 0, 0, true, true);
                         break;
                     case 3:
                     case 4: // BID気配 / ASK気配

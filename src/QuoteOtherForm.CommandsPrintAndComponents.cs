@@ -244,8 +244,8 @@ namespace zenlezo
 			fontDialog.ShowEffects = false;
 			fontDialog.Font = commonFont;
 
-			DialogResult resutl = fontDialog.ShowDialog();
-			if (resutl != DialogResult.OK) { return; }
+			DialogResult result = fontDialog.ShowDialog();
+			if (result != DialogResult.OK) { return; }
 			parentForm.blnAutoFont = false;
 			fontName = fontDialog.Font.Name;
 			fontSize = fontDialog.Font.SizeInPoints;

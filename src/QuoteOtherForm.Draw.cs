@@ -79,7 +79,7 @@ namespace zenlezo
         /// </summary>
         private int setTableType()
         {
-            bool dlvmVisivble = false;
+            bool dlvmVisible = false;
             string strType = "";
             int minRotCnt = 0;
             List<TDraw.TypeAlloc> workl = null;
@@ -89,10 +89,10 @@ namespace zenlezo
                 // 単限月
                 case (int)Commons.DispType.LMT:
                     this.m_copyStrs = new string[6, 10];
-                    dlvmVisivble = true;
+                    dlvmVisible = true;
                     if (mstRefcd.tcmspot)
                     {
-                        dlvmVisivble = false;
+                        dlvmVisible = false;
                     }
                     strType = "限月：";
                     // 幅の設定
@@ -116,7 +116,7 @@ namespace zenlezo
                     break;
                 // サヤ・ブロック
                 case (int)Commons.DispType.SAYABLOCK:
-                    dlvmVisivble = true;
+                    dlvmVisible = true;
                     strType = "[サヤ・ブロック]";
                     workl = TYPE_SAYA_BLOCK;
                     // At most seven contract columns are sized. The count is then raised by one
@@ -162,7 +162,7 @@ namespace zenlezo
             }
 
             // 選択制のボックスを操作する
-            cmbDlvm.Visible = dlvmVisivble;
+            cmbDlvm.Visible = dlvmVisible;
             // The Static/Dynamic label is shown only for the single-month view. It is hidden again
             // in ClearDisplay, not here.
             if (dispType == (int)Commons.DispType.LMT)
@@ -781,7 +781,7 @@ namespace zenlezo
                     // CHG
                     case 4:
                         // The change colour is picked from the same values as the change text.
-                        brush = Commons.CretaeChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.sett, qdata.close, qdata.psett, qdata.pclose);
+                        brush = Commons.CreateChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.sett, qdata.close, qdata.psett, qdata.pclose);
                         break;
                 }
                 DrawCellDlvm(di, false, printg, pos.Y, brush);
@@ -877,7 +877,7 @@ namespace zenlezo
                             break;
                         // CHG
                         case 1:
-                            brush = Commons.CretaeChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.volume, qdata.volume, qdata.pvol, qdata.pvol);
+                            brush = Commons.CreateChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.volume, qdata.volume, qdata.pvol, qdata.pvol);
                             break;
                         // TIME
                         case 3:
@@ -904,7 +904,7 @@ namespace zenlezo
                             break;
                         // CHG
                         case 1:
-                            brush = Commons.CretaeChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.openint, qdata.openint, qdata.poi, qdata.poi);
+                            brush = Commons.CreateChgBrush(this.colorInfo, "Q", mstRefcd.refcd, qdata.openint, qdata.openint, qdata.poi, qdata.poi);
                             break;
                         // TIME
                         case 3:

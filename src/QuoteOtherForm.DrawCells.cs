@@ -165,7 +165,7 @@ namespace zenlezo
                     else if (i > j)
                     {
                         pstr = Commons.EditValueChg(Commons.PTYPE.PRICE, mstRefcd.refcd, dispdp, this.lngSayaValue[j], this.lngSayaValue[j], this.lngSayaValue[i], this.lngSayaValue[i], "");
-                        DrawCellSayaBlock(i, sayaCount - j, pstr, false, Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, this.lngSayaValue[j], this.lngSayaValue[j], this.lngSayaValue[i], this.lngSayaValue[i]), printg, pos);
+                        DrawCellSayaBlock(i, sayaCount - j, pstr, false, Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, this.lngSayaValue[j], this.lngSayaValue[j], this.lngSayaValue[i], this.lngSayaValue[i]), printg, pos);
                     }
                     else
                     {
@@ -272,7 +272,7 @@ namespace zenlezo
                     //変化
                     upd.revFore = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", true, pval, val);
                     upd.revBack = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", false, pval, val);
-                    upd.nrmFore = Commons.CretaeChgColor(colorInfo, "Q", mstRefcd.refcd, val, val, pprice, pprice, true, false).ToArgb();
+                    upd.nrmFore = Commons.CreateChgColor(colorInfo, "Q", mstRefcd.refcd, val, val, pprice, pprice, true, false).ToArgb();
                     upd.nrmBack = Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "BACKGROUND").ToArgb();
                     upd.pm = pval < val ? 1 : pval > val ? -1 : 0;
                     // For the change item, chg is the actual difference val - pprice. For example,
@@ -285,7 +285,7 @@ namespace zenlezo
                     //出来高変化/未決済変化
                     upd.revFore = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", true, pval, val);
                     upd.revBack = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", false, pval, val);
-                    upd.nrmFore = Commons.CretaeChgColor(colorInfo, "Q", mstRefcd.refcd, val, val, pprice, pprice, true, false).ToArgb();
+                    upd.nrmFore = Commons.CreateChgColor(colorInfo, "Q", mstRefcd.refcd, val, val, pprice, pprice, true, false).ToArgb();
                     upd.nrmBack = Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "BACKGROUND").ToArgb();
                     upd.pm = pval < val ? 1 : pval > val ? -1 : 0;
                     upd.chg = pprice < val ? 1 : pprice > val ? -1 : 0;
@@ -295,7 +295,7 @@ namespace zenlezo
                     //出来高変化集計/未決済変化集計
                     upd.revFore = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", true, pval, val);
                     upd.revBack = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", false, pval, val);
-                    upd.nrmFore = Commons.CretaeChgColor(colorInfo, "Q", mstRefcd.refcd, val, val, pprice, pprice, true, true).ToArgb();
+                    upd.nrmFore = Commons.CreateChgColor(colorInfo, "Q", mstRefcd.refcd, val, val, pprice, pprice, true, true).ToArgb();
                     upd.nrmBack = Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "BACKGROUND").ToArgb();
                     upd.pm = pval < val ? 1 : pval > val ? -1 : 0;
                     upd.chg = pprice < val ? 1 : pprice > val ? -1 : 0;
@@ -304,7 +304,7 @@ namespace zenlezo
                     //サヤ
                     upd.revFore = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", true, pval, val);
                     upd.revBack = Commons.GetUpDownColor(colorInfo, mstRefcd.refcd, "Q", false, pval, val);
-                    upd.nrmFore = Commons.CretaeChgColor(colorInfo, "Q", mstRefcd.refcd, val, val, 0, 0, true, true).ToArgb();
+                    upd.nrmFore = Commons.CreateChgColor(colorInfo, "Q", mstRefcd.refcd, val, val, 0, 0, true, true).ToArgb();
                     upd.nrmBack = Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "BACKGROUND").ToArgb();
                     upd.frdlvm = fd;
                     upd.todlvm = td;

@@ -111,10 +111,10 @@ namespace zenlezo
                             volume = -1;
                         }
                         // The same value is passed twice for current and previous because
-                        // EditValueChg and CretaeChgBrush take two pairs. Here both pairs describe
+                        // EditValueChg and CreateChgBrush take two pairs. Here both pairs describe
                         // one day-over-day change.
                         strDispVal = Commons.EditValueChg(Commons.PTYPE.VOLINT, mstRefcd.refcd, '0', volume, volume, pvol, pvol);
-                        brsDetail = Commons.CretaeChgBrush(this.colorInfo, "Q", mstRefcd.refcd, volume, volume, pvol, pvol);
+                        brsDetail = Commons.CreateChgBrush(this.colorInfo, "Q", mstRefcd.refcd, volume, volume, pvol, pvol);
                         break;
                     case 3:
                         // High and low come only from the sum record; if no valid value is found,
@@ -238,7 +238,7 @@ namespace zenlezo
                             volume = -1;
                         }
                         strDispVal = Commons.EditValueChg(Commons.PTYPE.VOLINT, mstRefcd.refcd, '0', volume, volume, pvol, pvol);
-                        brsDetail = Commons.CretaeChgBrush(this.colorInfo, "Q", mstRefcd.refcd, volume, volume, pvol, pvol);
+                        brsDetail = Commons.CreateChgBrush(this.colorInfo, "Q", mstRefcd.refcd, volume, volume, pvol, pvol);
                         break;
                     case 3:
                         volume = -1;
@@ -762,7 +762,7 @@ namespace zenlezo
                 color[1] = Commons.GetColorByName(this.colorInfo, this.mstRefcd.refcd, "Q", TDraw.CA.REV, "REV_FOREX_BG");
                 color[2] = Commons.GetColorByName(this.colorInfo, this.mstRefcd.refcd, "Q", TDraw.CA.BASE, "FOREX");
                 color[3] = Commons.GetColorByName(this.colorInfo, this.mstRefcd.refcd, "Q", TDraw.CA.BASE, "BACKGROUND");
-                di.SetGraphicsResouce(this.ctrlFont, color[0], color[1], color[2], color[3]);
+                di.SetGraphicsResource(this.ctrlFont, color[0], color[1], color[2], color[3]);
                 if (reverse)
                 {
                     ReverseDrawUsdJpy(di);

@@ -479,7 +479,7 @@ namespace zenlezo
                             break;
                         case 5:    // 終値比較
                             retValue = Commons.EditValueChg(Commons.PTYPE.PRICE, this.mstRefcd.refcd, frid, data.sett, data.close, data.psett, data.pclose);
-                            brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose);
+                            brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.sett, data.close, data.psett, data.pclose);
                             break;
                         case 6:    // 高値１年
                             retValue = Commons.EditPrice(this.mstRefcd.refcd, Commons.PTYPE.PRICE, frid, data.maxprice);
@@ -518,7 +518,7 @@ namespace zenlezo
                             // The change is passed as a fixed '0' rather than frid, and the
                             // current and previous values are each given twice.
                             retValue = Commons.EditValueChg(Commons.PTYPE.VOLINT, this.mstRefcd.refcd, '0', data.volume, data.volume, data.pvol, data.pvol);
-                            brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.volume, data.volume, data.pvol, data.pvol);
+                            brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.volume, data.volume, data.pvol, data.pvol);
                             break;
                         case 3:   // 出来高１年
                             retValue = Commons.EditPrice(this.mstRefcd.refcd, Commons.PTYPE.VOLINT, frid, data.maxvol);
@@ -555,7 +555,7 @@ namespace zenlezo
                             break;
                         case 2:     // 建玉比較
                             retValue = Commons.EditValueChg(Commons.PTYPE.VOLINT, this.mstRefcd.refcd, '0', data.openint, data.openint, data.poi, data.poi);
-                            brsDetail = Commons.CretaeChgBrush(colorInfo, "Q", mstRefcd.refcd, data.openint, data.openint, data.poi, data.poi);
+                            brsDetail = Commons.CreateChgBrush(colorInfo, "Q", mstRefcd.refcd, data.openint, data.openint, data.poi, data.poi);
                             break;
                         case 3:     // 建玉１年
                             retValue = Commons.EditPrice(this.mstRefcd.refcd, Commons.PTYPE.VOLINT, frid, data.maxoi);

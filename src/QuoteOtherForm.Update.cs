@@ -699,7 +699,7 @@ namespace zenlezo
                     Color.FromArgb(uData.revFore), Color.FromArgb(uData.revBack),
                     Color.FromArgb(uData.nrmFore), Color.FromArgb(uData.nrmBack)
                 };
-                dinfo.SetGraphicsResouce(commonFont, colors[0], colors[1], colors[2], colors[3]);
+                dinfo.SetGraphicsResource(commonFont, colors[0], colors[1], colors[2], colors[3]);
                 ReverseDraw(dinfo);
             }
 

@@ -629,7 +629,7 @@ namespace zenlezo
                     case 28:
                         this.lstDrawInfo[iX].revColFore = Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, this.mstRefcd.refcd, "Q", true, 0, this.lstDrawInfo[iX].pm));
                         this.lstDrawInfo[iX].revColBack = Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, this.mstRefcd.refcd, "Q", false, 0, this.lstDrawInfo[iX].pm));
-                        this.lstDrawInfo[iX].nrmColFore = Commons.CretaeChgColor(colorInfo, "Q", mstRefcd.refcd, lstDrawInfo[iX].chg, lstDrawInfo[iX].chg, 0, 0, true, true);
+                        this.lstDrawInfo[iX].nrmColFore = Commons.CreateChgColor(colorInfo, "Q", mstRefcd.refcd, lstDrawInfo[iX].chg, lstDrawInfo[iX].chg, 0, 0, true, true);
                         break;
                     case 8:
                     case 9:

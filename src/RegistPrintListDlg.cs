@@ -39,10 +39,10 @@ namespace zenlezo
             apply_btn.Enabled = false;
 
             // 登録印刷リスト
-            List<MasterStorage.UserLayout4P> userlayout4pLis = Program.masterStorage.GetUserLayout4P();
-            if (userlayout4pLis != null)
+            List<MasterStorage.UserLayout4P> userlayout4pList = Program.masterStorage.GetUserLayout4P();
+            if (userlayout4pList != null)
             {
-                foreach (var userlayout4p in userlayout4pLis)
+                foreach (var userlayout4p in userlayout4pList)
                 {
                     // Only items whose instrument still exists and is valid are kept; each dropped
                     // item is logged.
@@ -159,10 +159,10 @@ namespace zenlezo
             {
                 return;
             }
-            var currenetSet = new List<IPrintItemSetting>();
-            printDefDic.TryGetValue(key, out currenetSet);
+            var currentSet = new List<IPrintItemSetting>();
+            printDefDic.TryGetValue(key, out currentSet);
 
-            var dlg = new RegistPrintSetDlg(this, key, currenetSet);
+            var dlg = new RegistPrintSetDlg(this, key, currentSet);
             m_orgPItemSetName = key;
             dlg.ShowDialog(this);
         }

@@ -297,7 +297,7 @@ namespace zenlezo
                 case SNAP_ITEMS.REFNAME: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "BRAND");
                 case SNAP_ITEMS.DLVM: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "DLVM");
                 case SNAP_ITEMS.LATEST: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "LATEST");
-                case SNAP_ITEMS.CHG: return Commons.CretaeChgColor(rgb, "S", row.refcd, d.sett, d.close, d.psett, d.pclose, false, false);
+                case SNAP_ITEMS.CHG: return Commons.CreateChgColor(rgb, "S", row.refcd, d.sett, d.close, d.psett, d.pclose, false, false);
                 case SNAP_ITEMS.ASK:
                 case SNAP_ITEMS.BID: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "ASKBID");
                 case SNAP_ITEMS.VOL: return Commons.GetColorByName(rgb, row.refcd, "S", TDraw.CA.BASE, "VOL");
@@ -394,7 +394,7 @@ namespace zenlezo
             SnapRow row = this.rows[r];
             TDraw.DrawInfo di = new TDraw.DrawInfo(row.refcd, row.dlvm, row.data.tdate, -1, this.typeList, baseX, baseY + 2, item, r + 2, col, 0, GetCellText(row, item), -1, -1);
             di.SetRefname("");
-            di.SetGraphicsResouce(this.commonFont,
+            di.SetGraphicsResource(this.commonFont,
                 Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, row.refcd, "S", true, 0, pm)),
                 Color.FromArgb(Commons.GetUpDownColor(this.colorInfo, row.refcd, "S", false, 0, pm)),
                 GetCellColor(this.colorInfo, row, item),

@@ -154,7 +154,7 @@ namespace zenlezo
                 this.fprice = -1;
             }
 
-            public void SetGraphicsResouce(Font f, Color revFore, Color revBack, Color nrmFore, Color nrmBack)
+            public void SetGraphicsResource(Font f, Color revFore, Color revBack, Color nrmFore, Color nrmBack)
             {
                 this.font = f;
                 this.revColFore = revFore;

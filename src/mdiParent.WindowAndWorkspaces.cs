@@ -56,7 +56,7 @@ namespace zenlezo
         private bool Reconnecting = false;
         private bool blnMessageDisp = false;
         private bool blnMessageing = false;
-        private bool isRetring = false;
+        private bool isRetrying = false;
         private bool OtherConnect = false;
         /// <summary>通常状態のウィンドウ位置・サイズ（終了時保存用）</summary>
         private Rectangle normalBounds;
@@ -222,7 +222,7 @@ namespace zenlezo
             }
 
             // 指標画面（Edge）を閉じる
-            foreach (var driver in new[] { MenuCtrl.oseInidicative, MenuCtrl.tceInidicative, MenuCtrl.odeInidicative })
+            foreach (var driver in new[] { MenuCtrl.oseIndicative, MenuCtrl.tceIndicative, MenuCtrl.odeIndicative })
             {
                 try { if (driver != null) driver.Quit(); } catch (Exception ex) { Log4e.err("指標画面終了", ex.Message); }
             }
@@ -838,7 +838,7 @@ namespace zenlezo
         }
 
         /// <summary>名前を付けて保存</summary>
-        public void SavwAsWorkSpace()
+        public void SaveAsWorkSpace()
         {
             SaveWorkSpace(tabWorkSpace.SelectedIndex, true);
         }
@@ -915,9 +915,9 @@ namespace zenlezo
                 wi.ticker.location = ticker.Location;
                 wi.ticker.size = ticker.Size;
             }
-            wi.ind_ose = IndicativeInfo(MenuCtrl.oseInidicative);
-            wi.ind_tce = IndicativeInfo(MenuCtrl.tceInidicative);
-            wi.ind_ode = IndicativeInfo(MenuCtrl.odeInidicative);
+            wi.ind_ose = IndicativeInfo(MenuCtrl.oseIndicative);
+            wi.ind_tce = IndicativeInfo(MenuCtrl.tceIndicative);
+            wi.ind_ode = IndicativeInfo(MenuCtrl.odeIndicative);
 
             string path = Commons.GetWorkspacePath();
             Directory.CreateDirectory(path);
@@ -1006,17 +1006,17 @@ namespace zenlezo
                 MenuCtrl._tickerForm.Show();
                 AdjustWindowSize();
             }
-            if (wi.ind_ose.visible && MenuCtrl.oseInidicative == null)
+            if (wi.ind_ose.visible && MenuCtrl.oseIndicative == null)
             {
-                MenuCtrl.oseInidicative = Commons.ShowEdge("?exchange=ose", wi.ind_ose.location, wi.ind_ose.size, ref MenuCtrl.oseProcessId, this);
+                MenuCtrl.oseIndicative = Commons.ShowEdge("?exchange=ose", wi.ind_ose.location, wi.ind_ose.size, ref MenuCtrl.oseProcessId, this);
             }
-            if (wi.ind_tce.visible && MenuCtrl.tceInidicative == null)
+            if (wi.ind_tce.visible && MenuCtrl.tceIndicative == null)
             {
-                MenuCtrl.tceInidicative = Commons.ShowEdge("?exchange=tce", wi.ind_tce.location, wi.ind_tce.size, ref MenuCtrl.tceProcessId, this);
+                MenuCtrl.tceIndicative = Commons.ShowEdge("?exchange=tce", wi.ind_tce.location, wi.ind_tce.size, ref MenuCtrl.tceProcessId, this);
             }
-            if (wi.ind_ode.visible && MenuCtrl.odeInidicative == null)
+            if (wi.ind_ode.visible && MenuCtrl.odeIndicative == null)
             {
-                MenuCtrl.odeInidicative = Commons.ShowEdge("?exchange=ODE", wi.ind_ode.location, wi.ind_ode.size, ref MenuCtrl.odeProcessId, this);
+                MenuCtrl.odeIndicative = Commons.ShowEdge("?exchange=ODE", wi.ind_ode.location, wi.ind_ode.size, ref MenuCtrl.odeProcessId, this);
             }
 
             FormRestoreFlg = false;

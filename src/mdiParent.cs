@@ -291,18 +291,18 @@ namespace zenlezo
 
                 // ビューチャート以外の子フォーム取得
                 List<Form> orderedForms = GetStartUpOrderForms(tabWorkSpace.SelectedIndex, order:0);
-                int oderformcnt =orderedForms.Count(); // それぞれの数
+                int orderformcnt =orderedForms.Count(); // それぞれの数
                 // When there are no other forms, the view charts hidden above are shown again
                 // before returning.
-                if(oderformcnt == 0) { foreach (Form frm in lstviewchart) { frm.Show(); } return; } // 子フォームなしなので終了
+                if(orderformcnt == 0) { foreach (Form frm in lstviewchart) { frm.Show(); } return; } // 子フォームなしなので終了
                
 
                 // The column count is the integer square root of the form count and the row count
                 // is rounded up. For example, 7 forms give 2 columns and 4 rows with 1 empty slot,
                 // and 1 form gives 1 column and 1 row.
-                int columnCount = (int)Math.Sqrt(oderformcnt); // 列数
+                int columnCount = (int)Math.Sqrt(orderformcnt); // 列数
                 int rowCount    = (int)Math.Ceiling((double)orderedForms.Count() / (double)columnCount); // 行数
-                int museForm    = rowCount * columnCount - oderformcnt; // 空き数
+                int museForm    = rowCount * columnCount - orderformcnt; // 空き数
 
                 Size frmcliArea = GetClientArea();
 
@@ -833,7 +833,7 @@ namespace zenlezo
         public void OnMsgEventNotification(object sender, MainCtrl.MsgEventNotificationArgs e)
         {
 
-            this.Invoke(new NotificationDelegate(NotificationProc), new object[] { e.NotifocationCode, e.NotifocationMessage });
+            this.Invoke(new NotificationDelegate(NotificationProc), new object[] { e.NotificationCode, e.NotificationMessage });
         }
 
         private void NotificationProc(string nc, string nm)
@@ -1018,8 +1018,8 @@ namespace zenlezo
             if (Program.commManage.m_exitFlag) { return; }
             // Only the first call (retryCount 0) is kept from starting twice. Calls with an
             // explicit count always run.
-            if (retryCount == 0 && isRetring) { return; }
-            isRetring = true;
+            if (retryCount == 0 && isRetrying) { return; }
+            isRetrying = true;
 
             Log4e.inf("接続リトライ", "サーバーとの再接続を開始しました。");
 
@@ -1081,7 +1081,7 @@ namespace zenlezo
             // 終了
             if (!Program.commManage.m_connectFlag)
             {
-                // When every retry fails, the message box appears only if mbshow is set. isRetring
+                // When every retry fails, the message box appears only if mbshow is set. isRetrying
                 // is cleared so a later disconnect can retry again.
                 Program.commManage.Destruction();
                 if (mbshow)
@@ -1089,7 +1089,7 @@ namespace zenlezo
                     MessageBox.Show(this, "サーバーに接続出来ませんでした。"
                              , "再接続失敗", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
-                isRetring = false;
+                isRetrying = false;
                 return;
             }
 
@@ -1099,7 +1099,7 @@ namespace zenlezo
             this.lblSymbolCount.ForeColor = System.Drawing.Color.Black;
 
             Program.dataStorage.requestForexInfo();
-            isRetring = false;
+            isRetrying = false;
         }
     }
 }

@@ -88,7 +88,7 @@ namespace zenlezo.Tests
             {
                 var first = Program.commManage;
                 var notices = new ConcurrentQueue<string>();
-                Program.mctrl.msgEventNotificationHandler += (s, e) => notices.Enqueue(e.NotifocationCode);
+                Program.mctrl.msgEventNotificationHandler += (s, e) => notices.Enqueue(e.NotificationCode);
 
                 var second = new CommManage("CON");
                 Assert.False(second.m_connectFlag);
@@ -182,7 +182,7 @@ namespace zenlezo.Tests
                 var infos = new ConcurrentQueue<MainCtrl.MsgEventInformationArgs>();
                 var notices = new ConcurrentQueue<string>();
                 Program.mctrl.msgEventInformationHandler += (s, e) => infos.Enqueue(e);
-                Program.mctrl.msgEventNotificationHandler += (s, e) => notices.Enqueue(e.NotifocationCode);
+                Program.mctrl.msgEventNotificationHandler += (s, e) => notices.Enqueue(e.NotificationCode);
 
                 string now = DateTime.Now.ToString("yyyyMMddHHmmss"), today = now.Substring(0, 8);
                 var file = Path.Combine(srv.DataDir, "market", "notices.json");

@@ -63,7 +63,7 @@ namespace zenlezo.Tests
                 ui.Answer(DialogResult.OK);
                 Menu(main, filelink);
                 Assert.Equal(0, ui.Pending);
-                Assert.Null(MenuCtrl.oseInidicative ?? MenuCtrl.tceInidicative ?? MenuCtrl.odeInidicative);
+                Assert.Null(MenuCtrl.oseIndicative ?? MenuCtrl.tceIndicative ?? MenuCtrl.odeIndicative);
                 Assert.False(main.IsDisposed);
             });
         }
