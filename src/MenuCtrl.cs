@@ -328,10 +328,9 @@ namespace zenlezo
                     }
                 }
 
-                // Both additions of 0x41 cancel out, so the key code is the character code of the
-                // first character of sc2. For example, sc2 "P" with sc1 "Ctrl+Shift" gives
-                // Keys.Control | Keys.Shift | Keys.P (0x50).
-                kys |= (Keys)menuItem.sc2[0] - 0x41 + 0x41;
+                // The key code is the character code of the first character of sc2. For example,
+                // sc2 "P" with sc1 "Ctrl+Shift" gives Keys.Control | Keys.Shift | Keys.P (0x50).
+                kys |= (Keys)menuItem.sc2[0];
             }
 
             return kys;
