@@ -355,8 +355,8 @@ namespace zenlezo
                 }
                 else if (NONTIMEInf is RenkoSet)
                 {
-                    RenkoSet pnf = (RenkoSet)NONTIMEInf;
-                    inc = Convert.ToDecimal(pnf.renko.BoxSize);
+                    RenkoSet renko = (RenkoSet)NONTIMEInf;
+                    inc = Convert.ToDecimal(renko.renko.BoxSize);
                 }
                 else if (NONTIMEInf is KagiSet)
                 {

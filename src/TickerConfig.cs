@@ -285,9 +285,9 @@ namespace zenlezo
 					this.ButtonText = BUTTON_RL;
 					// On turning right, resume from the leftmost visible label so the next item
 					// enters just before it; with an empty panel CurrentSeq stays as it was.
-					var rightItem = this.GetEdgeLabel(DIRECTION_LEFT);
-					if (rightItem != null)
-						this.CurrentSeq = rightItem.Item.Seq;
+					var leftmostItem = this.GetEdgeLabel(DIRECTION_LEFT);
+					if (leftmostItem != null)
+						this.CurrentSeq = leftmostItem.Item.Seq;
 				}
 			} else if (this.Direction == DIRECTION_RIGHT) {
 				if (this.Interval1 == INTERVAL_L) {
@@ -304,9 +304,9 @@ namespace zenlezo
 				this.Direction = DIRECTION_LEFT;
 				this.ButtonText = BUTTON_LL;
 				// On turning left again, resume from the rightmost visible label.
-				var leftItem = this.GetEdgeLabel(DIRECTION_RIGHT);
-				if (leftItem != null)
-					this.CurrentSeq = leftItem.Item.Seq;
+				var rightmostItem = this.GetEdgeLabel(DIRECTION_RIGHT);
+				if (rightmostItem != null)
+					this.CurrentSeq = rightmostItem.Item.Seq;
 			}
 		}
 		/// <summary>
