@@ -545,12 +545,7 @@ namespace zenlezo
         /// </summary>
         public static void DrawCellDlvmPos(Image dbuff, DrawInfo dinf, ref PointF pos, ref SizeF[] size, Graphics printg)
         {
-            Graphics graphics = Graphics.FromImage(dbuff);
-            if (printg != null)
-            {
-                graphics.Dispose();
-                graphics = printg;
-            }
+            Graphics graphics = printg ?? Graphics.FromImage(dbuff);
             pos.X = dinf.baseX;
             for (int col = 0; col < dinf.col; col++)
             {
