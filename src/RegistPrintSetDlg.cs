@@ -186,6 +186,12 @@ namespace zenlezo
             }
         }
 
+        /// <summary>A setting belongs to a row when its type name and label are the row's two columns.</summary>
+        private static bool IsRowOf(IPrintItemSetting pageItem, ListViewItem lvitem)
+        {
+            return pageItem.printTypeName() == lvitem.SubItems[0].Text && pageItem.printLabel == lvitem.SubItems[1].Text;
+        }
+
         private void Del_btn_Click(object sender, EventArgs e)
         {
             foreach (ListViewItem lvitem in pageItemListView.SelectedItems)
@@ -194,7 +200,7 @@ namespace zenlezo
                 {
                     // Settings are matched to rows by type name and label text, and only the first
                     // matching setting is removed.
-                    if (pageItem.printTypeName() == lvitem.SubItems[0].Text && pageItem.printLabel == lvitem.SubItems[1].Text)
+                    if (IsRowOf(pageItem, lvitem))
                     {
                         pageItems.Remove(pageItem);
                         pageItemListView.Items.Remove(lvitem);
@@ -216,7 +222,7 @@ namespace zenlezo
                 for (int i = pageItems.Count - 1; i >= 0; i--)
                 {
                     var pageItem = pageItems[i];
-                    if (pageItem.printTypeName() == lvitem.SubItems[0].Text && pageItem.printLabel == lvitem.SubItems[1].Text)
+                    if (IsRowOf(pageItem, lvitem))
                     {
                         pageItemListView.Items.Remove(lvitem);
                         newItems.Remove(pageItem);
@@ -242,7 +248,7 @@ namespace zenlezo
                 int index = 0;
                 foreach (IPrintItemSetting pageItem in pageItems)
                 {
-                    if (pageItem.printTypeName() == lvitem.SubItems[0].Text && pageItem.printLabel == lvitem.SubItems[1].Text)
+                    if (IsRowOf(pageItem, lvitem))
                     {
                         pageItemListView.Items.Remove(lvitem);
                         newItems.Remove(pageItem);
