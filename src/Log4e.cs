@@ -58,8 +58,9 @@ namespace zenlezo
             }
 
             bool b = true;
-            // Retries every five seconds until the append succeeds, so a locked or unwritable log
-            // file blocks the caller indefinitely.
+            // A failed append is tried once more after five seconds (a file another process holds
+            // for a moment); if that fails too, the line is only on the console.
+            int tries = 0;
             while (b)
             {
                 try
@@ -73,8 +74,8 @@ namespace zenlezo
                 {
                     //メッセージを表示する
                     Console.WriteLine("ログ書込みエラー {0}", ex.StackTrace);
-                    Thread.Sleep(5000);
-                    b = true;
+                    b = ++tries < 2;
+                    if (b) Thread.Sleep(5000);
                 }
             }
         }

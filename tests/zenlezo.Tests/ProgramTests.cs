@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 using zenlezo;
 
@@ -27,6 +30,26 @@ namespace zenlezo.Tests
                 Program.mutex = null;
                 Program.blnMultiUser = false;
                 if (first != null) { first.ReleaseMutex(); first.Close(); }
+            }
+        }
+
+        [Fact]
+        public void LoggingGoesOnWhenTheLogFileCannotBeWritten()
+        {
+            // logs is a file here, so the log folder can't be made
+            var dir = Path.Combine(Path.GetTempPath(), "zenlezo-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "logs"), "");
+            var previous = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                Assert.True(Task.Run(() => Log4e.err("書込み不可")).Wait(TimeSpan.FromSeconds(20)));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = previous;
+                Directory.Delete(dir, true);
             }
         }
     }
