@@ -348,9 +348,12 @@ namespace zenlezo
                 }
                 catch (Exception e)
                 {
+                    // A stored setting that can't be read is dropped; CheckPrinter then makes one
+                    // from the default printer.
                     System.Console.WriteLine("復元に失敗 str={0}\n{1}", printSettings, e.Message);
+                    m_PritatraSetting = null;
                 }
-                m_PritatraSetting.copy2PrintSetting(m_pSettings);
+                m_PritatraSetting?.copy2PrintSetting(m_pSettings);
             }
             else
             {
