@@ -171,6 +171,11 @@ namespace zenlezo
         private void Del_btn_Click(object sender, EventArgs e)
         {
             var key = (string)registListBox.SelectedItem;
+            // The button stays enabled when nothing is selected, e.g. after the last set is deleted.
+            if (string.IsNullOrEmpty(key))
+            {
+                return;
+            }
 
             var delSet = new List<IPrintItemSetting>();
             printDefDic.TryGetValue(key, out delSet);
