@@ -784,6 +784,8 @@ namespace zenlezo
                 rt.Shape.Transparent = true;
                 rt.Shape.Brush.Color = Color.Transparent;
                 rt.Shape.Pen.Color = Color.Transparent;
+                rt.Click += Comment_Click;
+                rt.Dragged += Comment_Dragged;
             }
 
             // ݒXV
@@ -809,10 +811,6 @@ namespace zenlezo
 
             // A space is inserted before each line break in the comment text.
             rt.Text = text.Replace("\r\n", " \r\n");
-            // Handlers are added on every call, including updates of an existing tool, so repeated
-            // calls attach them again.
-            rt.Click += Comment_Click;
-            rt.Dragged += Comment_Dragged;
         }
         #endregion
         #region t[ \imgŁj
