@@ -532,6 +532,7 @@ namespace zenlezo.Tests
                 Assert.True(menu.Items[0].Enabled);
                 menu.Items[3].PerformClick();
                 Assert.Equal("戻り売り", panel.Tools.OfType<RectangleTool>().Single().Text);
+                Assert.Single(Field<MouseEventHandler>(comment, "Click").GetInvocationList());
             });
         }
 

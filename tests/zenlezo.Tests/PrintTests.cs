@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -67,6 +68,14 @@ namespace zenlezo.Tests
                 });
                 Menu(main, "page_setting");
                 Assert.Equal(new object[] { "朝の相場\r\n2行目", true, 20.1m, false, 0 }, shown);
+
+                // a stored setting that can't be read: the next start goes on and the page setup opens
+                LocalStorage.UpdateUserCfg(Program.masterStorage.userid, "PRINT_SET", "{\"margins\":");
+                typeof(PrintCtrl).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                PrintCtrl.Instance.Init(main);
+                ui.On<EpPageSetupDialog>(d => Ui.Click(d, "cancel_btn"));
+                Menu(main, "page_setting");
+                Assert.Equal(0, ui.Pending);
             });
         }
 
@@ -150,6 +159,23 @@ namespace zenlezo.Tests
                 Assert.Equal(new[] { "相場表", "チャート" }, listed.Select(i => i.printTypeName()));
                 Assert.Empty(File.ReadAllLines(layouts));
             });
+        }
+
+        [Fact]
+        public void DeleteWithNoSetListedDoesNothing()
+        {
+            Run((srv, main, ui) =>
+            {
+                ui.Answer(DialogResult.OK);    // 登録印刷設定情報の取得に失敗
+                ui.On<RegistPrintListDlg>(d =>
+                {
+                    Assert.Empty(Ui.Find<ListBox>(d, "registListBox").Items);
+                    Ui.Click(d, "del_btn");
+                    Ui.Click(d, "cancel_btn");
+                });
+                Menu(main, "regist_print");
+                Assert.Equal(0, ui.Pending);
+            }, srv => File.WriteAllText(Path.Combine(srv.DataDir, "master", "layouts.tsv"), "demo\t帳票\n"));
         }
 
         [Fact]
