@@ -166,7 +166,7 @@ namespace zenlezo
                 return new SizeF[] { new SizeF(), new SizeF() };
             }
 
-            Graphics g;
+            Graphics g = null;
             Brush brush;
             Pen penborder;
             SizeF drawPos = new SizeF(0, 0), drawMax;
@@ -185,7 +185,7 @@ namespace zenlezo
                 // 描画
                 try
                 {
-                    g = Graphics.FromImage(hbuff);
+                    g = printg ?? Graphics.FromImage(hbuff);
 
                     brush = new SolidBrush(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "HEADER"));
                     penborder = new Pen(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "BORDER"));
@@ -220,7 +220,6 @@ namespace zenlezo
                     itemWidth = 0;
                     if (printg != null)
                     {
-                        g = printg;
                         x = px;
                         linePos = px;
                         y = py;
@@ -300,6 +299,10 @@ namespace zenlezo
                     Log4e.err(ee.Source);
                     Log4e.err(ee.StackTrace);
                 }
+                finally
+                {
+                    if (printg == null) g?.Dispose();
+                }
 
                 return new SizeF[] { new SizeF(), new SizeF() };
             }
@@ -324,20 +327,19 @@ namespace zenlezo
             // ロック
             lock (lockDraw)
             {
+                Graphics g = null;
                 try
                 {
-                    Graphics g;
                     Brush brush;
                     Pen penborder;
                     // 描画
-                    g = Graphics.FromImage(dbuff);
+                    g = printg ?? Graphics.FromImage(dbuff);
 
                     penborder = new Pen(GetColorByName(colorInfo, mstRefcd.refcd, "Q", CA.BASE, "BORDER"));
 
                     float linePos = baseX, x = baseX, fontPos, workX;
                     if (printg != null)
                     {
-                        g = printg;
                         x = px;
                         linePos = px;
                         y = py;
@@ -638,6 +640,10 @@ namespace zenlezo
                     Log4e.err(ee.Source);
                     Log4e.err(ee.StackTrace);
                 }
+                finally
+                {
+                    if (printg == null) g?.Dispose();
+                }
                 return y;
             }
         }
@@ -659,16 +665,15 @@ namespace zenlezo
             lock (lockDraw)
             {
                 /// 描画
+                Graphics g = null;
                 try
                 {
-                    Graphics g;
                     // 描画
-                    g = Graphics.FromImage(dbuff);
+                    g = printg ?? Graphics.FromImage(dbuff);
                     float linePos = baseX;
                     x = linePos;
                     if (printg != null)
                     {
-                        g = printg;
                         x = px;
                         linePos = px;
                         y = py;
@@ -738,6 +743,10 @@ namespace zenlezo
                     Log4e.err(ee.Message);
                     Log4e.err(ee.Source);
                     Log4e.err(ee.StackTrace);
+                }
+                finally
+                {
+                    if (printg == null) g?.Dispose();
                 }
                 return y;
             }

@@ -200,12 +200,13 @@ namespace zenlezo
                         .Append(usdStr).Append(",");
             lock (lockDraw)
             {
+                Graphics g = null;
                 try
                 {
                     float x = baseX;
                     Brush brushHeader = new SolidBrush(Commons.GetColorByName(colorInfo,mstRefcd.refcd, "Q",TDraw.CA.BASE,"HEADER"));
                     Pen   penBorder   = new Pen(Commons.GetColorByName(colorInfo,mstRefcd.refcd, "Q",TDraw.CA.BASE,"BORDER"));
-                    Graphics g   = Graphics.FromImage(hbuff);
+                    g = printg ?? Graphics.FromImage(hbuff);
                     string   name = mstRefcd.refname.Trim();
                     lblRefname.Text = name;
                     // Total rows (DLVM_SUM) are left out of the row count used for rule lengths.
@@ -228,7 +229,6 @@ namespace zenlezo
                     // goes above the table.
                     if (printg != null)
                     {
-                        g = printg;
                         w1 = px;
                         x  = px;
                         h1 = py;
@@ -345,6 +345,10 @@ namespace zenlezo
                     Log4e.err(e.Source);
                     Log4e.err(e.StackTrace);
                 }
+                finally
+                {
+                    if (printg == null) g?.Dispose();
+                }
             }
             return -1;
         }
@@ -357,12 +361,11 @@ namespace zenlezo
             Pen   penBorder   = new Pen(Commons.GetColorByName(colorInfo,mstRefcd.refcd, "Q",TDraw.CA.BASE,"BORDER"));
             // On screen the header goes straight into dbuff. drawDetail later draws into the same
             // buffer.
-            Graphics g        = Graphics.FromImage(dbuff);
+            Graphics g        = printg ?? Graphics.FromImage(dbuff);
             float x = baseX;
             float y = 2;
             if (printg != null)
             {
-                g = printg;
                 x = px;
                 y = py;
             }
@@ -411,6 +414,7 @@ namespace zenlezo
                 row++;
             }
             g.DrawLine(penBorder, startW, y + 1, startW + headerWidth, y + 1);
+            if (printg == null) g.Dispose();
             return ((int)y);
         }
         /// <summary>
@@ -420,13 +424,12 @@ namespace zenlezo
         {
             Brush brushHeader = new SolidBrush(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "HEADER"));
             Pen penBorder = new Pen(Commons.GetColorByName(colorInfo, mstRefcd.refcd, "Q", TDraw.CA.BASE, "BORDER"));
-            Graphics g = Graphics.FromImage(dbuff);
+            Graphics g = printg ?? Graphics.FromImage(dbuff);
             string str = "限月";
             float x = baseX;
             float y = 2;
             if (printg != null)
             {
-                g = printg;
                 x = px;
                 y = py;
             }
@@ -530,6 +533,7 @@ namespace zenlezo
                 borderEndX = startx + w;
             }
             g.DrawLine(penBorder, startx, y, borderEndX, y);
+            if (printg == null) g.Dispose();
 
             return ((int)y);
         }
@@ -572,10 +576,9 @@ namespace zenlezo
                             float x = xoffset;
                             float y = 2.0f;
                             Brush brush = null;
-                            Graphics g = Graphics.FromImage(dbuff);
+                            Graphics g = printg ?? Graphics.FromImage(dbuff);
                             if (printg != null)
                             {
-                                g = printg;
                                 x = px;
                                 y = py;
                             }
@@ -692,6 +695,7 @@ namespace zenlezo
                                     y += height;
                                     break;
                             }
+                            if (printg == null) g.Dispose();
                             break;
                     }
                 }

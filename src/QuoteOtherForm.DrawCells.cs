@@ -22,16 +22,19 @@ namespace zenlezo
         /// <param name="printg">描画対象のグラフィックス</param>
         private void DrawCellDlvm(TDraw.DrawInfo dinfo, bool reverse, Graphics printg = null, float py = 0, Brush brush = null)
         {
+            if (this.dbuff == null)
+            {
+                return;
+            }
             PointF pt;
             SizeF[] tm;
-            Graphics gc = Graphics.FromImage(dbuff);
+            // When printing, the caller's Graphics replaces the buffer's.
+            Graphics gc = printg ?? Graphics.FromImage(dbuff);
             float pbaseX = baseX;
 
             if (null != printg)
             {
-                gc = printg;
-                // When printing, cells shift right by one label-column width, and the caller's
-                // Graphics replaces the buffer's.
+                // When printing, cells shift right by one label-column width.
                 pbaseX = baseX + Commons.GetTextSize(printg, new string('0', TypeList[0].width), commonFont).Width;
                 Log4e.dbg("【DrawCell】", pbaseX, dinfo.baseX, dinfo.text);
             }
@@ -44,12 +47,6 @@ namespace zenlezo
             // the text's right edge meets the cell's right edge.
             pt.X += tm[1].Width - tm[0].Width;    // 右寄せ
 
-            // This check comes after DrawCellDlvmPos has already been handed dbuff, and after
-            // FromImage(dbuff) at the top of the method.
-            if (this.dbuff == null)
-            {
-                return;
-            }
             // lockDraw keeps the buffer from being drawn on by several threads at once; a failed
             // draw is only logged and leaves the panel as it was.
             lock (this.lockDraw)    //ロック
@@ -66,6 +63,7 @@ namespace zenlezo
                     Log4e.err(ex.StackTrace);
                 }
             }
+            if (printg == null) gc.Dispose();
         }
 
         #region IF_サイコロ描画
@@ -186,14 +184,10 @@ namespace zenlezo
         // 詳細表示形式：サヤが位置するブロックを描く
         private void DrawCellSayaBlock(int r, int c, string text, bool reverse, Brush brush, Graphics printg, PointF pos)
         {
-            Graphics gc = Graphics.FromImage(dbuff);
+            Graphics gc = printg ?? Graphics.FromImage(dbuff);
             float pbaseX = pos.X;
             float py = pos.Y;
 
-            if (printg != null)
-            {
-                gc = printg;
-            }
             float ty = py;
             for (int i = 0; i < c; i++)
             {
@@ -207,6 +201,7 @@ namespace zenlezo
             SizeF hSz = Commons.GetTextSize(gc, new string('0', 1), commonFont);
             py = ty + (r + 1) * (hSz.Height + 1);
             gc.DrawString(text, commonFont, brush, pbaseX, py);
+            if (printg == null) gc.Dispose();
         }
 
         #endregion
