@@ -230,7 +230,7 @@ namespace zenlezo
                 {
                     //上値 下値での判定
                     if (series.ValuesLists[4].Value[markPoint] > series.ValuesLists[1].Value[markPoint])
-                    {//上昇
+                    {//下降（始値 > 終値）
                         anoCount = frmInf.DType == "0" ? 4 : 5;
                         tipText =
                             Commons.annoText(ColorTranslator.FromHtml(""), ((ShinneSet)NONTIMEInf).ShinneList[markPoint].ToString("yyyy/MM/dd"), "", "", length, false, 1)
@@ -244,7 +244,7 @@ namespace zenlezo
 
                     }
                     else
-                    {//下降
+                    {//上昇
                         anoCount = frmInf.DType == "0" ? 4 : 5;
                         tipText =
                             Commons.annoText(ColorTranslator.FromHtml(""), ((ShinneSet)NONTIMEInf).ShinneList[markPoint].ToString("yyyy/MM/dd"), "", "", length, false, 1)
