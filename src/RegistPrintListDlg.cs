@@ -171,7 +171,7 @@ namespace zenlezo
         private void Del_btn_Click(object sender, EventArgs e)
         {
             var key = (string)registListBox.SelectedItem;
-            // The button stays enabled when nothing is selected, e.g. after the last set is deleted.
+            // Nothing is selected but the button is enabled when the sets could not be fetched.
             if (string.IsNullOrEmpty(key))
             {
                 return;
